@@ -1,0 +1,6 @@
+namespace Delaunay {
+    /// <summary>
+    /// Picks whether the spanning tree is built from the smallest or the largest edges.
+    /// </summary>
+    public enum KruskalType { MINIMUM, MAXIMUM }
+}

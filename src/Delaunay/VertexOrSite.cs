@@ -1,0 +1,6 @@
+namespace Delaunay {
+    /// <summary>
+    /// Distinguishes a vertex from a site.
+    /// </summary>
+    public enum VertexOrSite {VERTEX, SITE}
+}

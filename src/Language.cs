@@ -1,0 +1,8 @@
+/// <summary>
+/// English is the first member and therefore the default value.
+/// </summary>
+public enum Language
+{
+    English,
+    Russian
+}

@@ -1,0 +1,18 @@
+using System;
+
+/// <summary>
+/// Flags enum: each race is a distinct bit, so races combine with |. Random = 0 means no bits set.
+/// Any = 64 is its own bit and not the union of the others, and bit 32 is unused.
+/// </summary>
+[Flags]
+public enum Race : byte
+{
+    Random = 0,
+    Maloq = 1,
+    Peleng = 2,
+    Human = 4,
+    Faeyan = 8,
+    Gaalian = 16,
+    Any = 64
+
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+class SteamManager : MonoBehaviour { }
