@@ -210,7 +210,7 @@ public class AchievementController : Singleton<AchievementController> {
 
         // Only successful galaxy quests count toward saved totals, and the tutorial quests are
         // left out.
-        if (cause != QuestPlayer.QuestFinishCause.Successfully || questtype != QuestType.GalaxyQuest ||
+        if (cause != QuestPlayer.QuestFinishCause.Win || questtype != QuestType.StandaloneQuest ||
             questname == "Tutorial" || questname == "Episode00")
             return;
 
@@ -458,7 +458,7 @@ public class AchievementController : Singleton<AchievementController> {
     }
 
     private void OnSystemScanStateChanged(StarSystem starSystem, ScanState scanState) {
-        if (scanState != ScanState.NonScanned)
+        if (scanState != ScanState.NotScanned)
             achievementService.ProgressScan100SystemsAchievement();
         CheckAllStarSystemsScanned();
     }
@@ -476,7 +476,7 @@ public class AchievementController : Singleton<AchievementController> {
                     // The final system is left out, so the achievement can be earned without
                     // scanning it. The break only leaves the current sector, as in
                     // OnPositionChanged.
-                    if (starSystem.ScanState == ScanState.NonScanned && starSystem != finalStarSystem) {
+                    if (starSystem.ScanState == ScanState.NotScanned && starSystem != finalStarSystem) {
                         wereAllStarSystemsScanned = false;
                         break;
                     }

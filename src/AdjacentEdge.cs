@@ -1,6 +1,5 @@
 using FullSerializer;
 using UnityEngine;
-using Vectrosity;
 
 [fsObject]
 public class AdjacentEdge

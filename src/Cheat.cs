@@ -1,4 +1,3 @@
-using QuestPlayer.UI;
 using UnityEngine;
 
 /// <summary>

@@ -43,7 +43,7 @@ public class DialogBoxController : Singleton<DialogBoxController>
 		urlButton.gameObject.SetActive(false);
 	}
 
-	public void ShowOkState(string text, OnDialogButtonClicked callback) {
+	public void ShowOkState(string text, OnDialogButtonClicked callback = null) {
 		if(!lockClose) {
 			// <clr> and <clrEnd> become TextMeshPro color tags around highlighted text.
 			text = text.Replace("<clr>", "<color=#ffc900>");
@@ -104,7 +104,7 @@ public class DialogBoxController : Singleton<DialogBoxController>
 		centralButton.gameObject.SetActive(true);
 	}
 
-	public void ShowOkAndCancelState(string text, OnDialogButtonClicked okCallback, OnDialogButtonClicked cancelCallback) {
+	public void ShowOkAndCancelState(string text, OnDialogButtonClicked okCallback, OnDialogButtonClicked cancelCallback = null) {
 		if(!lockClose) {
 			text = text.Replace("<clr>", "<color=#ffc900>");
 			text = text.Replace("<clrEnd>", "</color>");

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-public interface IEscapePressHandler {
-    void HandleEscapePress();
-}
-
 /// <summary>
 /// Base for escape handlers: while enabled the component sits on the hierarchy stack, so the most
 /// recently enabled one gets Escape.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Assets.Scripts.Game.Bonuses;
 using Assets.Scripts.Game.Bonuses.Stimulants;
-using Assets.Scripts.UI.Accounting;
 using FullSerializer;
 using QuestPlayer;
 using UnityEngine;
@@ -1413,11 +1412,16 @@ public class Game
         if (GameFinished != null)
           GameFinished(true);
       }
-      else if (finishedQuestType == QuestType.Base && galaxy != null)
+      else if (finishedQuestType == QuestType.Base)
       {
         // Base quests are left without the prison check. Prison after a lost base quest is handled
         // by the debt penalty chain below instead.
         isTimeToCheckPrisonSequenceIsNeeded = false;
+      }
+      else if (finishedQuestType == QuestType.StandaloneQuest && galaxy != null)
+      {
+        // Planetary quests start as standalone quests; the outcome is recorded on the current
+        // system, except for the prison quest, which is standalone too.
         if (finishedQuestName != PrisonQuestName)
         {
           if (cause == QuestFinishCause.Win)

@@ -77,7 +77,7 @@ public class HintPanelView : PanelView
         // Sibling index 2 puts each new entry right after the first two children, so the newest
         // hint is on top.
         hintEntry.transform.SetSiblingIndex(2);
-        hintEntry.SetState(newHint ? BonusEntry.State.NewRead : BonusEntry.State.NormalRead);
+        hintEntry.SetState(newHint ? BonusEntry.State.NormalNew : BonusEntry.State.NormalRead);
         hintEntry.SetText(hint);
         hintEntries.Add(hintEntry);
     }

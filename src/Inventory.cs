@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimpleJSON;
 using System;
 using Assets.Scripts.Game.Bonuses.Stimulants;
 using FullSerializer;
@@ -40,7 +39,7 @@ public class Inventory {
 
         LoanBonus = new LoanBonus(
             new LoanBonus.LoanParamNames(PlayerParams.KeyLoanValue,
-            PlayerParams.KeyLoanDuration, PlayerParams.KeyLoanPercent));
+            PlayerParams.KeyLoanDuration, PlayerParams.KeyLoanPercent), "loanNormal");
         bonuses.Add(LoanBonus);
 
         // Binding the game is a separate step, done through BindGame.

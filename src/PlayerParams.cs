@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 
-using Assets.Scripts.Utility;
 using FullSerializer;
 using UnityEngine;
 

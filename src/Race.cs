@@ -13,6 +13,12 @@ public enum Race : byte
     Human = 4,
     Faeyan = 8,
     Gaalian = 16,
-    Any = 64
+    Any = 64,
+    // Races named only in hints as absent (HintGenerator); no system has them. Not flags.
+    Ufo = 128,
+    Squid = 129,
+    Reptilians = 130,
+    Mollusc = 131,
+    Ant = 132
 
 }

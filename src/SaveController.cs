@@ -165,10 +165,10 @@ public class SaveController : Singleton<SaveController> {
                 }
                 if (gameController.Game.QuestState != null)
                 {
-                    if (gameController.Game.QuestState.questType == QuestType.Prison)
+                    if (gameController.Game.QuestState.questType == QuestType.StandaloneQuest)
                     {
-                        // Prison quests open the QuestPlayer scene; space and base quests open the
-                        // Space scene, where QuestStarter resumes them.
+                        // Standalone quests (planetary, prison, story) open the QuestPlayer scene;
+                        // space and base quests open the Space scene, where QuestStarter resumes them.
                         Singleton<SceneLoader>.Instance.LoadLevel("QuestPlayer", false);
                     }
                     else if (gameController.Game.QuestState.questType == QuestType.SpaceQuest ||

@@ -1,6 +1,4 @@
-using Fabrica;
 using Lean;
-using Models;
 using QuestPlayer;
 using TMPro;
 using UnityEngine;
@@ -98,7 +96,7 @@ public class SettingsController : MonoBehaviour
 	// Для перехода в настройки
 	public void OnSettingsButtonClicked()
 	{
-		SettingsPanelController.Instance.Show(false);
+		SettingsPanelController.Instance.Show(false, true);
 	}
 	
 	public void OnRestartButtonClicked()

@@ -342,7 +342,7 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 			int timesOccured3 = GetTimesOccured(eventQuest4);
 			// Normal events stop after timesCanOccure occurrences; UntilSuccess events stop after
 			// their latest run succeeded.
-			if (eventQuest4.type == RandomEventType.Normal && timesOccured3 >= eventQuest4.timesCanOccure)
+			if (eventQuest4.type == RandomEventType.Ordinary && timesOccured3 >= eventQuest4.timesCanOccure)
 			{
 				continue;
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using QuestPlayer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -15,21 +15,21 @@ public class StandaloneQuestStarter : MonoBehaviour {
     }
 
     private void OnQuestStarted(string questName, QuestType questType) {
-        if (questType == QuestType.Standalone) {
+        if (questType == QuestType.StandaloneQuest) {
             Singleton<SceneLoader>.Instance.LoadLevel(SceneLoader.SceneQuestPlayer);
         }
     }
 
     /// <summary>
     /// Skipped once the game is finished. With a galaxy, the player returns to Space, except after
-    /// Episode07c finishing on its own, which goes straight to the Outro quest. Without a galaxy,
+    /// Episode07c is won, which goes straight to the Outro quest. Without a galaxy,
     /// the player returns to the quest list.
     /// </summary>
     private void OnQuestFinished(string questname, QuestType questType, QuestFinishCause cause) {
         var game = Singleton<GameController>.Instance.Game;
-        if (questType == QuestType.Standalone && !game.gameFinished) {
+        if (questType == QuestType.StandaloneQuest && !game.gameFinished) {
             if (game.galaxy != null) {
-                if (questname == "Episode07c" && cause == QuestFinishCause.Auto) {
+                if (questname == "Episode07c" && cause == QuestFinishCause.Win) {
                     game.StartStandaloneQuest("Outro");
                 } else {
                     Singleton<SceneLoader>.Instance.LoadLevel(SceneLoader.SceneSpace);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
@@ -272,14 +273,23 @@ public class SteamAchievementService : MonoBehaviour, IAchievementService {
     }
 
     /// <summary>
-    /// Empty body, so every achievement routed through here currently reports nothing.
+    /// Unlocks the achievement and stores it.
     /// </summary>
     private static void ReportProgressWithGlobalId(string achievementGid) {
+        SteamUserStats.SetAchievement(achievementGid);
+        SteamUserStats.StoreStats();
     }
 
     /// <summary>
-    /// Empty body; max is the target count for the stat, but nothing is sent.
+    /// Adds one to the achievement's stat and unlocks the achievement once the stat reaches max.
     /// </summary>
     private static void ReportIncrementalProgressWithGlobalId(string achievementGid, int max) {
+        string statName = AchievementStatNames[achievementGid];
+        int value;
+        SteamUserStats.GetStat(statName, out value);
+        SteamUserStats.SetStat(statName, ++value);
+        if (value >= max)
+            SteamUserStats.SetAchievement(achievementGid);
+        SteamUserStats.StoreStats();
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Assets.Scripts.Game.Bonuses.Stimulants;
-using Assets.Scripts.Utility;
 using FullSerializer;
 using QuestPlayer;
 using UnityEngine;

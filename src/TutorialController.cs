@@ -142,7 +142,7 @@ public class TutorialController : MonoBehaviour, IHintDataProvider
             }
             else
             {
-               if (game.GetPlayerStarSystem().QuestLastAttemptStatus != QuestSolution.Status.Defeat)
+               if (game.GetPlayerStarSystem().QuestLastAttemptStatus != StarSystem.LastAttempStatus.Failed)
                {
                   StartNextHint();
                }

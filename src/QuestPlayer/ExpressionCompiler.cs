@@ -14,7 +14,7 @@ namespace QuestPlayer
 
 	/// <summary>
 	/// Turns a quest expression into an element tree. Values, (sub), [var], [ranges] and &lt;&gt;
-	/// alternate with operators; composition then runs by priority, from 8 down to 0.
+	/// alternate with operators; composition then runs by priority, from 9 down to 0.
 	/// </summary>
 	public class ExpressionCompiler
 	{
@@ -306,10 +306,10 @@ namespace QuestPlayer
             {
                 throw new ExpressionCompilingException("Incomplete expression in expression " + str.Substring(startIndex, len));
             }
-            // Higher priorities are composed first: 8 for / div mod, 7 for *, 6 for -, then
+            // Higher priorities are composed first: 9 for ^, 8 for / div mod, 7 for *, 6 for -, then
             // comparisons at 2, and 1, and so on. Head and tail are re-found after each pass
             // because Compose takes neighbours out of the list.
-            for (var order = 8; order >= 0; order--)
+            for (var order = 9; order >= 0; order--)
             {
                 var item = head;
                 while (item != null)

@@ -4,6 +4,7 @@ using System.Linq;
 using FullSerializer;
 using QuestPlayer.Expressions;
 using UnityEngine;
+using Random = System.Random;
 
 namespace QuestPlayer
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Random = System.Random;
 
 namespace QuestPlayer
 {
@@ -49,13 +50,13 @@ namespace QuestPlayer
         }
 
         /// <summary>
-        /// Copies r1's head bound into this node and r2's upper bound, then appends r1's other
-        /// segments followed by all of r2's.
+        /// Copies r1's head segment into this node, then appends r1's other segments followed by
+        /// all of r2's.
         /// </summary>
         public Range(Range r1, Range r2)
         {
             lowerBound = r1.lowerBound;
-            upperBound = r2.upperBound;
+            upperBound = r1.upperBound;
 
             var bufRange = nextRange = new Range();
             var r = r1.nextRange;

@@ -29,6 +29,9 @@ namespace Utils
                 case Race.Maloq:
                     key = "raceMaloq";
                     break;
+                case Race.Ufo: case Race.Squid: case Race.Reptilians: case Race.Mollusc: case Race.Ant:
+                    key = "race" + race;
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException("race", race, null);
             }

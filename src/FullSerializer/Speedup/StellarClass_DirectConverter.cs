@@ -1,5 +1,4 @@
 using FullSerializer;
-using Assets.Scripts.WhereToLead.FullSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using FullSerializer;
 using Assets.Scripts.Game.Bonuses.Stimulants;
-using Assets.Scripts.WhereToLead.FullSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using FullSerializer;
-using Assets.Scripts.WhereToLead.FullSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Game.Bonuses.Usables;
 
 namespace FullSerializer.Speedup
 {

@@ -2,7 +2,6 @@ using FullSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Game.Upgrades;
 
 namespace FullSerializer.Speedup
 {

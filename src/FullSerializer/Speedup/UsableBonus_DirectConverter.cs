@@ -1,6 +1,4 @@
 using FullSerializer;
-using Assets.Scripts.Game.Bonuses.Usables;
-using Assets.Scripts.WhereToLead.FullSerializer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

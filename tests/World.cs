@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, on a fresh data folder, and steps frames for the tests.
+/// </summary>
+public static class World {
+    public static string DataPath { get; private set; }
+
+    public static void Start(string dataPath = null) {
+        EngineLoop.Reset();
+        DataPath = dataPath ?? Directory.CreateTempSubdirectory("program-test").FullName;
+        Environment.SetEnvironmentVariable("PROGRAM_DATA_PATH", DataPath);
+        typeof(SaveController).GetField("savePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Scenes.Register();
+        InitScene.Build();
+        Assert.True(RunUntil(() => Scene == SceneLoader.SceneSelection));
+        EngineLoop.Step();
+    }
+
+    public static string Scene => SceneManager.GetActiveScene().name;
+
+    public static bool RunUntil(Func<bool> condition, int maxFrames = 2000) {
+        return EngineLoop.RunUntil(condition, maxFrames, 0.1f);
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+}
