@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Scenes are not written: when the game loads one, this builds the objects that its scene file
@@ -10,7 +8,13 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes {
     private static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action> {
-        { SceneLoader.SceneSelection, BuildSelection }
+        { SceneLoader.SceneSelection, MainMenuScene.Build },
+        { SceneLoader.SceneNewGame, NewGameScene.Build },
+        { SceneLoader.SceneIntroAndFinal, FinalScene.Build },
+        { SceneLoader.SceneQuestList, QuestListScene.Build },
+        { SceneLoader.SceneQuestPlayer, QuestPlayerScene.Build },
+        { SceneLoader.SceneSpace, SpaceScene.Build },
+        { SceneLoader.SceneCredits, CreditsScene.Build }
     };
 
     private static bool registered;
@@ -24,12 +28,5 @@ public static class Scenes {
             if (Builders.TryGetValue(scene.name, out build))
                 build();
         };
-    }
-
-    private static void BuildSelection() {
-        var root = Inspector.Inactive("Selection");
-        var menu = root.AddComponent<LevelSelectionController>();
-        menu.loadButton = Inspector.Child<Button>(root.transform, "Load");
-        root.SetActive(true);
     }
 }

@@ -24,6 +24,16 @@ public static class World {
         EngineLoop.Step();
     }
 
+    /// <summary>Generates a galaxy as the NewGame scene asks GameController for one.</summary>
+    public static Game NewGame(int shipType = 0, Language language = Language.English, string rangerName = "Tester") {
+        if (DataPath == null || Scene != SceneLoader.SceneSelection)
+            Start();
+        var gameController = Singleton<GameController>.Instance;
+        gameController.GenerateGame(language, rangerName, shipType);
+        Assert.True(RunUntil(() => gameController.Game != null));
+        return gameController.Game;
+    }
+
     public static string Scene => SceneManager.GetActiveScene().name;
 
     public static bool RunUntil(Func<bool> condition, int maxFrames = 2000) {

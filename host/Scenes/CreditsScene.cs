@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>Builds the Credits scene as its scene file would hold it.</summary>
+public static class CreditsScene {
+    public static void Build() {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>Builds the QuestList scene (standalone quests) as its scene file would hold it.</summary>
+public static class QuestListScene {
+    public static void Build() {
+    }
+}
