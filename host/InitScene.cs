@@ -40,6 +40,7 @@ public static class InitScene {
         gameController.classesTextAsset = Inspector.Text("Data/Classes");
 
         root.AddComponent<SaveController>().gameController = gameController;
+        root.AddComponent<NewGameController>().gameController = gameController;
 
         var sceneLoader = root.AddComponent<SceneLoader>();
         sceneLoader.animator = root.AddComponent<Animator>();
@@ -60,8 +61,8 @@ public static class InitScene {
         musicPlayer.audioMixer = new AudioMixer();
         musicPlayer.musicAudioSource = music.AddComponent<AudioSource>();
         musicPlayer.tracks = new List<MusicPlayer.Track> {
-            new MusicPlayer.Track { name = "Track 1", clip = new AudioClip { name = "Track 1" } },
-            new MusicPlayer.Track { name = "Track 2", clip = new AudioClip { name = "Track 2" } }
+            new MusicPlayer.Track { name = "Track 1", clip = Panels.Clip("Track 1", 180) },
+            new MusicPlayer.Track { name = "Track 2", clip = Panels.Clip("Track 2", 150) }
         };
         music.SetActive(true);
 
@@ -85,11 +86,23 @@ public static class InitScene {
         achievements.gameController = gameController;
         achievements.steamAchievementService = root.AddComponent<SteamAchievementService>();
 
-        root.AddComponent<DlcController>().dlcInfos = new DlcController.DlcInfo[0];
+        // The add-ons download from PROGRAM_DLC_URL (a folder URL; default this machine's port 8080).
+        var dlcUrl = System.Environment.GetEnvironmentVariable("PROGRAM_DLC_URL") ?? "http://127.0.0.1:8080/";
+        root.AddComponent<DlcController>().dlcInfos = new[] {
+            new DlcController.DlcInfo { name = "Music", size = 40, type = DlcType.Music,
+                downloadedFileLocation = "/DLCs/Music", winUrl = dlcUrl + "Music" },
+            new DlcController.DlcInfo { name = "HdTextures", size = 150, type = DlcType.HdTexture,
+                downloadedFileLocation = "/DLCs/HdTextures", winUrl = dlcUrl + "HdTextures" }
+        };
         root.AddComponent<QuestImageProvider>();
+        root.AddComponent<ButtonEventsListener>();
+        root.AddComponent<StandaloneQuestStarter>();
+        root.AddComponent<GameFinishedListener>().gameController = gameController;
 
         root.AddComponent<DontDestroy>();
-        root.AddComponent<AutoLoadScene>();
+        // Not under the kept root: the scene file holds it apart, so it goes with the Init scene.
+        new GameObject("AutoLoad").AddComponent<AutoLoadScene>();
+        Panels.Init(root, musicPlayer);
         root.SetActive(true);
     }
 

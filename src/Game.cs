@@ -605,6 +605,7 @@ public class Game
       }
     }
 
+    var price = GetScanPrice(starSystem);
     // With 3 messengers visited, scanning a system that has a messenger disables further scans
     // there instead of marking it scanned.
     if (messengerCount == 3 && messengerOnCurrentSystem)
@@ -622,7 +623,6 @@ public class Game
         FinalLocationDiscovered != null)
       FinalLocationDiscovered(finalLocation.system);
 
-    var price = GetScanPrice(starSystem);
     Money -= price;
     LogMoneyChange(MoneyAction.Spent, "Scan", price);
 
@@ -1421,8 +1421,8 @@ public class Game
       else if (finishedQuestType == QuestType.StandaloneQuest && galaxy != null)
       {
         // Planetary quests start as standalone quests; the outcome is recorded on the current
-        // system, except for the prison quest, which is standalone too.
-        if (finishedQuestName != PrisonQuestName)
+        // system, except for the prison and intro quests, which are standalone too.
+        if (finishedQuestName != PrisonQuestName && finishedQuestName != IntroQuestName)
         {
           if (cause == QuestFinishCause.Win)
           {

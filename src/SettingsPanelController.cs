@@ -154,12 +154,9 @@ public class SettingsPanelController : Singleton<SettingsPanelController>
 		Singleton<SoundManager>.Instance.SetVolume(volume, true);
 	}
 	
-	/// <summary>
-	/// showLanguage is not used here; the language panel is always hidden.
-	/// </summary>
 	public void Show(bool showLanguage, bool showFontSize) {
 		languageChangeWarningShown = false;
-		languagePanelGameObject.SetActive(false);
+		languagePanelGameObject.SetActive(showLanguage);
 		fontSizePanelGameObject.SetActive(showFontSize);
 		settingPanelScrollRect.verticalNormalizedPosition = 1f;
 		UpdateFontSizeController();

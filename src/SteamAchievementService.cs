@@ -214,9 +214,10 @@ public class SteamAchievementService : MonoBehaviour, IAchievementService {
     }
 
     public void AddBuy1000FuelUnitsAchievement() {
-        // Called with the running fuel total from the controller only once it reaches 1000, not
-        // once per unit.
-        ReportIncrementalProgressWithGlobalId(AchievementFuelBought, 1000);
+        // Called by the controller only once the running fuel total reaches 1000, not once per
+        // unit, so the stat is at its target.
+        SteamUserStats.SetStat(AchievementStatNames[AchievementFuelBought], 1000);
+        ReportProgressWithGlobalId(AchievementFuelBought);
     }
 
     public void AddFinishedWithNotMoreThan10ScansAchievement() {

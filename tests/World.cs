@@ -30,7 +30,7 @@ public static class World {
             Start();
         var gameController = Singleton<GameController>.Instance;
         gameController.GenerateGame(language, rangerName, shipType);
-        Assert.True(RunUntil(() => gameController.Game != null));
+        Assert.True(RunUntilGenerated(() => gameController.Game != null));
         return gameController.Game;
     }
 
@@ -38,6 +38,18 @@ public static class World {
 
     public static bool RunUntil(Func<bool> condition, int maxFrames = 2000) {
         return EngineLoop.RunUntil(condition, maxFrames, 0.1f);
+    }
+
+    /// <summary>Generation runs on a worker thread: frames go on until it ends, at most a minute.</summary>
+    public static bool RunUntilGenerated(Func<bool> condition) {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition()) {
+            if (clock.Elapsed.TotalSeconds > 60)
+                return false;
+            EngineLoop.Step(0.1f);
+            System.Threading.Thread.Sleep(1);
+        }
+        return true;
     }
 
     public static T Find<T>() where T : UnityEngine.Object {

@@ -5,8 +5,16 @@ using UnityEngine.UI;
 public static class MainMenuScene {
     public static void Build() {
         var root = Inspector.Inactive("Selection");
+        root.AddComponent<UIHierarchyController>();
         var menu = root.AddComponent<LevelSelectionController>();
-        menu.loadButton = Inspector.Child<Button>(root.transform, "Load");
+        menu.loadButton = Panels.Button(root, "Load", menu.LoadGalaxy);
+        Panels.Button(root, "NewGame", menu.OnNewGameButtonClicked);
+        Panels.Button(root, "Quests", menu.ShowQuests);
+        Panels.Button(root, "Settings", menu.OnSettingsButtonClicked);
+        Panels.Button(root, "Credits", menu.OnCreditsButtonClicked);
+        Panels.Button(root, "Exit", menu.OnExitButtonClicked);
+        root.AddComponent<MainMenuEscapePressHandler>();
+        DlcPanel.Build(root.transform);
         root.SetActive(true);
     }
 }

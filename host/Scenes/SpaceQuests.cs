@@ -43,7 +43,7 @@ public static class SpaceQuests {
     }
 
     private static SpecialSpaceQuest Special(SpecialQuestType type, string name) {
-        return Quest(new SpecialSpaceQuest { activityType = RandomEventActivityType.NotRandom, specialQuestType = type }, name);
+        return Quest(new SpecialSpaceQuest { activityType = RandomEventActivityType.Random, specialQuestType = type }, name);
     }
 
     private static SpaceEventQuestModel.BaseQuest Base(BaseType type, string name) {

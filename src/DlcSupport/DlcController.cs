@@ -49,7 +49,7 @@ namespace DlcSupport
         {
             // The helper has to exist before any DLC dispatches work through UnityThreadHelper.
             UnityThreadHelper.EnsureHelper();
-            string persistentDataPath = Application.dataPath;
+            string persistentDataPath = Application.persistentDataPath;
             try
             {
                 // CreateDirectory does nothing when the folder already exists. A failure is only
@@ -93,7 +93,7 @@ namespace DlcSupport
             foreach (KeyValuePair<string, IDlc> knvPair in dlcs)
             {
                 IDlc dlc = knvPair.Value;
-                bool isEnabled = true;
+                bool isEnabled = Prefs.GetDlcEnabled(dlc.Name);
                 Debug.LogWarning("Is DLC Active " + dlc.Name + ": " + isEnabled);
                 // This checks only that the file exists, not its hash. The callback arrives later
                 // on the main thread, so activation happens after Start returns.

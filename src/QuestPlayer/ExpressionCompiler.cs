@@ -77,16 +77,18 @@ namespace QuestPlayer
                     // operands mean "not equal".
                     if (ch == '<' && (i < startIndex + len - 1) && str[i + 1] == '>')
                     {
-                        current = new ConstValue(exVal);
+                        current = new ConstValue(negativeCurrent ? -exVal : exVal);
+                        negativeCurrent = false;
                         i += 2;
                     }
                     else if (ch == '(')
                     {
                         // A bracketed part is compiled recursively; the unary minus is stored on
-                        // the sub-element and applied when it is evaluated.
+                        // the sub-element (cancelling one it already has) and applied when it is
+                        // evaluated.
                         var bracketEnd = FindClosingBracket(str, i);
                         current = CompileExpression(str, i + 1, bracketEnd - i - 1, exVal);
-                        current.negative = negativeCurrent;
+                        current.negative ^= negativeCurrent;
                         negativeCurrent = false;
                         i = bracketEnd + 1;
                     }
@@ -102,6 +104,7 @@ namespace QuestPlayer
                             if (negativeCurrent)
                             {
                                 rng.MakeNegative();
+                                negativeCurrent = false;
                             }
                             current = new ConstValue(rng);
                         }
@@ -596,6 +599,23 @@ namespace QuestPlayer
         public ConstValue(Range rng)
         {
             this.range = rng;
+        }
+
+        /// <summary>
+        /// The unary minus of a bracketed constant, as in -(5), is applied on the first evaluation.
+        /// </summary>
+        public override void Evaluate()
+        {
+            if (!negative)
+            {
+                return;
+            }
+            negative = false;
+            value = -value;
+            if (range != null)
+            {
+                range.MakeNegative();
+            }
         }
     }
 

@@ -199,7 +199,11 @@ namespace UnityEngine {
                     foreach (var c in t.go.components.ToArray()) if (!c.destroyed) yield return c;
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => InChildren(includeInactive).OfType<T>().FirstOrDefault();
+        /// <summary>The object itself is searched even when inactive, as Unity does; its children only when active (or includeInactive).</summary>
+        public T GetComponentInChildren<T>(bool includeInactive) {
+            var own = GetComponent<T>();
+            return own != null ? own : InChildren(includeInactive).OfType<T>().FirstOrDefault();
+        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(includeInactive).OfType<T>().ToArray();
         public T GetComponentInParent<T>() => InParent(false).OfType<T>().FirstOrDefault();

@@ -1,0 +1,503 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using QuestPlayer;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The galaxy map's jobs, run as the Space scene's controllers run them on a generated game: the
+/// player declines the tutorial, wins the intro quest and lands in the Space scene, then clicks.
+/// </summary>
+public class SpaceTests : IDisposable {
+    readonly List<string> errors = new List<string>();
+    readonly List<IDisposable> installed = new List<IDisposable>();
+
+    public SpaceTests() {
+        Application.logMessageReceivedThreaded += OnLog;
+    }
+
+    public void Dispose() {
+        Application.logMessageReceivedThreaded -= OnLog;
+        installed.ForEach(i => i.Dispose());
+    }
+
+    void OnLog(string message, string stack, LogType type) {
+        if (type == LogType.Exception || type == LogType.Error)
+            errors.Add(message + "\n" + string.Join("\n", stack.Split('\n').Take(8)));
+    }
+
+    [Fact]
+    public void JumpToATargetTappedOnTheMap() {
+        var game = Space();
+        var start = game.GetPlayerStarSystem();
+        var target = Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump);
+        int distance, cost;
+        game.CanJump(target, out distance, out cost);
+        var fuel = game.Fuel;
+        var date = game.date;
+
+        Click("Map");
+        Tap(target);
+        Click("Jump");
+        Assert.True(World.RunUntil(() => game.GetPlayerStarSystem() != start && !Find<JumpAnimatorController>().IsPlaying()));
+
+        Assert.Equal(target, game.GetPlayerStarSystem());
+        Assert.Equal(fuel - cost, game.Fuel);
+        Assert.Equal(date.AddDays(distance), game.date);
+        Assert.Equal(SpaceMapSwitchController.State.Space, Find<SpaceMapSwitchController>().state);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ScanFindsNothingAndChargesARisingPrice() {
+        var game = Space();
+        var system = game.GetPlayerStarSystem();
+        var money = game.Money;
+        var price = game.GetScanPrice(system);
+
+        Scan();
+        Assert.Equal(ScanState.Scanned, system.ScanState);
+        Assert.Equal(money - price, game.Money);
+        Assert.Equal("nothingFoundAfterScan".GetTranslation(), DialogBoxController.Instance.messageText.text);
+        Click(DialogBoxController.Instance.centralButton);
+        Assert.True(game.GetScanPrice(system) > price);
+
+        Click("Scan");
+        Assert.False(Find<ScanPanelController>().okButton.isActiveAndEnabled);
+        NoErrors();
+    }
+
+    [Fact]
+    public void BuyFuelFillsTheTank() {
+        var game = Space();
+        Jump(game, Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump));
+        while (game.QuestState != null)
+            Play(game);
+        var missing = game.MaxFuel - game.Fuel;
+        var money = game.Money;
+
+        Click("Refuel");
+        Click("FuelOk");
+        Assert.Equal(game.MaxFuel, game.Fuel);
+        Assert.Equal(money - missing * Game.FuelPrice, game.Money);
+        Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TeleportBoughtAtABaseMovesThePlayerAnywhereOnTheMap() {
+        var game = Space(("BasePirate", Station()));
+        var pirates = Base(game, BaseType.PiratesBase);
+        var start = game.GetPlayerStarSystem();
+        Dock(game, pirates, "Teleport");
+        Assert.Equal(2, game.GetTeleportUsesLeft());
+        var target = Visible(game).Where(s => s != start).OrderBy(s => -Distance(s, start)).First();
+        var fuel = game.Fuel;
+
+        Click("TeleportUse");
+        Assert.Equal(SpaceMapSwitchController.State.Map, Find<SpaceMapSwitchController>().state);
+        Tap(target);
+        Click("Jump");
+        Assert.True(World.RunUntil(() => game.GetPlayerStarSystem() == target && !Find<JumpAnimatorController>().IsPlaying()));
+        Assert.Equal(1, game.GetTeleportUsesLeft());
+        Assert.Equal(fuel, game.Fuel);
+        Assert.False(game.GetTeleportMode());
+        NoErrors();
+    }
+
+    [Fact]
+    public void PlanetaryQuestWonPaysItsRewardOnce() {
+        var game = Space();
+        var start = game.GetPlayerStarSystem();
+        // The intro is a standalone quest too, but not the starting system's quest.
+        Assert.Equal(0, start.QuestCompletedTimes);
+        Assert.Equal(StarSystem.LastAttempStatus.None, start.QuestLastAttemptStatus);
+
+        var system = All(game).First(s => s.HasQuest());
+        Place(game, system);
+        var reward = game.GetQuestReward(system);
+        Assert.True(reward > 0);
+        var money = game.Money;
+
+        Click("QuestTab");
+        Click("StartQuest");
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Play(game);
+        WaitForSpace(null);
+        World.RunUntil(() => false, 15);
+
+        Assert.Equal(money + reward, game.Money);
+        Assert.Equal(1, system.QuestCompletedTimes);
+        Assert.Equal(StarSystem.LastAttempStatus.Succeed, system.QuestLastAttemptStatus);
+        Assert.True(game.GetQuestReward(system) < reward);
+        NoErrors();
+    }
+
+    [Fact]
+    public void DockingQuestsSellALoanAMapAStimulantUpgradesAndRepair() {
+        var station = Station();
+        var game = Space(("BaseBusiness", station), ("BaseMedical", station), ("BaseScience", station));
+        var business = Base(game, BaseType.BusinessCenter);
+        var money = game.Money;
+        var map = game.GetNextHiddenAdjacentSector();
+        Dock(game, business, "Loan", "Map");
+        var loan = game.GetInventory().LoanBonus;
+        Assert.Equal(1000, loan.value);
+        Assert.Equal(game.loanController.SmallLoanTime, loan.remainingDuration);
+        Assert.True(map.IsVisible);
+        Assert.True(game.Money < money + 1000);
+
+        var medical = Base(game, BaseType.MedicalCenter);
+        Dock(game, medical, "Stimulant");
+        var stimulant = game.stimulantController.GetMedicalCenterData(medical).firstStimulantName;
+        Assert.Contains(game.GetInventory().bonuses, b => b is StimulantBonus s && s.stimulantName == stimulant);
+
+        var science = Base(game, BaseType.ScienceBase);
+        var engine = game.EngineLevel;
+        var maxFuel = game.MaxFuel;
+        var maxStructure = game.MaxStructure;
+        money = game.Money;
+        Dock(game, science, "Engine", "Hull", "Repair");
+        Assert.Equal(engine + 1, game.EngineLevel);
+        Assert.True(game.MaxFuel > maxFuel);
+        Assert.True(game.MaxStructure > maxStructure);
+        Assert.Equal(game.MaxStructure, game.Structure);
+        Assert.True(game.Money < money);
+        Assert.Null(game.QuestState);
+        NoErrors();
+    }
+
+    [Fact]
+    public void RandomEventOffersADeliveryPaidOnArrival() {
+        var game = Space(("Delivery", Delivery()));
+        game.RevealSector(game.GetNextHiddenAdjacentSector());
+        foreach (var quest in Singleton<SpaceEventQuestModel>.Instance.quests)
+            quest.timesCanOccure = 0;
+
+        // What a jump does when its 0.5 roll comes up (AfterJump), with only the delivery eligible.
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Answer("Take");
+        Play(game);
+        var delivery = game.GetInventory().Delivery;
+        Assert.True(delivery.IsActive());
+        Assert.Equal(delivery.baseReward, delivery.reward);
+
+        var destination = delivery.destinationStarSystem;
+        Place(game, All(game).First(s => s != destination && Distance(s, destination) <= game.GetEnginePowerWithBonuses()));
+        var money = game.Money;
+        Jump(game, destination);
+        Answer("Hand over");
+        Play(game);
+        Assert.False(delivery.IsActive());
+        Assert.Equal(money + delivery.reward, game.Money);
+        NoErrors();
+    }
+
+    [Fact]
+    public void RobbedAndStrandedThePlayerGoesToPrisonAndIsCompensated() {
+        var robbery = Quest("Robbed", Qm.Set(1, 0), Qm.Set(2, 0));
+        var game = Space(("Encounter", robbery), ("UnexpectedArrest", Quest("Arrested")), ("Prison", Quest("Jailed")),
+            ("Compensation", Quest("Compensated", Qm.Set(2, 30))));
+        var model = Singleton<SpaceEventQuestModel>.Instance;
+        model.quests.Where(q => q.textAssetEng.name != "Encounter").ToList().ForEach(q => q.timesCanOccure = 0);
+        var loan = game.GetInventory().LoanBonus;
+        loan.value = 500;
+        loan.remainingDuration = 100;
+
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Play(game);
+        Assert.Equal(0, game.Fuel);
+        Assert.Equal("UnexpectedArrest", game.QuestState.questName);
+        Play(game);
+        Assert.Equal(Game.PrisonQuestName, game.QuestState.questName);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Play(game);
+        WaitForSpace(null);
+        Assert.Equal(0, loan.value);
+        Assert.Equal("Compensation", game.QuestState.questName);
+        Play(game);
+        Assert.Equal(30, game.Fuel);
+        Assert.Null(game.QuestState);
+        NoErrors();
+    }
+
+    [Fact]
+    public void MessengersGiveHintsThenTheFinalBattleEndsTheGame() {
+        var game = Space();
+        var messengers = game.messengers;
+        var hints = new List<string>();
+        game.HintAdded += hints.Add;
+
+        // One found out of order: the player is told first.
+        Place(game, messengers[1].system);
+        Scan();
+        Assert.Equal("randomMessengerFound".GetTranslation(), DialogBoxController.Instance.messageText.text);
+        Click(DialogBoxController.Instance.centralButton);
+        Assert.Equal("Messenger1", game.QuestState.questName);
+        Play(game);
+        Assert.Single(hints);
+        Assert.Equal(messengers[0], game.currentMessenger);
+
+        for (var i = 0; i < messengers.Count - 1; i++) {
+            if (i == 1)
+                continue;
+            Place(game, messengers[i].system);
+            Scan();
+            Assert.StartsWith("Messenger", game.QuestState.questName);
+            Play(game);
+        }
+        Assert.Equal(messengers.Count - 1, hints.Count);
+        Click("HintsTab");
+        Assert.Equal(game.GetHints().Count, Find<HintPanelView>().GetComponentsInChildren<BonusEntry>().Length);
+        Assert.True(game.IsFinalLocationReachable());
+        Assert.True(Find<GalaxyRenderer>().finalLocationHint.activeSelf || !game.finalLocation.system.sector.IsVisible);
+
+        Place(game, game.finalLocation.system);
+        Scan();
+        Assert.Equal("Episode06a", game.QuestState.questName);
+        Play(game);
+        Assert.Equal(Game.FinalQuestName, game.QuestState.questName);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Play(game);
+        Assert.Equal(Game.AfterFinalQuestName, game.QuestState.questName);
+        Assert.True(World.RunUntil(() => Answers().Count > 0 && Find<QuestRunner>().QuestName == Game.AfterFinalQuestName));
+        Play(game);
+        Assert.True(game.gameFinished);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneCredits));
+        NoErrors();
+    }
+
+    [Fact]
+    public void JumpAndRefuelRefusedOutOfRangeWithoutFuelOrMoney() {
+        var game = Space(("BasePirate", Station()));
+        var pirates = Base(game, BaseType.PiratesBase);
+        var start = game.GetPlayerStarSystem();
+        Assert.False(game.CanRefuel());
+        var far = All(game).First(s => Distance(s, start) > game.GetEnginePowerWithBonuses());
+        game.RevealSector(far.sector);
+        Place(game, start);
+        Click("Map");
+        Tap(far);
+        Click("Jump");
+        Assert.Equal(start, game.GetPlayerStarSystem());
+        Assert.False(Find<JumpAnimatorController>().IsPlaying());
+
+        // The base takes nearly all fuel and money (a base quest is left without the prison check).
+        Dock(game, pirates, "Rob");
+        Assert.Equal(1, game.Fuel);
+        Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
+        var near = Visible(game).Where(s => Distance(s, start) > 1).OrderBy(s => Distance(s, start)).First();
+        Assert.Equal(Game.JumpState.CanNotJumpNotEnoughtFuel, CanJump(game, near));
+        Click("Map");
+        Tap(near);
+        Click("Jump");
+        Assert.Equal(start, game.GetPlayerStarSystem());
+
+        Click("BackToSpace");
+        Click("Scan");
+        Assert.False(Find<ScanPanelController>().okButton.interactable);
+        NoErrors();
+    }
+
+    void NoErrors() {
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
+    // ---- quests ----
+
+    /// <summary>A station quest: each answer buys one thing through the ext_ parameters, then back; Leave wins.</summary>
+    static Qm Station() {
+        string[] names = { "ext_Money", "ext_Credit", "ext_TimeCredit", "ext_PercentCredit", "ext_SmallTimeCredit", "ext_SmallPctCredit",
+            "ext_PlayerBuysMap", "ext_PriceMap", "ext_StimulantOneTime", "ext_TimeForStimOne", "ext_PriceStimulantOne",
+            "ext_LevelEngine", "ext_PriceUpEngine", "ext_LevelHull", "ext_PriceUpHull", "ext_Structure", "ext_MaxStructure",
+            "ext_PriceRepair", "ext_Teleport", "ext_Fuel" };
+        var qm = new Qm();
+        foreach (var name in names)
+            qm.Param(name, 0, 1000000);
+        return qm.Location(1, LocationType.Start, "Welcome to <StationName>").Location(2, LocationType.Win, "Bye")
+            .Location(3, LocationType.Ordinary, "Done")
+            .Path(1, 3, "Loan", Qm.Set(2, 1000), Qm.Expr(3, "[p5]"), Qm.Expr(4, "[p6]"), Qm.Add(1, 1000))
+            .Path(1, 3, "Map", Qm.Set(7, 1), Qm.Expr(1, "[p1]-[p8]"))
+            .Path(1, 3, "Stimulant", Qm.Expr(9, "[p10]"), Qm.Expr(1, "[p1]-[p11]"))
+            .Path(1, 3, "Engine", Qm.Add(12, 1), Qm.Expr(1, "[p1]-[p13]"))
+            .Path(1, 3, "Hull", Qm.Add(14, 1), Qm.Expr(1, "[p1]-[p15]"))
+            .Path(1, 3, "Repair", Qm.Expr(16, "[p17]"), Qm.Expr(1, "[p1]-[p18]"))
+            .Path(1, 3, "Teleport", Qm.Set(19, 2))
+            .Path(1, 3, "Rob", Qm.Set(20, 1), Qm.Set(1, 10))
+            .Path(3, 1, "Back")
+            .Path(1, 2, "Leave");
+    }
+
+    /// <summary>The delivery quest: takes the job with the offered time and payment, or hands the cargo over.</summary>
+    static Qm Delivery() {
+        return new Qm().Param("ext_Delivery", -10, 10).Param("ext_DeliveryTime", 0, 1000000).Param("ext_DeliveryPayment", 0, 1000000)
+            .Param("ext_BaseDeliveryTime", 0, 1000000).Param("ext_BaseDeliveryPayment", 0, 1000000).Param("ext_Money", 0, 100000000)
+            .Location(1, LocationType.Start, "Cargo to <DeliveryToStar>").Location(2, LocationType.Win, "Done")
+            .Path(1, 2, "Take", Qm.Set(1, 1), Qm.Expr(2, "[p4]"), Qm.Expr(3, "[p5]")).Gates(Qm.Between(1, 0, 0))
+            .Path(1, 2, "Hand over", Qm.Set(1, 0), Qm.Expr(6, "[p6]+[p3]")).Gates(Qm.Between(1, 1, 1));
+    }
+
+    /// <summary>A one-answer quest on ext_Money (p1) and ext_Fuel (p2): the answer applies deltas and wins.</summary>
+    static Qm Quest(string text, params Qm.Delta[] deltas) {
+        return new Qm().Param("ext_Money", 0, 100000000).Param("ext_Fuel", 0, 1000)
+            .Location(1, LocationType.Start, text).Location(2, LocationType.Win, "Over")
+            .Path(1, 2, "Go on", deltas);
+    }
+
+    // ---- the game as the player drives it ----
+
+    /// <summary>
+    /// A new game with the given quests in place of the shipped ones (space, base and story quests);
+    /// the tutorial declined, the intro quest won: the player is in the Space scene.
+    /// </summary>
+    Game Space(params (string name, Qm quest)[] quests) {
+        var game = World.NewGame();
+        errors.Clear();
+        var model = Singleton<SpaceEventQuestModel>.Instance;
+        foreach (var (name, quest) in quests) {
+            installed.Add(quest.Install(name, "Quests/Story/Eng"));
+            var asset = new TextAsset(quest.Bytes(), name);
+            foreach (var q in model.quests.Cast<SpaceQuest>().Concat(model.messengerQuests).Concat(model.otherQuests).Where(q => q.textAssetEng.name == name))
+                q.textAssetEng = asset;
+            for (var i = 0; i < model.baseQuests.Count; i++)
+                if (model.baseQuests[i].textAssetEng.name == name)
+                    model.baseQuests[i] = new SpaceEventQuestModel.BaseQuest { baseType = model.baseQuests[i].baseType, textAsset = model.baseQuests[i].textAsset, textAssetEng = asset };
+        }
+        game.GameMode = GameMode.Normal;
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Play(game);
+        WaitForSpace(null);
+        return game;
+    }
+
+    /// <summary>
+    /// Puts the player at system (its sector revealed, as the map shows only those) and loads the
+    /// Space scene again, as continuing a saved game does.
+    /// </summary>
+    static void Place(Game game, StarSystem system) {
+        game.RevealSector(system.sector);
+        game.playerData.Position = system;
+        var old = Find<SpaceSceneContoller>();
+        SceneLoader.Instance.LoadLevel(SceneLoader.SceneSpace);
+        WaitForSpace(old);
+    }
+
+    static void WaitForSpace(SpaceSceneContoller old) {
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneSpace && Find<SpaceSceneContoller>() is var s && s != null && s != old));
+        EngineLoop.Step();
+    }
+
+    /// <summary>Jumps through the map: tap the target, press the jump button, let the animation run.</summary>
+    static void Jump(Game game, StarSystem target) {
+        var start = game.GetPlayerStarSystem();
+        Click("Map");
+        Tap(target);
+        Click("Jump");
+        Assert.True(World.RunUntil(() => game.GetPlayerStarSystem() != start && !Find<JumpAnimatorController>().IsPlaying()));
+    }
+
+    static Game.JumpState CanJump(Game game, StarSystem target) {
+        int distance, cost;
+        return game.CanJump(target, out distance, out cost);
+    }
+
+    /// <summary>A base of that type, the player placed in its system.</summary>
+    static SpaceBase Base(Game game, BaseType type) {
+        var spaceBase = game.GetPlayerStarSystem().GetBases().Concat(All(game).SelectMany(s => s.GetBases())).First(b => b.baseType == type);
+        var system = All(game).First(s => s.GetBases().Contains(spaceBase));
+        if (game.GetPlayerStarSystem() != system)
+            Place(game, system);
+        return spaceBase;
+    }
+
+    /// <summary>Docks at the base in the player's system, picks the answers (each followed by Back), then leaves.</summary>
+    static void Dock(Game game, SpaceBase spaceBase, params string[] answers) {
+        Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(spaceBase));
+        foreach (var answer in answers) {
+            Answer(answer);
+            Answer("Back");
+        }
+        Answer("Leave");
+        Assert.False(Find<QuestStarter>().questPanel.activeSelf);
+    }
+
+    static void Scan() {
+        Click("Scan");
+        var panel = Find<ScanPanelController>();
+        Click("ScanOk");
+        Assert.True(World.RunUntil(() => !panel.gameObject.activeSelf));
+    }
+
+    /// <summary>Clicks the answer with that text, going on through "continue" answers until it shows.</summary>
+    static void Answer(string text) {
+        for (var i = 0; i < 5; i++) {
+            Assert.True(World.RunUntil(() => Answers().Count > 0));
+            var button = Answers().FirstOrDefault(b => b.GetComponent<AnswerButton>().answerText.text.Contains(text));
+            Click(button ?? Answers()[0]);
+            if (button != null)
+                return;
+        }
+        Assert.Fail("No answer " + text);
+    }
+
+    /// <summary>Clicks the first answer shown until the running quest is over.</summary>
+    static void Play(Game game) {
+        var state = game.QuestState;
+        Assert.NotNull(state);
+        while (game.QuestState == state) {
+            Assert.True(World.RunUntil(() => game.QuestState != state || Answers().Count > 0));
+            if (game.QuestState == state)
+                Click(Answers()[0]);
+        }
+    }
+
+    static T Find<T>() where T : UnityEngine.Object => World.Find<T>();
+
+    /// <summary>The answer buttons the running quest shows, in order.</summary>
+    static List<Button> Answers() {
+        var list = Find<QuestRunner>()?.answerList;
+        var result = new List<Button>();
+        if (list == null || !list.isActiveAndEnabled)
+            return result;
+        for (var i = 0; i < list.transform.childCount; i++) {
+            var child = list.transform.GetChild(i);
+            if (child.gameObject.activeSelf)
+                result.Add(child.GetComponent<Button>());
+        }
+        return result;
+    }
+
+    static void Click(Button button) {
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        EngineLoop.Step();
+    }
+
+    static void Click(string name) {
+        Click(UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name));
+    }
+
+    /// <summary>A left-button tap on the map at the star's place on the screen.</summary>
+    static void Tap(StarSystem system) {
+        var camera = Find<CameraControl>().camera;
+        var star = Find<GalaxyRenderer>().parentTransform.TransformPoint(new Vector2((system.position.x - 0.5f) * 12.5f, (system.position.y - 0.5f) * 12.5f));
+        Input.mousePosition = camera.WorldToScreenPoint(star);
+        Input.PressMouseButton(0);
+        EngineLoop.Step();
+        EngineLoop.Step();
+    }
+
+    static IEnumerable<StarSystem> All(Game game) {
+        return game.galaxy.sectors.SelectMany(s => s.starSystems);
+    }
+
+    static IEnumerable<StarSystem> Visible(Game game) {
+        return game.galaxy.sectors.Where(s => s.IsVisible).SelectMany(s => s.starSystems);
+    }
+
+    static int Distance(StarSystem a, StarSystem b) {
+        return Singleton<GameController>.Instance.GetDistanceGameUnits(a, b);
+    }
+}
