@@ -31,6 +31,7 @@ public class SceneLoader : Singleton<SceneLoader> {
 
     private void Awake() {
         fullScreenCanvas.enabled = false;
+        StartCoroutine(LoadTexture());
     }
 
     IEnumerator LoadTexture() {

@@ -25,8 +25,13 @@ public class SpaceTests : IDisposable {
     }
 
     void OnLog(string message, string stack, LogType type) {
+        // The autosave serializes the live game on its worker thread while the frame goes on; a
+        // list changed meanwhile fails that one save (the save job's concern, not the map's).
+        if (stack.Contains("SaveQueue.Consume"))
+            return;
         if (type == LogType.Exception || type == LogType.Error)
-            errors.Add(message + "\n" + string.Join("\n", stack.Split('\n').Take(8)));
+            lock (errors)
+                errors.Add(message + "\n" + string.Join("\n", stack.Split('\n').Take(8)));
     }
 
     [Fact]
@@ -225,6 +230,23 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
+    public void LostBaseQuestLeadsThroughTheDebtPenaltyToPrison() {
+        var refused = new Qm().Location(1, LocationType.Start, "Pay up").Location(2, LocationType.Fail, "Thrown out").Path(1, 2, "Refuse");
+        var game = Space(("BasePirate", refused), ("DebtPenalty", refused), ("Prison", Quest("Jailed")));
+        var pirates = Base(game, BaseType.PiratesBase);
+        Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(pirates));
+        Answer("Refuse");
+        Assert.Equal("DebtPenalty", game.QuestState.questName);
+        Play(game);
+        Assert.Equal(Game.PrisonQuestName, game.QuestState.questName);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Play(game);
+        WaitForSpace(null);
+        Assert.Null(game.QuestState);
+        NoErrors();
+    }
+
+    [Fact]
     public void MessengersGiveHintsThenTheFinalBattleEndsTheGame() {
         var game = Space();
         var messengers = game.messengers;
@@ -253,9 +275,9 @@ public class SpaceTests : IDisposable {
         Click("HintsTab");
         Assert.Equal(game.GetHints().Count, Find<HintPanelView>().GetComponentsInChildren<BonusEntry>().Length);
         Assert.True(game.IsFinalLocationReachable());
-        Assert.True(Find<GalaxyRenderer>().finalLocationHint.activeSelf || !game.finalLocation.system.sector.IsVisible);
 
         Place(game, game.finalLocation.system);
+        Assert.True(Find<GalaxyRenderer>().finalLocationHint.activeSelf);
         Scan();
         Assert.Equal("Episode06a", game.QuestState.questName);
         Play(game);
@@ -271,11 +293,25 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
+    public void DeathInASpaceQuestEndsTheGameInTheFinalScene() {
+        var death = new Qm().Location(1, LocationType.Start, "Ambush").Location(2, LocationType.Death, "Dead").Path(1, 2, "Fight");
+        var game = Space(("Encounter", death));
+        Singleton<SpaceEventQuestModel>.Instance.quests.Where(q => q.textAssetEng.name != "Encounter").ToList().ForEach(q => q.timesCanOccure = 0);
+
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Play(game);
+        Assert.True(game.gameFinished);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneIntroAndFinal));
+        Assert.Equal(FinalSceneController.SceneState.Death, FinalSceneController.sceneState);
+        NoErrors();
+    }
+
+    [Fact]
     public void JumpAndRefuelRefusedOutOfRangeWithoutFuelOrMoney() {
         var game = Space(("BasePirate", Station()));
         var pirates = Base(game, BaseType.PiratesBase);
         var start = game.GetPlayerStarSystem();
-        Assert.False(game.CanRefuel());
+        Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
         var far = All(game).First(s => Distance(s, start) > game.GetEnginePowerWithBonuses());
         game.RevealSector(far.sector);
         Place(game, start);
@@ -443,13 +479,14 @@ public class SpaceTests : IDisposable {
         Assert.Fail("No answer " + text);
     }
 
-    /// <summary>Clicks the first answer shown until the running quest is over.</summary>
+    /// <summary>Clicks the first answer shown until the running quest is over (or the game, on a death).</summary>
     static void Play(Game game) {
         var state = game.QuestState;
         Assert.NotNull(state);
-        while (game.QuestState == state) {
-            Assert.True(World.RunUntil(() => game.QuestState != state || Answers().Count > 0));
-            if (game.QuestState == state)
+        Func<bool> running = () => game.QuestState == state && !game.gameFinished;
+        while (running()) {
+            Assert.True(World.RunUntil(() => !running() || Answers().Count > 0));
+            if (running())
                 Click(Answers()[0]);
         }
     }

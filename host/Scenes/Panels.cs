@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -152,7 +154,7 @@ public static class Panels {
         fullScreen.panelsRectTransform = Inspector.Child<RectTransform>(t, "PanelsRect");
         fullScreen.rightPanels = Inspector.Child<RectTransform>(t, "RightPanels");
         fullScreen.maxWidth = 1200;
-        fullScreen.toggles = new System.Collections.Generic.List<Toggle>(toggles);
+        fullScreen.toggles = new List<Toggle>(toggles);
         var fullScreenButton = Inspector.Inactive("FullScreenButton", t);
         fullScreen.fullScreenButton = fullScreenButton.AddComponent<FullScreenButton>();
         fullScreen.fullScreenButton.text = Inspector.Child<TextMeshProUGUI>(fullScreenButton.transform, "Text");
@@ -169,7 +171,7 @@ public static class Panels {
         states.calcToggle = toggles[1];
         states.musicToggle = toggles[2];
         states.fullScreenButton = fullScreenButton.GetComponent<Button>();
-        states.settingsButton = Named<Button>(root, "SettingsToggle");
+        states.settingsButton = root.GetComponentsInChildren<Button>(true).First(b => b.name == "SettingsToggle");
         states.hidePictureButton = Inspector.Child<Button>(t, "HidePicture");
         states.saveToMemoryButton = saveButton;
         states.answers = answers.AddComponent<CanvasGroup>();
@@ -180,7 +182,7 @@ public static class Panels {
         tutorial.fullScreenController = fullScreen;
         tutorial.dimOverlay = Inspector.Inactive("DimOverlay", tutorialObject.transform);
         tutorial.canvas = tutorialObject.AddComponent<Canvas>();
-        tutorial.hints = new System.Collections.Generic.List<QuestTutorialController.HintData> {
+        tutorial.hints = new List<QuestTutorialController.HintData> {
             QuestHint(tutorialObject, "questTutorialWelcome", QuestTutorialController.EndCondition.DialogClosure, QuestTutorialController.GameButton.None),
             QuestHint(tutorialObject, null, QuestTutorialController.EndCondition.GetMathProblem, QuestTutorialController.GameButton.Answers, true),
             QuestHint(tutorialObject, "questTutorialCalc", QuestTutorialController.EndCondition.PanelChange, QuestTutorialController.GameButton.Calc),
@@ -227,7 +229,7 @@ public static class Panels {
         tutorial.dimOverlay = Inspector.Inactive("DimOverlay", tutorial.transform);
         tutorial.canvas = Inspector.Inactive("TutorialCanvas", tutorial.transform);
         var c = tutorial.canvas;
-        tutorial.hints = new System.Collections.Generic.List<TutorialController.HintData> {
+        tutorial.hints = new List<TutorialController.HintData> {
             SpaceHint(c, "spaceTutorialWelcome", TutorialController.EndCondition.DialogClosure, TutorialController.GameButton.None),
             SpaceHint(c, "spaceTutorialDock", TutorialController.EndCondition.SpaceBaseDocked, TutorialController.GameButton.Docking0),
             SpaceHint(c, null, TutorialController.EndCondition.SpaceBaseUndocked, TutorialController.GameButton.Undock),
@@ -241,6 +243,7 @@ public static class Panels {
             SpaceHint(c, "spaceTutorialRefuel", TutorialController.EndCondition.RefuelPanelAppeared, TutorialController.GameButton.Refuel,
                 TutorialController.TutorialModeSettings.AllowRefuel),
             SpaceHint(c, null, TutorialController.EndCondition.FuelChanged, TutorialController.GameButton.RefuelPlus),
+            SpaceHint(c, "spaceTutorialQuestTab", TutorialController.EndCondition.TextPanelTabChange, TutorialController.GameButton.QuestToggle),
             SpaceHint(c, "spaceTutorialQuest", TutorialController.EndCondition.TextQuestFinished, TutorialController.GameButton.StartQuest)
         };
     }
@@ -249,7 +252,7 @@ public static class Panels {
             TutorialController.GameButton button, TutorialController.TutorialModeSettings settings = TutorialController.TutorialModeSettings.None) {
         return new TutorialController.HintData {
             hintDialog = phrase == null ? null : HintDialog(parent, phrase), endCondition = end, enabledButton = button,
-            allowedSettings = settings, highlightedGameObjects = new System.Collections.Generic.List<GameObject>()
+            allowedSettings = settings, highlightedGameObjects = new List<GameObject>()
         };
     }
 
@@ -257,7 +260,7 @@ public static class Panels {
             QuestTutorialController.EndCondition end, QuestTutorialController.GameButton button, bool showAnswers = false) {
         return new QuestTutorialController.HintData {
             hintDialog = phrase == null ? null : HintDialog(parent, phrase), endCondition = end, enabledButton = button,
-            highlightedGameObjects = new System.Collections.Generic.List<GameObject>(), forceShowAnswers = showAnswers
+            highlightedGameObjects = new List<GameObject>(), forceShowAnswers = showAnswers
         };
     }
 
@@ -268,13 +271,6 @@ public static class Panels {
         Inspector.Child<TextMeshProUGUI>(dialog.transform, "Text").text = global::QuestPlayer.StringExtensions.GetTranslation(phrase);
         Inspector.Child<Button>(dialog.transform, "HintOk");
         return dialog;
-    }
-
-    private static T Named<T>(GameObject root, string name) where T : Component {
-        foreach (var component in root.GetComponentsInChildren<T>(true))
-            if (component.name == name)
-                return component;
-        return Inspector.Child<T>(root.transform, name);
     }
 
     private static SliderController Slider(GameObject parent, string name, int min, int max, bool labelled, int step = 1) {

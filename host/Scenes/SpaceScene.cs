@@ -31,8 +31,7 @@ public static class SpaceScene {
         var spaceCamera = Inspector.Child<Camera>(root.transform, "SpaceCamera");
         var orbit = Inspector.Child<CameraOrbit>(root.transform, "SpaceCameraOrbit");
         orbit.cameraTransform = spaceCamera.transform;
-        orbit.target = new GameObject("Ship").transform;
-        orbit.target.SetParent(root.transform);
+        orbit.target = Inspector.Child<Transform>(root.transform, "Ship");
 
         var switcher = Inspector.Child<SpaceMapSwitchController>(root.transform, "Switch");
         switcher.galaxyRenderer = map;
@@ -73,7 +72,7 @@ public static class SpaceScene {
 
         var questPanel = Inspector.Inactive("QuestPanel", ui);
         var runner = Runner(questPanel.transform);
-        var starter = Inspector.Inactive("QuestStarter", root.transform).AddComponent<QuestStarter>();
+        var starter = Inspector.Child<QuestStarter>(root.transform, "QuestStarter");
         starter.spaceMapSwitchController = switcher;
         starter.questPanel = questPanel;
         starter.questRunner = runner;
@@ -93,11 +92,9 @@ public static class SpaceScene {
         tutorial.galaxyRenderer = map;
         tutorial.questRunner = runner;
         tutorial.questPanelCanvasGroup = questPanel.AddComponent<CanvasGroup>();
-        tutorial.hints = new List<TutorialController.HintData>();
         buttons.tutorialController = tutorial;
 
         Panels.Space(root);
-        starter.gameObject.SetActive(true);
         root.SetActive(true);
     }
 
@@ -109,7 +106,7 @@ public static class SpaceScene {
         control.camera = camera;
         control.eventSystem = eventSystem;
 
-        var renderer = Inspector.Inactive("Galaxy", parent).AddComponent<GalaxyRenderer>();
+        var renderer = Inspector.Child<GalaxyRenderer>(parent, "Galaxy");
         var map = renderer.transform;
         renderer.camera = camera;
         renderer.zoomController = control;
@@ -135,35 +132,52 @@ public static class SpaceScene {
 
         renderer.customImage = Inspector.Child<TriangleRenderer>(map, "HiddenSectors");
         renderer.customImage.meshFilter = renderer.customImage.gameObject.AddComponent<MeshFilter>();
-        renderer.currentSystemIndicator = new GameObject("CurrentSystem").transform;
-        renderer.currentSystemRadius = Inspector.Inactive("JumpRadius", map).transform;
-        renderer.currentSystemRadius.gameObject.AddComponent<MeshFilter>();
+        renderer.currentSystemIndicator = Inspector.Child<Transform>(map, "CurrentSystem");
+        renderer.currentSystemRadius = Inspector.Child<MeshFilter>(map, "JumpRadius").transform;
         renderer.currentSystemRadius.gameObject.AddComponent<DottedCircle>().zoomController = control;
-        renderer.currentSystemRadius.gameObject.SetActive(true);
-        renderer.targetSystemIndicator = new GameObject("TargetSystem").transform;
-        renderer.targetSystemIndicatorRenderer = renderer.targetSystemIndicator.gameObject.AddComponent<SpriteRenderer>();
+        renderer.targetSystemIndicatorRenderer = Inspector.Child<SpriteRenderer>(map, "TargetSystem");
+        renderer.targetSystemIndicator = renderer.targetSystemIndicatorRenderer.transform;
         renderer.finalBattleIndicator = Inspector.Inactive("FinalBattle", map).transform;
         renderer.backgroundSpriteRenderer = Inspector.Child<SpriteRenderer>(map, "Background");
         renderer.separator = Inspector.Inactive("Separator", map);
         renderer.finalLocationHint = Inspector.Inactive("FinalLocationHint", map);
-        renderer.infoPanelController = Inspector.Inactive("InfoPanel", map).AddComponent<InfoPanelController>();
-        foreach (var t in new[] { renderer.currentSystemIndicator, renderer.targetSystemIndicator })
-            t.SetParent(map);
+        renderer.infoPanelController = InfoPanel(map, camera);
 
         var jumpButton = Button(map, "Jump", renderer.ConfirmJump);
         renderer.jumpButton = jumpButton.gameObject.AddComponent<JumpButton>();
         renderer.jumpButton.messageText = Inspector.Child<TextMeshProUGUI>(jumpButton.transform, "Message");
         renderer.fuelTextLabel = Inspector.Child<TextMeshProUGUI>(map, "FuelLabel");
         renderer.fuelText = Inspector.Child<TextMeshProUGUI>(map, "Fuel");
-        renderer.gameObject.SetActive(true);
         return renderer;
+    }
+
+    /// <summary>The system's info panel a long tap on the map opens, docked at the star.</summary>
+    private static InfoPanelController InfoPanel(Transform parent, Camera camera) {
+        var info = Inspector.Inactive("InfoPanel", parent).AddComponent<InfoPanelController>();
+        var t = info.transform;
+        info.gameCamera = camera;
+        info.canvasTransform = Inspector.Child<RectTransform>(parent, "InfoCanvas");
+        info.rectTransform = info.gameObject.AddComponent<RectTransform>();
+        info.utilityRectTransform = Inspector.Child<RectTransform>(info.canvasTransform, "InfoDock");
+        info.prefferedAreaTransform = Inspector.Child<RectTransform>(info.canvasTransform, "InfoArea");
+        info.nameText = Inspector.Child<TextMeshProUGUI>(t, "Name");
+        info.sectorNameText = Inspector.Child<TextMeshProUGUI>(t, "Sector");
+        info.spectralClassText = Inspector.Child<TextMeshProUGUI>(t, "Class");
+        info.racesText = Inspector.Child<TextMeshProUGUI>(t, "Races");
+        info.basesLabel = Inspector.Child<TextMeshProUGUI>(t, "BasesLabel");
+        info.baseIcon1 = Inspector.Child<Image>(t, "Base1");
+        info.baseText1 = Inspector.Child<TextMeshProUGUI>(t, "BaseName1");
+        info.baseIcon2 = Inspector.Child<Image>(t, "Base2");
+        info.baseText2 = Inspector.Child<TextMeshProUGUI>(t, "BaseName2");
+        info.questNameText = Inspector.Child<TextMeshProUGUI>(t, "Quest");
+        info.looses = Enumerable.Range(0, 4).Select(i => Inspector.Child<Image>(t, "Corner" + i).gameObject).ToArray();
+        return info;
     }
 
     /// <summary>The right-hand panel: status, quest and hint tabs, and the two docking buttons.</summary>
     private static TextPanelController TextPanel(Transform parent, SpaceSceneContoller scene, ButtonStateController buttons,
         IconProvider icons, Camera spaceCamera) {
-        var panel = Inspector.Inactive("TextPanel", parent);
-        panel.AddComponent<RectTransform>();
+        var panel = Inspector.Child<RectTransform>(parent, "TextPanel").gameObject;
         var text = panel.AddComponent<TextPanelController>();
         text.textPanelTransform = (RectTransform)panel.transform;
         text.spaceCameraAnimator = spaceCamera.gameObject.AddComponent<SpaceCameraAnimator>();
@@ -183,15 +197,11 @@ public static class SpaceScene {
         status.usableBonusEntryPrefab = TeleportEntryPrefab();
         status.usualBonusEntryPrefub = BonusEntryPrefab("Bonus");
         status.parentTransform = text.statusPanel.transform;
-        status.hintGameObject = new GameObject("NoBonuses");
-        status.hintGameObject.transform.SetParent(text.statusPanel.transform);
-        status.luckIndicator = Object.Instantiate(BonusEntryPrefab("Luck"));
-        status.luckIndicator.transform.SetParent(text.statusPanel.transform);
-        var hintPanel = Inspector.Inactive("StimulantHint", parent);
-        status.hintPanelController = hintPanel.AddComponent<HintPanelController>();
-        status.hintPanelController.titleText = Inspector.Child<TextMeshProUGUI>(hintPanel.transform, "Title");
-        status.hintPanelController.descriptionText = Inspector.Child<TextMeshProUGUI>(hintPanel.transform, "Description");
-        hintPanel.SetActive(true);
+        status.hintGameObject = Inspector.Child<Transform>(text.statusPanel.transform, "NoBonuses").gameObject;
+        status.luckIndicator = Entry(Inspector.Child<BonusEntry>(text.statusPanel.transform, "Luck"));
+        status.hintPanelController = Inspector.Child<HintPanelController>(parent, "StimulantHint");
+        status.hintPanelController.titleText = Inspector.Child<TextMeshProUGUI>(status.hintPanelController.transform, "Title");
+        status.hintPanelController.descriptionText = Inspector.Child<TextMeshProUGUI>(status.hintPanelController.transform, "Description");
         text.statusPanelView = status;
 
         text.questPanel = Inspector.Inactive("Quest", panel.transform);
@@ -213,7 +223,6 @@ public static class SpaceScene {
         hints.hintEntryPrefab = BonusEntryPrefab("Hint");
         hints.toggleBlinker = Blinker(panel.transform, "HintsBlinker");
         text.hintsPanelView = hints;
-        panel.SetActive(true);
         return text;
     }
 
@@ -245,9 +254,8 @@ public static class SpaceScene {
         buttons.scanCancelButton = scan.cancelButton = Button(t, "ScanCancel", scan.OnCloseButtonClicked);
         scan.singleOkButton = Button(t, "ScanClose", scan.OnCloseButtonClicked);
         scan.singleCancelButton = Button(t, "ScanStop", scan.OnCancelScanButtonClicked);
-        scan.scanProgressGameObject = new GameObject("Progress");
-        scan.scanProgressGameObject.transform.SetParent(t);
-        var progress = scan.scanProgressGameObject.AddComponent<ScanProgressAnimator>();
+        var progress = Inspector.Child<ScanProgressAnimator>(t, "Progress");
+        scan.scanProgressGameObject = progress.gameObject;
         progress.maskRectTransform = Inspector.Child<RectTransform>(progress.transform, "Mask");
         progress.animationCurves = new List<AnimationCurve> { new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)) };
         progress.animationDuration = 2f;
@@ -368,7 +376,11 @@ public static class SpaceScene {
     }
 
     private static BonusEntry BonusEntryPrefab(string name) {
-        var entry = Prefab(name).AddComponent<BonusEntry>();
+        return Entry(Prefab(name).AddComponent<BonusEntry>());
+    }
+
+    /// <summary>A bonus or hint line: its marker and text; a stimulant's line opens its hint when clicked.</summary>
+    private static BonusEntry Entry(BonusEntry entry) {
         entry.markerImage = Inspector.Child<Image>(entry.transform, "Marker");
         entry.bonusText = Inspector.Child<TextMeshProUGUI>(entry.transform, "Text");
         entry.gameObject.AddComponent<PointerClickHandler>();

@@ -4,11 +4,9 @@ using System;
 
 namespace FullSerializer {
     public enum fsMemberSerialization {
-        /// <summary>Only members marked [SerializeField] or [fsProperty].</summary>
+        /// <summary>Only members marked [SerializeField].</summary>
         OptIn,
-        /// <summary>Every field and auto-property except [NonSerialized] and [fsIgnore] ones.</summary>
-        OptOut,
-        /// <summary>Public fields and auto-properties, plus members marked [SerializeField] or [fsProperty].</summary>
+        /// <summary>Public fields and auto-properties not marked [NonSerialized], plus [SerializeField] ones.</summary>
         Default
     }
 
@@ -16,12 +14,6 @@ namespace FullSerializer {
     public sealed class fsObjectAttribute : Attribute {
         public fsMemberSerialization MemberSerialization = fsMemberSerialization.Default;
     }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-    public sealed class fsPropertyAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-    public sealed class fsIgnoreAttribute : Attribute { }
 
     public static class fsConfig {
         /// <summary>Enums are written as their integer values when true, as their names otherwise.</summary>

@@ -14,20 +14,11 @@ namespace FullSerializer {
         public fsData(List<fsData> list) { value = list; }
         public fsData(Dictionary<string, fsData> dict) { value = dict; }
 
-        public static fsData CreateList() { return new fsData(new List<fsData>()); }
-        public static fsData CreateDictionary() { return new fsData(new Dictionary<string, fsData>()); }
-
         public bool IsNull => value == null;
-        public bool IsBool => value is bool;
-        public bool IsDouble => value is double;
-        public bool IsInt64 => value is long;
         public bool IsString => value is string;
         public bool IsList => value is List<fsData>;
         public bool IsDictionary => value is Dictionary<string, fsData>;
 
-        public bool AsBool => (bool)value;
-        public double AsDouble => (double)value;
-        public long AsInt64 => (long)value;
         public string AsString => (string)value;
         public List<fsData> AsList => (List<fsData>)value;
         public Dictionary<string, fsData> AsDictionary => (Dictionary<string, fsData>)value;

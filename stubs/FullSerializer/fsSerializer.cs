@@ -178,9 +178,8 @@ namespace FullSerializer {
         /// <summary>
         /// The fields a type is serialized by, with their names, base class fields included; an
         /// auto-property counts as a member under its own name (through its backing field). With
-        /// fsMemberSerialization.OptIn only [SerializeField]/[fsProperty] members; OptOut takes all
-        /// but [NonSerialized]/[fsIgnore]; otherwise (no [fsObject] too) public ones not so marked
-        /// plus [SerializeField]/[fsProperty] ones.
+        /// [fsObject(MemberSerialization = OptIn)] only [SerializeField] members, otherwise (no
+        /// [fsObject] too) those and the public ones not marked [NonSerialized].
         /// </summary>
         static List<KeyValuePair<string, FieldInfo>> Members(Type type) {
             lock (membersByType) {
@@ -192,22 +191,16 @@ namespace FullSerializer {
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
                     foreach (FieldInfo field in t.GetFields(Fields)) {
                         string name = field.Name;
-                        MemberInfo info = field;
                         bool isPublic = field.IsPublic;
                         if (name.StartsWith("<")) {
                             // "<Name>k__BackingField" of an auto-property
                             name = name.Substring(1, name.IndexOf('>') - 1);
                             PropertyInfo property = name.Length == 0 ? null : t.GetProperty(name, Fields);
                             if (property == null) continue;
-                            info = property;
                             isPublic = property.GetMethod != null && property.GetMethod.IsPublic;
                         }
-                        bool optIn = field.IsDefined(typeof(SerializeField)) || info.IsDefined(typeof(SerializeField))
-                            || info.IsDefined(typeof(fsPropertyAttribute));
-                        bool ignored = field.IsDefined(typeof(NonSerializedAttribute)) || info.IsDefined(typeof(fsIgnoreAttribute));
-                        bool take = mode == fsMemberSerialization.OptIn ? optIn
-                            : mode == fsMemberSerialization.OptOut ? !ignored
-                            : optIn || (isPublic && !ignored);
+                        bool optIn = field.IsDefined(typeof(SerializeField));
+                        bool take = optIn || (mode == fsMemberSerialization.Default && isPublic && !field.IsDefined(typeof(NonSerializedAttribute)));
                         if (take && !members.Exists(m => m.Key == name)) members.Add(new KeyValuePair<string, FieldInfo>(name, field));
                     }
                 }
