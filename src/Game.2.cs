@@ -83,9 +83,7 @@ public class GameController : Singleton<GameController>, IConstProvider
                 return;
             game.SetConstProvider(this);
             game.BindToInventory();
-            // This uses the shipType from the last GenerateGame call, or 0 if it was never called.
-            // A loaded game therefore gets class data for that id.
-            game.SetClassData(GetCharacterClassData(shipType));
+            game.SetClassData(GetCharacterClassData(game.GetPlayerShipType()));
 
             ListMessengerLocations();
 

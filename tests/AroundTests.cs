@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Lean;
@@ -8,8 +9,24 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Settings, music, credits, calculator, tutorials, menus and Escape, as the scenes join them.</summary>
-public class AroundTests {
-    static AroundTests() { Application.logMessageReceivedThreaded += (c, st, t) => { if (t == LogType.Exception) Console.WriteLine("TRACE " + st); }; }
+public class AroundTests : IDisposable {
+    readonly List<string> exceptions = new List<string>();
+
+    public AroundTests() {
+        Application.logMessageReceivedThreaded += Watch;
+    }
+
+    /// <summary>A job that logs an exception is broken.</summary>
+    public void Dispose() {
+        Application.logMessageReceivedThreaded -= Watch;
+        Assert.Empty(exceptions);
+    }
+
+    void Watch(string message, string stackTrace, LogType type) {
+        if (type == LogType.Exception)
+            exceptions.Add(message + "\n" + stackTrace);
+    }
+
     [Fact]
     public void SettingsChangedInThePanelStayAfterARestart() {
         World.Start();
@@ -74,6 +91,9 @@ public class AroundTests {
         Click(World.Find<LevelSelectionController>(), "Exit");
         dialog.OnOkButtonClicked();
         Assert.True(Application.QuitRequested);
+        Application.QuitRequested = false;
+        Escape();
+        Assert.True(Application.QuitRequested);
     }
 
     [Fact]
@@ -134,17 +154,16 @@ public class AroundTests {
         Qm.Play("AmberOrchard");
         Click("CalcToggle");
         Assert.Equal(new[] { "12 * (3 + 4) = 84" }, Cells());
-        World.Find<MemoryCellView>().OnRemoveButtonClicked();
-        World.RunUntil(() => false, 2);
+        Click(World.Find<MemoryCellView>(), "CalcRemove");
         Assert.Empty(Cells());
-        Click("CalcEquals");
-        Click("CalcSave");
+        Click("Calc1"); Click("Calc+"); Click("Calc1"); Click("CalcEquals"); Click("CalcSave");
+        Assert.Equal(new[] { "1 + 1 = 2" }, Cells());
 
         var gameController = Singleton<GameController>.Instance;
         var bulkGame = gameController.Game;
         gameController.GenerateGame(Language.English, "Tester", 0);
         Assert.True(World.RunUntil(() => gameController.Game != bulkGame));
-        var cells = new System.Collections.Generic.List<CalculatorMemory.MemoryCell>();
+        var cells = new List<CalculatorMemory.MemoryCell>();
         Prefs.GetCalculatorMemoryData("AmberOrchard", out var lastIndex, cells);
         Assert.Empty(cells);
     }
@@ -231,60 +250,45 @@ public class AroundTests {
         game.GameMode = GameMode.Tutorial;
         Singleton<SceneLoader>.Instance.LoadLevel(SceneLoader.SceneSpace);
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneSpace && World.Find<TutorialController>() != null));
-        EngineLoop.Step();
-        var tutorial = World.Find<TutorialController>();
-        Step(tutorial, "HintOk");
-        Step(tutorial, "Docking0");
-        while (Answers().Length > 0)
-            Click(Answers()[0], null);
-        Step(tutorial, null);
-        Step(tutorial, "Map");
-        Tap(game.gameModeTutorial.tutorialQuestSystem, 1);
-        Step(tutorial, null);
-        Tap(game.gameModeTutorial.tutorialQuestSystem, 0);
-        Tap(game.gameModeTutorial.tutorialQuestSystem, 0);
-        Step(tutorial, null);
-        Step(tutorial, "Jump");
-        World.RunUntil(() => Answers().Length > 0);
-        Step(tutorial, null);
-    }
-
-    [Fact]
-    public void DevQuestTutorial() {
-        var game = World.NewGame();
-        game.GameMode = GameMode.Tutorial;
-        game.StartStandaloneQuest("Tutorial");
+        var menu = Singleton<InGameMenuController>.Instance;
+        Escape();
+        Assert.True(menu.IsVisible);
+        Escape();
+        Assert.False(menu.IsVisible);
+        var system = game.gameModeTutorial.tutorialQuestSystem;
+        Click("HintOk");
+        Click("Docking0");
+        AnswerAll();
+        Key(KeyCode.M);
+        Tap(system, 1);
+        Tap(system, 0);
+        Tap(system, 0);
+        Click("Jump");
+        Assert.True(World.RunUntil(() => Answers().Length > 0));
+        AnswerAll();
+        Click("Refuel");
+        Click("FuelOk");
+        Click("QuestTab");
+        Click("StartQuest");
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer && Answers().Length > 0));
-        QuestTraining();
-    }
 
-    static void QuestTraining() {
-        var quest = World.Find<QuestTutorialController>();
-        var calc = World.Find<CalculatorViewController>();
-        void Show(string what) => Console.WriteLine("QHINT " + what + " " + quest.Get("currentHintIndex") + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Selectable>().Where(b => b.IsInteractable()).Select(b => b.name)));
-        Show("start");
+        Click("ExitQuest");
+        Assert.Equal(QuestPlayer.StringExtensions.GetTranslation("tutorialExitNotAvailable"), Singleton<DialogBoxController>.Instance.messageText.text);
+        Singleton<DialogBoxController>.Instance.OnOkButtonClicked();
         Click("HintOk");
-        Show("ok");
         Click(Answers()[0], null);
-        Show("answered");
         Click("CalcToggle");
-        Show("calc");
-        Click("Calc2"); Click("Calc*"); Click("Calc3"); Click("CalcEquals");
-        Show("eval");
+        Input.TypeText("6*7\n");
+        EngineLoop.Step();
         Click("CalcSave");
-        Show("saved");
         Click("FullScreenButton");
-        Show("full");
         Click("HintOk");
-        Show("end");
-        Click(Answers()[0], null);
-        Show("win");
-    }
-
-    static void Step(TutorialController tutorial, string click) {
-        Console.WriteLine("HINT " + tutorial.game.currentHintIndex + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name)));
-        if (click != null) Click(click);
-        World.RunUntil(() => false, 5);
+        Assert.Equal(0, finished);
+        AnswerAll();
+        Assert.True(World.RunUntil(() => finished == 1));
+        Assert.Equal(GameMode.Normal, game.GameMode);
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Assert.Equal(Game.IntroQuestName, game.QuestState.questName);
     }
 
     static Button[] Answers() {
@@ -292,7 +296,17 @@ public class AroundTests {
         return runner == null ? new Button[0] : runner.answerList.GetComponentsInChildren<Button>();
     }
 
-    /// <summary>A tap on the map at the star's place on the screen.</summary>
+    static void AnswerAll() {
+        while (Answers().Length > 0)
+            Click(Answers()[0], null);
+    }
+
+    static void Key(KeyCode key) {
+        Input.PressKey(key);
+        EngineLoop.Step(2);
+    }
+
+    /// <summary>A tap (or with button 1 a right click) on the map at the star's place on the screen.</summary>
     static void Tap(StarSystem system, int button) {
         var camera = World.Find<CameraControl>().camera;
         var star = World.Find<GalaxyRenderer>().parentTransform.TransformPoint(new Vector2((system.position.x - 0.5f) * 12.5f, (system.position.y - 0.5f) * 12.5f));
@@ -314,14 +328,13 @@ public class AroundTests {
     }
 
     private static void Escape() {
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step();
+        Key(KeyCode.Escape);
     }
 
     private static void Click(Component root, string name, int times = 1) {
         var target = name == null ? root : root.GetComponentsInChildren<Selectable>(true).First(s => s.name == name);
         for (var i = 0; i < times; i++)
             ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        EngineLoop.Step();
+        EngineLoop.Step(5);
     }
 }

@@ -16,6 +16,7 @@ public class SpaceTests : IDisposable {
     readonly List<IDisposable> installed = new List<IDisposable>();
 
     public SpaceTests() {
+        current = this;
         Application.logMessageReceivedThreaded += OnLog;
     }
 
@@ -37,18 +38,13 @@ public class SpaceTests : IDisposable {
     [Fact]
     public void JumpToATargetTappedOnTheMap() {
         var game = Space();
-        var start = game.GetPlayerStarSystem();
         var target = Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump);
         int distance, cost;
         game.CanJump(target, out distance, out cost);
         var fuel = game.Fuel;
         var date = game.date;
 
-        Click("Map");
-        Tap(target);
-        Click("Jump");
-        Assert.True(World.RunUntil(() => game.GetPlayerStarSystem() != start && !Find<JumpAnimatorController>().IsPlaying()));
-
+        Jump(game, target);
         Assert.Equal(target, game.GetPlayerStarSystem());
         Assert.Equal(fuel - cost, game.Fuel);
         Assert.Equal(date.AddDays(distance), game.date);
@@ -138,6 +134,9 @@ public class SpaceTests : IDisposable {
         Assert.Equal(1, system.QuestCompletedTimes);
         Assert.Equal(StarSystem.LastAttempStatus.Succeed, system.QuestLastAttemptStatus);
         Assert.True(game.GetQuestReward(system) < reward);
+        Place(game, system);
+        World.RunUntil(() => false, 15);
+        Assert.Equal(money + reward, game.Money);
         NoErrors();
     }
 
@@ -179,8 +178,7 @@ public class SpaceTests : IDisposable {
     public void RandomEventOffersADeliveryPaidOnArrival() {
         var game = Space(("Delivery", Delivery()));
         game.RevealSector(game.GetNextHiddenAdjacentSector());
-        foreach (var quest in Singleton<SpaceEventQuestModel>.Instance.quests)
-            quest.timesCanOccure = 0;
+        OnlyEvent(null);
 
         // What a jump does when its 0.5 roll comes up (AfterJump), with only the delivery eligible.
         Assert.True(game.TryStartRandomSpaceEvent(1f));
@@ -205,9 +203,8 @@ public class SpaceTests : IDisposable {
     public void RobbedAndStrandedThePlayerGoesToPrisonAndIsCompensated() {
         var robbery = Quest("Robbed", Qm.Set(1, 0), Qm.Set(2, 0));
         var game = Space(("Encounter", robbery), ("UnexpectedArrest", Quest("Arrested")), ("Prison", Quest("Jailed")),
-            ("Compensation", Quest("Compensated", Qm.Set(2, 30))));
-        var model = Singleton<SpaceEventQuestModel>.Instance;
-        model.quests.Where(q => q.textAssetEng.name != "Encounter").ToList().ForEach(q => q.timesCanOccure = 0);
+            ("Compensation", Quest("Compensated", Qm.Set(2, 60))));
+        OnlyEvent("Encounter");
         var loan = game.GetInventory().LoanBonus;
         loan.value = 500;
         loan.remainingDuration = 100;
@@ -224,7 +221,7 @@ public class SpaceTests : IDisposable {
         Assert.Equal(0, loan.value);
         Assert.Equal("Compensation", game.QuestState.questName);
         Play(game);
-        Assert.Equal(30, game.Fuel);
+        Assert.Equal(60, game.Fuel);
         Assert.Null(game.QuestState);
         NoErrors();
     }
@@ -296,7 +293,7 @@ public class SpaceTests : IDisposable {
     public void DeathInASpaceQuestEndsTheGameInTheFinalScene() {
         var death = new Qm().Location(1, LocationType.Start, "Ambush").Location(2, LocationType.Death, "Dead").Path(1, 2, "Fight");
         var game = Space(("Encounter", death));
-        Singleton<SpaceEventQuestModel>.Instance.quests.Where(q => q.textAssetEng.name != "Encounter").ToList().ForEach(q => q.timesCanOccure = 0);
+        OnlyEvent("Encounter");
 
         Assert.True(game.TryStartRandomSpaceEvent(1f));
         Play(game);
@@ -314,7 +311,6 @@ public class SpaceTests : IDisposable {
         Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
         var far = All(game).First(s => Distance(s, start) > game.GetEnginePowerWithBonuses());
         game.RevealSector(far.sector);
-        Place(game, start);
         Click("Map");
         Tap(far);
         Click("Jump");
@@ -337,6 +333,11 @@ public class SpaceTests : IDisposable {
         Assert.False(Find<ScanPanelController>().okButton.interactable);
         NoErrors();
     }
+
+    static List<string> Errors() {
+        return current?.errors ?? new List<string>();
+    }
+    static SpaceTests current;
 
     void NoErrors() {
         Assert.True(errors.Count == 0, string.Join("\n", errors));
@@ -440,6 +441,12 @@ public class SpaceTests : IDisposable {
         return game.CanJump(target, out distance, out cost);
     }
 
+    /// <summary>Leaves only that random event (or none) able to occur; the special events keep their own rules.</summary>
+    static void OnlyEvent(string name) {
+        foreach (var quest in Singleton<SpaceEventQuestModel>.Instance.quests.Where(q => q.textAssetEng.name != name))
+            quest.timesCanOccure = 0;
+    }
+
     /// <summary>A base of that type, the player placed in its system.</summary>
     static SpaceBase Base(Game game, BaseType type) {
         var spaceBase = game.GetPlayerStarSystem().GetBases().Concat(All(game).SelectMany(s => s.GetBases())).First(b => b.baseType == type);
@@ -485,7 +492,7 @@ public class SpaceTests : IDisposable {
         Assert.NotNull(state);
         Func<bool> running = () => game.QuestState == state && !game.gameFinished;
         while (running()) {
-            Assert.True(World.RunUntil(() => !running() || Answers().Count > 0));
+            Assert.True(World.RunUntil(() => !running() || Answers().Count > 0), "No answers: " + World.Scene + " " + state.questName + " " + string.Join("\n", Errors()));
             if (running())
                 Click(Answers()[0]);
         }

@@ -114,6 +114,9 @@ public static class Panels {
         var cell = cellPrefab.AddComponent<MemoryCellView>();
         cell.text = Inspector.Child<TextMeshProUGUI>(cellPrefab.transform, "Text");
         cell.text.gameObject.AddComponent<ThemeableText>();
+        var remove = Inspector.Child<Button>(cellPrefab.transform, "CalcRemove").gameObject.AddComponent<PrefabClick>();
+        remove.target = cell;
+        remove.method = "OnRemoveButtonClicked";
         memoryView.memoryCellViewPrefab = cell;
 
         var musicPanel = Inspector.Inactive("MusicPanel", t);
