@@ -17,12 +17,7 @@ public static class Program {
         Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
         Console.WriteLine("Load enabled: " + (menu != null && menu.loadButton.interactable));
 
-        // Quitting ends the process with every thread, as the player does, once saves are written.
-        var saveController = Singleton<SaveController>.Instance;
-        while (saveController.GetQueueLength() > 0 || saveController.IsSaving())
-            System.Threading.Thread.Sleep(10);
         EngineLoop.Quit();
-        Environment.Exit(0);
         return 0;
     }
 }

@@ -58,6 +58,7 @@ public class SaveController : Singleton<SaveController> {
         base.OnDestroy();
         gameController.GameGenerated -= OnGameGenerated;
         gameController.GameLoaded -= OnGameLoaded;
+        saveQueue.Shutdown(true);
     }
 
     /// <summary>
