@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 /// <summary>
 /// Job 3: a Normal game autosaves (encrypted) on a state change; after a restart on the same data
@@ -167,10 +168,4 @@ public class SaveTests : IDisposable {
         return list.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeSelf).ToList();
     }
 
-    static void Click(Component button) {
-        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        EngineLoop.Step();
-    }
-
-    static void Click(string name) => Click(UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name));
 }

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 /// <summary>
 /// The galaxy map's jobs, run as the Space scene's controllers run them on a generated game: the
@@ -514,14 +515,6 @@ public class SpaceTests : IDisposable {
         return result;
     }
 
-    static void Click(Button button) {
-        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        EngineLoop.Step();
-    }
-
-    static void Click(string name) {
-        Click(UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name));
-    }
 
     /// <summary>A left-button tap on the map at the star's place on the screen.</summary>
     static void Tap(StarSystem system) {

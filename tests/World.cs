@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -50,6 +53,17 @@ public static class World {
             System.Threading.Thread.Sleep(1);
         }
         return true;
+    }
+
+    /// <summary>Clicks as the player does, then lets a frame run.</summary>
+    public static void Click(Component target) {
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        EngineLoop.Step();
+    }
+
+    /// <summary>Clicks the active button of that name.</summary>
+    public static void Click(string name) {
+        Click(UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name));
     }
 
     public static T Find<T>() where T : UnityEngine.Object {
