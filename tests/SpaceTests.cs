@@ -190,7 +190,9 @@ public class SpaceTests : IDisposable {
         Assert.Equal(delivery.baseReward, delivery.reward);
 
         var destination = delivery.destinationStarSystem;
-        Place(game, All(game).First(s => s != destination && Distance(s, destination) <= game.GetEnginePowerWithBonuses()));
+        // One jump from there, short enough to arrive before the delivery's time runs out.
+        Place(game, All(game).First(s => s != destination && Distance(s, destination) <= game.GetEnginePowerWithBonuses()
+            && Distance(s, destination) < delivery.remainingDuration));
         var money = game.Money;
         Jump(game, destination);
         Answer("Hand over");

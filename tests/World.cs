@@ -27,13 +27,17 @@ public static class World {
         EngineLoop.Step();
     }
 
-    /// <summary>Generates a galaxy as the NewGame scene asks GameController for one.</summary>
+    /// <summary>
+    /// Generates a galaxy as the NewGame scene asks GameController for one, and waits for the
+    /// Final scene's intro, where the player goes on from.
+    /// </summary>
     public static Game NewGame(int shipType = 0, Language language = Language.English, string rangerName = "Tester") {
         if (DataPath == null || Scene != SceneLoader.SceneSelection)
             Start();
         var gameController = Singleton<GameController>.Instance;
         gameController.GenerateGame(language, rangerName, shipType);
         Assert.True(RunUntilGenerated(() => gameController.Game != null));
+        Assert.True(RunUntil(() => Scene == SceneLoader.SceneIntroAndFinal));
         return gameController.Game;
     }
 
