@@ -91,10 +91,10 @@ public class SpaceTests : IDisposable {
 
     [Fact]
     public void TeleportBoughtAtABaseMovesThePlayerAnywhereOnTheMap() {
-        var game = Space(("BasePirate", Station()));
+        var game = Space();
         var pirates = Base(game, BaseType.PiratesBase);
         var start = game.GetPlayerStarSystem();
-        Dock(game, pirates, "Teleport");
+        Dock(game, pirates, "Buy a teleport charge", "Buy a teleport charge");
         Assert.Equal(2, game.GetTeleportUsesLeft());
         var target = Visible(game).Where(s => s != start).OrderBy(s => -Distance(s, start)).First();
         var fuel = game.Fuel;
@@ -142,52 +142,72 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
-    public void DockingQuestsSellALoanAMapAStimulantUpgradesAndRepair() {
-        var station = Station();
-        var game = Space(("BaseBusiness", station), ("BaseMedical", station), ("BaseScience", station));
+    public void DockingAtEachBaseTypeBuysWhatItSells() {
+        var game = Space();
+        game.Money = 100000;
         var business = Base(game, BaseType.BusinessCenter);
         var money = game.Money;
         var map = game.GetNextHiddenAdjacentSector();
-        Dock(game, business, "Loan", "Map");
+        Dock(game, business, "Take a loan of 3000", "Buy the map");
         var loan = game.GetInventory().LoanBonus;
-        Assert.Equal(1000, loan.value);
+        Assert.True(loan.value > 3000);
         Assert.Equal(game.loanController.SmallLoanTime, loan.remainingDuration);
         Assert.True(map.IsVisible);
-        Assert.True(game.Money < money + 1000);
+        Assert.True(game.Money < money + 3000);
+        money = game.Money;
+        var debt = loan.GetFullDebt();
+        Dock(game, business, "Repay the debt");
+        Assert.False(loan.IsActive());
+        Assert.Equal(money - debt, game.Money);
 
         var medical = Base(game, BaseType.MedicalCenter);
-        Dock(game, medical, "Stimulant");
-        var stimulant = game.stimulantController.GetMedicalCenterData(medical).firstStimulantName;
-        Assert.Contains(game.GetInventory().bonuses, b => b is StimulantBonus s && s.stimulantName == stimulant);
+        Dock(game, medical, "Buy", "Buy");
+        var offer = game.stimulantController.GetMedicalCenterData(medical);
+        var stimulants = game.GetInventory().bonuses.OfType<StimulantBonus>().Select(b => b.stimulantName).ToList();
+        Assert.Equal(new[] { offer.firstStimulantName, offer.secondStimulantName }, stimulants);
 
         var science = Base(game, BaseType.ScienceBase);
         var engine = game.EngineLevel;
+        var shield = game.ShieldLevel;
         var maxFuel = game.MaxFuel;
         var maxStructure = game.MaxStructure;
-        money = game.Money;
-        Dock(game, science, "Engine", "Hull", "Repair");
+        Dock(game, science, "Upgrade the engine", "Upgrade the hull", "Upgrade the shield", "Repair the hull");
         Assert.Equal(engine + 1, game.EngineLevel);
+        Assert.Equal(shield + 1, game.ShieldLevel);
         Assert.True(game.MaxFuel > maxFuel);
         Assert.True(game.MaxStructure > maxStructure);
         Assert.Equal(game.MaxStructure, game.Structure);
+
+        var military = Base(game, BaseType.MilitaryBase);
+        var cannon = game.CannonLevel2;
+        money = game.Money - game.ExportParams().EscortPrice;
+        Dock(game, military, "Hire an escort");
+        Assert.Equal(money, game.Money);
+        Dock(game, military, "Upgrade cannon 2");
+        Assert.Equal(cannon + 1, game.CannonLevel2);
         Assert.True(game.Money < money);
+
+        var pirates = Base(game, BaseType.PiratesBase);
+        Dock(game, pirates, "Buy a pirate pass");
+        var temporary = game.GetInventory().bonuses.OfType<TemporaryBonus>().Where(b => b.IsActive()).Select(b => b.descriptionTemplateName);
+        Assert.Equal(new[] { "pirateDefenseRemaining", "escortRemaining" }, temporary);
         Assert.Null(game.QuestState);
         NoErrors();
     }
 
     [Fact]
-    public void RandomEventOffersADeliveryPaidOnArrival() {
-        var game = Space(("Delivery", Delivery()));
-        game.RevealSector(game.GetNextHiddenAdjacentSector());
+    public void ABoughtMapLetsADeliveryBeOfferedTakenAndPaidOnArrival() {
+        var game = Space();
         OnlyEvent(null);
-
-        // What a jump does when its 0.5 roll comes up (AfterJump), with only the delivery eligible.
+        Assert.False(game.TryStartRandomSpaceEvent(1f));
+        Dock(game, Base(game), "Buy the map");
         Assert.True(game.TryStartRandomSpaceEvent(1f));
-        Answer("Take");
+        Answer("Take the cargo");
         Play(game);
         var delivery = game.GetInventory().Delivery;
         Assert.True(delivery.IsActive());
         Assert.Equal(delivery.baseReward, delivery.reward);
+        Assert.Equal(delivery.baseDuration, delivery.remainingDuration);
 
         var destination = delivery.destinationStarSystem;
         // One jump from there, short enough to arrive before the delivery's time runs out.
@@ -195,7 +215,7 @@ public class SpaceTests : IDisposable {
             && Distance(s, destination) < delivery.remainingDuration));
         var money = game.Money;
         Jump(game, destination);
-        Answer("Hand over");
+        Answer("Hand over the cargo");
         Play(game);
         Assert.False(delivery.IsActive());
         Assert.Equal(money + delivery.reward, game.Money);
@@ -203,18 +223,16 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
-    public void RobbedAndStrandedThePlayerGoesToPrisonAndIsCompensated() {
-        var robbery = Quest("Robbed", Qm.Set(1, 0), Qm.Set(2, 0));
-        var game = Space(("Encounter", robbery), ("UnexpectedArrest", Quest("Arrested")), ("Prison", Quest("Jailed")),
-            ("Compensation", Quest("Compensated", Qm.Set(2, 60))));
-        OnlyEvent("Encounter");
+    public void StrandedThePlayerGoesToPrisonOnceIsCompensatedAndFliesOn() {
+        var game = Space();
         var loan = game.GetInventory().LoanBonus;
         loan.value = 500;
         loan.remainingDuration = 100;
+        var start = game.GetPlayerStarSystem();
+        game.Money = 0;
+        game.playerData.Fuel = 0;
 
-        Assert.True(game.TryStartRandomSpaceEvent(1f));
-        Play(game);
-        Assert.Equal(0, game.Fuel);
+        Place(game, start);
         Assert.Equal("UnexpectedArrest", game.QuestState.questName);
         Play(game);
         Assert.Equal(Game.PrisonQuestName, game.QuestState.questName);
@@ -224,15 +242,19 @@ public class SpaceTests : IDisposable {
         Assert.Equal(0, loan.value);
         Assert.Equal("Compensation", game.QuestState.questName);
         Play(game);
-        Assert.Equal(60, game.Fuel);
+        Assert.Equal(game.MaxFuel, game.Fuel);
         Assert.Null(game.QuestState);
+        OnlyEvent(null);
+        var near = Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump);
+        Jump(game, near);
+        Assert.Equal(near, game.GetPlayerStarSystem());
         NoErrors();
     }
 
     [Fact]
     public void LostBaseQuestLeadsThroughTheDebtPenaltyToPrison() {
         var refused = new Qm().Location(1, LocationType.Start, "Pay up").Location(2, LocationType.Fail, "Thrown out").Path(1, 2, "Refuse");
-        var game = Space(("BasePirate", refused), ("DebtPenalty", refused), ("Prison", Quest("Jailed")));
+        var game = Space(("BasePirate", refused), ("DebtPenalty", refused));
         var pirates = Base(game, BaseType.PiratesBase);
         Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(pirates));
         Answer("Refuse");
@@ -293,13 +315,25 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
-    public void DeathInASpaceQuestEndsTheGameInTheFinalScene() {
-        var death = new Qm().Location(1, LocationType.Start, "Ambush").Location(2, LocationType.Death, "Dead").Path(1, 2, "Fight");
-        var game = Space(("Encounter", death));
-        OnlyEvent("Encounter");
+    public void AFightWonPaysAndOneOnAWreckedHullEndsTheGameInTheFinalScene() {
+        var game = Space();
+        OnlyEvent("Fight");
+        var money = game.Money;
+        var hull = game.Structure;
+        var bonus = Singleton<GameController>.Instance.GetCharacterClassData(game.GetPlayerShipType()).fightRewardModifier;
 
         Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Answer("Fight back");
         Play(game);
+        Assert.Equal(hull - 30, game.Structure);
+        Assert.Equal(money + 10 * Mathf.RoundToInt(bonus * 100), game.Money);
+
+        game.occurredSpaceEventNames.Clear();
+        game.Structure = 30;
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Answer("Fight back");
+        Click(Answers()[0]);
+        Click(Answers()[0]);
         Assert.True(game.gameFinished);
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneIntroAndFinal));
         Assert.Equal(FinalSceneController.SceneState.Death, FinalSceneController.sceneState);
@@ -308,7 +342,7 @@ public class SpaceTests : IDisposable {
 
     [Fact]
     public void JumpAndRefuelRefusedOutOfRangeWithoutFuelOrMoney() {
-        var game = Space(("BasePirate", Station()));
+        var game = Space(("BasePirate", Quest("Robbed", Qm.Set(1, 10), Qm.Set(2, 1))));
         var pirates = Base(game, BaseType.PiratesBase);
         var start = game.GetPlayerStarSystem();
         Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
@@ -321,7 +355,8 @@ public class SpaceTests : IDisposable {
         Assert.False(Find<JumpAnimatorController>().IsPlaying());
 
         // The base takes nearly all fuel and money (a base quest is left without the prison check).
-        Dock(game, pirates, "Rob");
+        Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(pirates));
+        Answer("Go on");
         Assert.Equal(1, game.Fuel);
         Assert.False(Find<SpaceSceneContoller>().refuelButton.interactable);
         var near = Visible(game).Where(s => Distance(s, start) > 1).OrderBy(s => Distance(s, start)).First();
@@ -347,38 +382,6 @@ public class SpaceTests : IDisposable {
     }
 
     // ---- quests ----
-
-    /// <summary>A station quest: each answer buys one thing through the ext_ parameters, then back; Leave wins.</summary>
-    static Qm Station() {
-        string[] names = { "ext_Money", "ext_Credit", "ext_TimeCredit", "ext_PercentCredit", "ext_SmallTimeCredit", "ext_SmallPctCredit",
-            "ext_PlayerBuysMap", "ext_PriceMap", "ext_StimulantOneTime", "ext_TimeForStimOne", "ext_PriceStimulantOne",
-            "ext_LevelEngine", "ext_PriceUpEngine", "ext_LevelHull", "ext_PriceUpHull", "ext_Structure", "ext_MaxStructure",
-            "ext_PriceRepair", "ext_Teleport", "ext_Fuel" };
-        var qm = new Qm();
-        foreach (var name in names)
-            qm.Param(name, 0, 1000000);
-        return qm.Location(1, LocationType.Start, "Welcome to <StationName>").Location(2, LocationType.Win, "Bye")
-            .Location(3, LocationType.Ordinary, "Done")
-            .Path(1, 3, "Loan", Qm.Set(2, 1000), Qm.Expr(3, "[p5]"), Qm.Expr(4, "[p6]"), Qm.Add(1, 1000))
-            .Path(1, 3, "Map", Qm.Set(7, 1), Qm.Expr(1, "[p1]-[p8]"))
-            .Path(1, 3, "Stimulant", Qm.Expr(9, "[p10]"), Qm.Expr(1, "[p1]-[p11]"))
-            .Path(1, 3, "Engine", Qm.Add(12, 1), Qm.Expr(1, "[p1]-[p13]"))
-            .Path(1, 3, "Hull", Qm.Add(14, 1), Qm.Expr(1, "[p1]-[p15]"))
-            .Path(1, 3, "Repair", Qm.Expr(16, "[p17]"), Qm.Expr(1, "[p1]-[p18]"))
-            .Path(1, 3, "Teleport", Qm.Set(19, 2))
-            .Path(1, 3, "Rob", Qm.Set(20, 1), Qm.Set(1, 10))
-            .Path(3, 1, "Back")
-            .Path(1, 2, "Leave");
-    }
-
-    /// <summary>The delivery quest: takes the job with the offered time and payment, or hands the cargo over.</summary>
-    static Qm Delivery() {
-        return new Qm().Param("ext_Delivery", -10, 10).Param("ext_DeliveryTime", 0, 1000000).Param("ext_DeliveryPayment", 0, 1000000)
-            .Param("ext_BaseDeliveryTime", 0, 1000000).Param("ext_BaseDeliveryPayment", 0, 1000000).Param("ext_Money", 0, 100000000)
-            .Location(1, LocationType.Start, "Cargo to <DeliveryToStar>").Location(2, LocationType.Win, "Done")
-            .Path(1, 2, "Take", Qm.Set(1, 1), Qm.Expr(2, "[p4]"), Qm.Expr(3, "[p5]")).Gates(Qm.Between(1, 0, 0))
-            .Path(1, 2, "Hand over", Qm.Set(1, 0), Qm.Expr(6, "[p6]+[p3]")).Gates(Qm.Between(1, 1, 1));
-    }
 
     /// <summary>A one-answer quest on ext_Money (p1) and ext_Fuel (p2): the answer applies deltas and wins.</summary>
     static Qm Quest(string text, params Qm.Delta[] deltas) {
@@ -450,23 +453,22 @@ public class SpaceTests : IDisposable {
             quest.timesCanOccure = 0;
     }
 
-    /// <summary>A base of that type, the player placed in its system.</summary>
-    static SpaceBase Base(Game game, BaseType type) {
-        var spaceBase = game.GetPlayerStarSystem().GetBases().Concat(All(game).SelectMany(s => s.GetBases())).First(b => b.baseType == type);
+    /// <summary>A base of that type (any, without one), nearest by sector, the player placed in its system.</summary>
+    static SpaceBase Base(Game game, BaseType? type = null) {
+        var spaceBase = game.GetPlayerStarSystem().GetBases().Concat(Visible(game).Concat(All(game)).SelectMany(s => s.GetBases()))
+            .First(b => type == null || b.baseType == type);
         var system = All(game).First(s => s.GetBases().Contains(spaceBase));
         if (game.GetPlayerStarSystem() != system)
             Place(game, system);
         return spaceBase;
     }
 
-    /// <summary>Docks at the base in the player's system, picks the answers (each followed by Back), then leaves.</summary>
+    /// <summary>Docks at the base in the player's system, picks the answers, then undocks.</summary>
     static void Dock(Game game, SpaceBase spaceBase, params string[] answers) {
         Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(spaceBase));
-        foreach (var answer in answers) {
+        foreach (var answer in answers)
             Answer(answer);
-            Answer("Back");
-        }
-        Answer("Leave");
+        Answer("Undock");
         Assert.False(Find<QuestStarter>().questPanel.activeSelf);
     }
 
