@@ -90,6 +90,65 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
+    public void RefuelIsClickableAgainWhenTheBaseQuestEnds() {
+        var game = Space(("BaseMedical", Station()));
+        OnlyEvent(null);
+        var medical = Base(game, BaseType.MedicalCenter);
+        var system = game.GetPlayerStarSystem();
+        Place(game, Visible(game).First(s => s != system && CanJump(game, s) == Game.JumpState.CanJump));
+        Jump(game, system);
+        while (game.QuestState != null)
+            Play(game);
+        Dock(game, medical, "Stimulant");
+        Assert.True(game.Fuel < game.MaxFuel && game.GetMaxFuelPlayerCanBuy() > 0);
+        Assert.True(Find<SpaceSceneContoller>().refuelButton.interactable);
+        NoErrors();
+    }
+
+    [Fact]
+    public void EscapeClosesTheFuelPanelAndCancelsAScanBeforeTheMenu() {
+        var game = Space();
+        Jump(game, Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump));
+        while (game.QuestState != null)
+            Play(game);
+        Click("Refuel");
+        var fuel = Find<FuelPanelController>();
+        Escape();
+        Assert.False(fuel.gameObject.activeSelf);
+        Click("Scan");
+        var scan = Find<ScanPanelController>();
+        Click("ScanOk");
+        Escape();
+        Assert.False(scan.IsScanning);
+        Assert.True(scan.gameObject.activeSelf);
+        Escape();
+        Assert.False(scan.gameObject.activeSelf);
+        Assert.False(InGameMenuController.Instance.IsVisible);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LuckTextAndMessengerCounterFollowTheGame() {
+        var game = Space(("Encounter", new Qm().Param("ext_Luck", 0, 100).Location(1, LocationType.Start, "Lucky")
+            .Location(2, LocationType.Win, "Over").Path(1, 2, "Go on", Qm.Set(1, 77))));
+        OnlyEvent("Encounter");
+        var luck = Find<LuckValueText>().text;
+        Assert.EndsWith(": " + game.LuckWithBonuses + "%", luck.text);
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Play(game);
+        Assert.EndsWith(": 77%", luck.text);
+
+        Place(game, game.messengers[0].system);
+        var counter = Find<MessengerCounterView>();
+        Assert.Equal("Messengers: 0/" + game.GetMessengerCount(), counter.label.text);
+        Scan();
+        Assert.Equal("Messengers: 1/" + game.GetMessengerCount(), counter.label.text);
+        var lamps = counter.indicatorListParent.GetComponentsInChildren<Image>().Select(i => i.sprite.name);
+        Assert.Equal(new[] { "MessengerVisited", "MessengerNotVisited" }, lamps.Take(2));
+        NoErrors();
+    }
+
+    [Fact]
     public void TeleportBoughtAtABaseMovesThePlayerAnywhereOnTheMap() {
         var game = Space(("BasePirate", Station()));
         var pirates = Base(game, BaseType.PiratesBase);
@@ -502,6 +561,11 @@ public class SpaceTests : IDisposable {
     }
 
     static T Find<T>() where T : UnityEngine.Object => World.Find<T>();
+
+    static void Escape() {
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.Step(2);
+    }
 
     /// <summary>The answer buttons the running quest shows, in order.</summary>
     static List<Button> Answers() {

@@ -65,10 +65,14 @@ public static class SpaceScene {
         buttons.spaceButton = Button(switcher.mapCanvas.transform, "BackToSpace", scene.OnBackToMapButtonClicked);
         buttons.buttonScan = Button(ui, "Scan", scene.OnScanButtonClicked);
         buttons.refuelButton = scene.refuelButton = Button(ui, "Refuel", scene.OnRefuelButtonClicked);
+        scene.refuelButton.gameObject.AddComponent<RefuelButtonInteractionController>();
         var textPanel = TextPanel(ui, scene, buttons, icons, spaceCamera);
         scene.textPanelController = textPanel;
         scene.scanPanelController = buttons.scanPanelController = ScanPanel(ui, buttons, icons);
         scene.fuelPanelController = FuelPanel(ui, buttons);
+        var luck = Inspector.Child<TextMeshProUGUI>(ui, "LuckValue");
+        luck.gameObject.AddComponent<LuckValueText>().text = luck;
+        MessengerCounter(ui);
 
         var questPanel = Inspector.Inactive("QuestPanel", ui);
         var runner = Runner(questPanel.transform);
@@ -229,6 +233,7 @@ public static class SpaceScene {
     private static ScanPanelController ScanPanel(Transform parent, ButtonStateController buttons, IconProvider icons) {
         var panel = Inspector.Inactive("ScanPanel", parent);
         var scan = panel.AddComponent<ScanPanelController>();
+        panel.AddComponent<ScanEscapePressHandler>().scanPanelController = scan;
         scan.buttonStateController = buttons;
         scan.iconProvider = icons;
         var t = panel.transform;
@@ -266,6 +271,7 @@ public static class SpaceScene {
     private static FuelPanelController FuelPanel(Transform parent, ButtonStateController buttons) {
         var panel = Inspector.Inactive("FuelPanel", parent);
         var fuel = panel.AddComponent<FuelPanelController>();
+        panel.AddComponent<FuelEscapePressHandler>().fuelPanelController = fuel;
         fuel.fuelStatusText = Inspector.Child<TextMeshProUGUI>(panel.transform, "Status");
         fuel.confirmationText = Inspector.Child<TextMeshProUGUI>(panel.transform, "Confirmation");
         var selection = Inspector.Child<SelectionPanelController>(panel.transform, "Selection");
@@ -277,6 +283,18 @@ public static class SpaceScene {
         buttons.fuelMinusButton = Button(panel.transform, "FuelMinus", selection.OnDecreaseButtonClicked);
         buttons.fuelPlusButton = Button(panel.transform, "FuelPlus", selection.OnIncreaseButtonClicked);
         return fuel;
+    }
+
+    /// <summary>The messenger counter: its label and one lamp a messenger, lit once visited.</summary>
+    private static void MessengerCounter(Transform parent) {
+        var counter = Inspector.Child<MessengerCounterView>(parent, "Messengers");
+        counter.label = Inspector.Child<TextMeshProUGUI>(counter.transform, "Label");
+        counter.indicatorListParent = Inspector.Child<RectTransform>(counter.transform, "Lamps");
+        var lamp = Prefab("MessengerLamp").AddComponent<MessengerIndicatorView>();
+        lamp.image = lamp.GetComponent<Image>();
+        lamp.activeSprite = new Sprite { name = "MessengerVisited" };
+        lamp.inactiveSprite = lamp.image.sprite = new Sprite { name = "MessengerNotVisited" };
+        counter.messengerIndicatorViewPrefab = lamp;
     }
 
     /// <summary>The status tab's entry of the usable bonus, the teleport: its charges and the Use button.</summary>
