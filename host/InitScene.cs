@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CodeStage.AdvancedFPSCounter;
 using DlcSupport;
 using Lean;
 using TMPro;
@@ -73,6 +74,9 @@ public static class InitScene {
         sound.SetActive(true);
 
         var dialog = Inspector.Inactive("Dialog", root.transform);
+        dialog.AddComponent<Canvas>();
+        dialog.AddComponent<CanvasScaler>();
+        dialog.AddComponent<PcCanvasOverrider>().isDialogScaler = true;
         var dialogBox = dialog.AddComponent<DialogBoxController>();
         dialogBox.messageText = Inspector.Child<TextMeshProUGUI>(dialog.transform, "Message");
         dialogBox.leftButton = Inspector.Child<Button>(dialog.transform, "Left");
@@ -98,6 +102,8 @@ public static class InitScene {
         root.AddComponent<ButtonEventsListener>();
         root.AddComponent<StandaloneQuestStarter>();
         root.AddComponent<GameFinishedListener>().gameController = gameController;
+
+        Inspector.Child<AFPSCounter>(root.transform, "FpsCounter");
 
         root.AddComponent<DontDestroy>();
         // Not under the kept root: the scene file holds it apart, so it goes with the Init scene.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using CodeStage.AdvancedFPSCounter;
 using Lean;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,6 +40,11 @@ public class AroundTests : IDisposable {
         Click(settings.fontSizeController, "Plus");
         Assert.Equal("Large", settings.fontSizeLabel.text);
         Click(settings.uiScaleController, "Plus");
+        Assert.True(settings.uiScalePanelGameObject.GetComponent<SliderWarningController>().warning.activeSelf);
+        Click(settings.dialogScaleController, "Plus", 2);
+        Assert.Equal(AFPSCounterOperationMode.Disabled, AFPSCounter.Instance.OperationMode);
+        Click(settings, "ShowFps");
+        Assert.Equal(AFPSCounterOperationMode.Normal, AFPSCounter.Instance.OperationMode);
         Click(settings, "Russian");
         Assert.Equal("Russian", LeanLocalization.Instance.CurrentLanguage);
         Assert.True(Singleton<DialogBoxController>.Instance.IsVisible());
@@ -49,6 +55,7 @@ public class AroundTests : IDisposable {
         Click(settings, "Close");
         Assert.False(settings.settingPanelGameObject.activeSelf);
         Assert.Equal(4096 * 0.9f, settings.GetComponent<CanvasScaler>().referenceResolution.x, 1);
+        Assert.Equal(4096 * 0.8f, DialogScalerWidth(), 1);
 
         World.Start(World.DataPath);
         Assert.Equal(0.6f, Singleton<MusicPlayer>.Instance.GetVolume(), 3);
@@ -57,6 +64,15 @@ public class AroundTests : IDisposable {
         Assert.Equal(60, Prefs.GetUiScale());
         Assert.Equal("Russian", LeanLocalization.Instance.CurrentLanguage);
         Assert.True(World.Find<SettingsPanelController>().russianToggle.isOn);
+        Assert.Equal(4096 * 0.8f, DialogScalerWidth(), 1);
+        Assert.Equal(AFPSCounterOperationMode.Normal, AFPSCounter.Instance.OperationMode);
+        Click(World.Find<LevelSelectionController>(), "Settings");
+        Click(World.Find<SettingsPanelController>(), "ShowFps");
+        Assert.Equal(AFPSCounterOperationMode.Disabled, AFPSCounter.Instance.OperationMode);
+    }
+
+    static float DialogScalerWidth() {
+        return Singleton<DialogBoxController>.Instance.GetComponent<CanvasScaler>().referenceResolution.x;
     }
 
     [Fact]

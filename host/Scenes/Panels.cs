@@ -61,6 +61,12 @@ public static class Panels {
         settings.uiScaleController = Slider(settings.uiScalePanelGameObject, "Slider", 0, 100, false, 10);
         settings.dialogScalePanelGameObject = Group(panel, "DialogScale");
         settings.dialogScaleController = Slider(settings.dialogScalePanelGameObject, "Slider", 0, 100, false, 10);
+        // The scales apply when the panel closes: a changed one shows its warning till then.
+        Warning(settings.uiScalePanelGameObject, settings.uiScaleController);
+        Warning(settings.dialogScalePanelGameObject, settings.dialogScaleController);
+        var debugInfo = go.AddComponent<DebugInfoController>();
+        debugInfo.debugToggle = Toggle(panel, "DebugMode");
+        debugInfo.fpsToggle = Toggle(panel, "ShowFps");
 
         Button(panel, "Close", settings.CloseButtonClicked);
         Button(panel, "Backup", go.AddComponent<SaveBackupCreator>().OnCreateBackupButtonClicked);
@@ -287,6 +293,12 @@ public static class Panels {
         Button(slider.gameObject, "Minus", slider.OnDecreaseButtonClicked);
         Button(slider.gameObject, "Plus", slider.OnIncreaseButtonClicked);
         return slider;
+    }
+
+    private static void Warning(GameObject parent, SliderController slider) {
+        var warning = parent.AddComponent<SliderWarningController>();
+        warning.sliderController = slider;
+        warning.warning = Inspector.Inactive("Warning", parent.transform);
     }
 
     private static Toggle Toggle(GameObject parent, string name) {
