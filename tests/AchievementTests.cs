@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using QuestPlayer;
 using Steamworks;
@@ -24,6 +25,17 @@ public class AchievementTests {
         game.StartStandaloneQuest(name);
         game.UpdateQuestState(new Quest { name = name, vars = new Variables { parameters = new QuestPlayer.Expressions.Param[0] } });
         game.FinishQuest(cause);
+    }
+
+    [Fact]
+    public void TheMenuButtonAsksTheGameServicesForTheAchievements() {
+        World.Start();
+        var logged = new List<string>();
+        Application.LogCallback log = (message, stack, type) => logged.Add(message);
+        Application.logMessageReceivedThreaded += log;
+        World.Click("Achievements");
+        Application.logMessageReceivedThreaded -= log;
+        Assert.Contains("ShowAchievementsUI OnCompleted: error = The local user is not authenticated.", logged);
     }
 
     [Fact]

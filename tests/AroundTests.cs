@@ -130,9 +130,11 @@ public class AroundTests : IDisposable {
     }
 
     [Fact]
-    public void QuestPlayerThemeAndFontSizeStayAfterARestart() {
+    public void QuestPlayerThemeFontSizeAndAnswersHeightStayAfterARestart() {
         World.Start();
         var runner = Qm.Play("AmberOrchard");
+        // As dragging the separator sets it.
+        runner.answerList.scrollRect.GetComponent<LayoutElement>().minHeight = 420;
         Click("ThemeDark");
         Click("FontSizePlus", 3);
         var theme = World.Find<ThemeApplier>();
@@ -141,10 +143,11 @@ public class AroundTests : IDisposable {
         Assert.Equal(Color.white, runner.questText.GetComponent<TMPro.TextMeshProUGUI>().color);
 
         World.Start(World.DataPath);
-        Qm.Play("AmberOrchard");
+        runner = Qm.Play("AmberOrchard");
         theme = World.Find<ThemeApplier>();
         Assert.Equal(ThemeStyle.Dark, theme.CurrentTheme.style);
         Assert.Equal(43, theme.FontSize);
+        Assert.Equal(420, runner.answerList.scrollRect.GetComponent<LayoutElement>().minHeight);
     }
 
     [Fact]

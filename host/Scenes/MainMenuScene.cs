@@ -12,6 +12,7 @@ public static class MainMenuScene {
         Panels.Button(root, "Quests", menu.ShowQuests);
         Panels.Button(root, "Settings", menu.OnSettingsButtonClicked);
         Panels.Button(root, "Credits", menu.OnCreditsButtonClicked);
+        Panels.Button(root, "Achievements", root.AddComponent<ShowAchievements>().OnShowButtonClicked);
         Panels.Button(root, "Exit", menu.OnExitButtonClicked);
         root.AddComponent<MainMenuEscapePressHandler>();
         DlcPanel.Build(root.transform);

@@ -35,6 +35,9 @@ public static class QuestPlayerScene {
         runner.answerList.scrollRect = answers;
         runner.answerList.themeApplier = theme;
         runner.answerList.answerButtonPrefab = AnswerButtonPrefab();
+        var answersLayout = answers.gameObject.AddComponent<LayoutElement>();
+        answersLayout.minHeight = 300;
+        root.AddComponent<AnswerPanelPrefsApplier>().answersPanel = answersLayout;
 
         var controller = root.AddComponent<StandaloneQuestController>();
         controller.questRunner = runner;
