@@ -104,6 +104,7 @@ public static class InitScene {
         root.AddComponent<GameFinishedListener>().gameController = gameController;
 
         Inspector.Child<AFPSCounter>(root.transform, "FpsCounter");
+        SpaceScene.AddShipPrefabs();
 
         root.AddComponent<DontDestroy>();
         // Not under the kept root: the scene file holds it apart, so it goes with the Init scene.

@@ -117,6 +117,7 @@ public class SpaceSceneContoller : MonoBehaviour
 			shipIsLoaded = true;
 			shipModel = Instantiate((GameObject) shipModelLoading.asset);
 			shipModel.transform.SetParent(shipModelParent, false);
+			DlcSupport.DlcController.Instance.OnShipLoaded(game.GetPlayerShipType(), shipModel.GetComponentInChildren<MeshRenderer>().sharedMaterial);
 
 			var visualEffects = shipModel.GetComponentsInChildren<ParticleSystem>();
 			foreach (var effect in visualEffects)

@@ -125,11 +125,19 @@ public class DlcTests {
         Click(hdTextures.checkBoxButton);
         Confirm("The add-on takes 150 MB. Download it?");
         Assert.True(Wait(() => hdTextures.label.text == "On"));
-        EngineLoop.Step();
-        var material = new Material((Shader)null);
-        Singleton<DlcController>.Instance.OnShipLoaded(0, material);
-        Assert.True(Wait(() => material.GetTexture("_SpecTex") != null));
+        World.NewGame().GameMode = GameMode.Tutorial;
+        Singleton<SceneLoader>.Instance.LoadLevel(SceneLoader.SceneSpace);
+        Assert.True(Wait(() => World.Find<SpaceSceneContoller>()?.shipModelParent.GetComponentInChildren<MeshRenderer>() != null));
+        var material = World.Find<SpaceSceneContoller>().shipModelParent.GetComponentInChildren<MeshRenderer>().sharedMaterial;
+        Assert.True(Wait(() => material.GetTexture("_SpecTex").name == "Ship00_add"));
         Assert.Equal("Ship00_diff", material.GetTexture("_MainTex").name);
+        Singleton<SceneLoader>.Instance.LoadLevel(SceneLoader.SceneSelection);
+        Assert.True(Wait(() => World.Scene == SceneLoader.SceneSelection));
+        hdTextures = ShowPanel("HdTextures");
+        Assert.True(Wait(() => hdTextures.label.text == "On"));
+        Click(hdTextures.checkBoxButton);
+        Assert.Equal("Ship0_MainTex", material.GetTexture("_MainTex").name);
+        Assert.Equal("Ship0_SpecTex", material.GetTexture("_SpecTex").name);
 
         World.Start(World.DataPath);
         Assert.True(Wait(() => Tracks.Contains("Sunrise")));

@@ -55,11 +55,7 @@ public static class SpaceScene {
         scene.creditsIndicator = Inspector.Child<TextMeshProUGUI>(ui, "Credits");
         scene.questToggleImage = Inspector.Child<Image>(ui, "QuestToggle");
         scene.shipModelParent = orbit.target;
-        scene.shipPrefabNames = new string[ShipTypes];
-        for (var i = 0; i < ShipTypes; i++) {
-            scene.shipPrefabNames[i] = "Ships/Ship" + i;
-            Resources.Add(scene.shipPrefabNames[i], EngineLoop.MakePrefab(new GameObject("Ship" + i)));
-        }
+        scene.shipPrefabNames = Enumerable.Range(0, ShipTypes).Select(ShipPrefabName).ToArray();
 
         buttons.buttonMap = Button(ui, "Map", scene.OnGalaxyMapButtonClicked);
         buttons.spaceButton = Button(switcher.mapCanvas.transform, "BackToSpace", scene.OnBackToMapButtonClicked);
@@ -100,6 +96,25 @@ public static class SpaceScene {
 
         Panels.Space(root);
         root.SetActive(true);
+    }
+
+    /// <summary>
+    /// The ship prefabs, assets that Resources keeps for the program's life (the Init scene adds them
+    /// once): a model whose renderer's material carries the ship's own textures.
+    /// </summary>
+    public static void AddShipPrefabs() {
+        for (var i = 0; i < ShipTypes; i++) {
+            var ship = Prefab("Ship" + i);
+            var material = new Material((Shader)null) { name = "Ship" + i };
+            foreach (var map in new[] { "_MainTex", "_BumpMap", "_SpecTex" })
+                material.SetTexture(map, new Texture2D { name = "Ship" + i + map });
+            ship.AddComponent<MeshRenderer>().sharedMaterial = material;
+            Resources.Add(ShipPrefabName(i), ship);
+        }
+    }
+
+    private static string ShipPrefabName(int shipType) {
+        return "Ships/Ship" + shipType;
     }
 
     /// <summary>The galaxy map: its camera (zoom and taps), the renderer with its prefabs, the jump button.</summary>
