@@ -55,20 +55,20 @@ public static class SpaceScene {
         scene.creditsIndicator = Inspector.Child<TextMeshProUGUI>(ui, "Credits");
         scene.questToggleImage = Inspector.Child<Image>(ui, "QuestToggle");
         scene.shipModelParent = orbit.target;
-        scene.shipPrefabNames = new string[ShipTypes];
-        for (var i = 0; i < ShipTypes; i++) {
-            scene.shipPrefabNames[i] = "Ships/Ship" + i;
-            Resources.Add(scene.shipPrefabNames[i], EngineLoop.MakePrefab(new GameObject("Ship" + i)));
-        }
+        scene.shipPrefabNames = Enumerable.Range(0, ShipTypes).Select(ShipPrefabName).ToArray();
 
         buttons.buttonMap = Button(ui, "Map", scene.OnGalaxyMapButtonClicked);
         buttons.spaceButton = Button(switcher.mapCanvas.transform, "BackToSpace", scene.OnBackToMapButtonClicked);
         buttons.buttonScan = Button(ui, "Scan", scene.OnScanButtonClicked);
         buttons.refuelButton = scene.refuelButton = Button(ui, "Refuel", scene.OnRefuelButtonClicked);
+        scene.refuelButton.gameObject.AddComponent<RefuelButtonInteractionController>();
         var textPanel = TextPanel(ui, scene, buttons, icons, spaceCamera);
         scene.textPanelController = textPanel;
         scene.scanPanelController = buttons.scanPanelController = ScanPanel(ui, buttons, icons);
         scene.fuelPanelController = FuelPanel(ui, buttons);
+        var luck = Inspector.Child<TextMeshProUGUI>(ui, "LuckValue");
+        luck.gameObject.AddComponent<LuckValueText>().text = luck;
+        MessengerCounter(ui);
 
         var questPanel = Inspector.Inactive("QuestPanel", ui);
         var runner = Runner(questPanel.transform);
@@ -96,6 +96,25 @@ public static class SpaceScene {
 
         Panels.Space(root);
         root.SetActive(true);
+    }
+
+    /// <summary>
+    /// The ship prefabs, assets that Resources keeps for the program's life (the Init scene adds them
+    /// once): a model whose renderer's material carries the ship's own textures.
+    /// </summary>
+    public static void AddShipPrefabs() {
+        for (var i = 0; i < ShipTypes; i++) {
+            var ship = Prefab("Ship" + i);
+            var material = new Material((Shader)null) { name = "Ship" + i };
+            foreach (var map in new[] { "_MainTex", "_BumpMap", "_SpecTex" })
+                material.SetTexture(map, new Texture2D { name = "Ship" + i + map });
+            ship.AddComponent<MeshRenderer>().sharedMaterial = material;
+            Resources.Add(ShipPrefabName(i), ship);
+        }
+    }
+
+    private static string ShipPrefabName(int shipType) {
+        return "Ships/Ship" + shipType;
     }
 
     /// <summary>The galaxy map: its camera (zoom and taps), the renderer with its prefabs, the jump button.</summary>
@@ -229,6 +248,7 @@ public static class SpaceScene {
     private static ScanPanelController ScanPanel(Transform parent, ButtonStateController buttons, IconProvider icons) {
         var panel = Inspector.Inactive("ScanPanel", parent);
         var scan = panel.AddComponent<ScanPanelController>();
+        panel.AddComponent<ScanEscapePressHandler>().scanPanelController = scan;
         scan.buttonStateController = buttons;
         scan.iconProvider = icons;
         var t = panel.transform;
@@ -266,6 +286,7 @@ public static class SpaceScene {
     private static FuelPanelController FuelPanel(Transform parent, ButtonStateController buttons) {
         var panel = Inspector.Inactive("FuelPanel", parent);
         var fuel = panel.AddComponent<FuelPanelController>();
+        panel.AddComponent<FuelEscapePressHandler>().fuelPanelController = fuel;
         fuel.fuelStatusText = Inspector.Child<TextMeshProUGUI>(panel.transform, "Status");
         fuel.confirmationText = Inspector.Child<TextMeshProUGUI>(panel.transform, "Confirmation");
         var selection = Inspector.Child<SelectionPanelController>(panel.transform, "Selection");
@@ -277,6 +298,18 @@ public static class SpaceScene {
         buttons.fuelMinusButton = Button(panel.transform, "FuelMinus", selection.OnDecreaseButtonClicked);
         buttons.fuelPlusButton = Button(panel.transform, "FuelPlus", selection.OnIncreaseButtonClicked);
         return fuel;
+    }
+
+    /// <summary>The messenger counter: its label and one lamp a messenger, lit once visited.</summary>
+    private static void MessengerCounter(Transform parent) {
+        var counter = Inspector.Child<MessengerCounterView>(parent, "Messengers");
+        counter.label = Inspector.Child<TextMeshProUGUI>(counter.transform, "Label");
+        counter.indicatorListParent = Inspector.Child<RectTransform>(counter.transform, "Lamps");
+        var lamp = Prefab("MessengerLamp").AddComponent<MessengerIndicatorView>();
+        lamp.image = lamp.GetComponent<Image>();
+        lamp.activeSprite = new Sprite { name = "MessengerVisited" };
+        lamp.inactiveSprite = lamp.image.sprite = new Sprite { name = "MessengerNotVisited" };
+        counter.messengerIndicatorViewPrefab = lamp;
     }
 
     /// <summary>The status tab's entry of the usable bonus, the teleport: its charges and the Use button.</summary>
