@@ -91,11 +91,7 @@ public class SpaceTests : IDisposable {
 
     [Fact]
     public void RefuelIsClickableAgainWhenTheBaseQuestEnds() {
-        var medicine = new Qm().Param("ext_Money", 0, 100000000).Param("ext_StimulantOneTime", 0, 1000)
-            .Param("ext_TimeForStimOne", 0, 1000).Param("ext_PriceStimulantOne", 0, 100000)
-            .Location(1, LocationType.Start, "Medicine").Location(2, LocationType.Win, "Bye")
-            .Path(1, 2, "Buy and undock", Qm.Expr(2, "[p3]"), Qm.Expr(1, "[p1]-[p4]"));
-        var game = Space(("BaseMedical", medicine));
+        var game = Space();
         OnlyEvent(null);
         var medical = Base(game, BaseType.MedicalCenter);
         var system = game.GetPlayerStarSystem();
@@ -103,9 +99,7 @@ public class SpaceTests : IDisposable {
         Jump(game, system);
         while (game.QuestState != null)
             Play(game);
-        Click("Docking" + system.GetBases().IndexOf(medical));
-        Answer("Buy and undock");
-        Assert.Null(game.QuestState);
+        Dock(game, medical, "Buy");
         Assert.Contains(game.GetInventory().bonuses, b => b is StimulantBonus);
         Assert.True(game.Fuel < game.MaxFuel && game.GetMaxFuelPlayerCanBuy() > 0);
         Assert.True(Find<SpaceSceneContoller>().refuelButton.interactable);
