@@ -771,6 +771,7 @@ public class Game
     var prevStructure = playerData.Structure;
     var prevEngineLevel = playerData.EngineLevel;
     var prevHullLevel = playerData.HullLevel;
+    var prevTeleportCount = GetTeleportUsesLeft();
 
     // Both stimulant durations are compared against the values last exported. A change means the
     // quest sold that stimulant, so a bonus with the new duration is added to the inventory.
@@ -868,6 +869,10 @@ public class Game
     if (Structure != prevStructure)
     {
       FireStructureChangedEvent();
+    }
+    if (GetTeleportUsesLeft() != prevTeleportCount && TeleportCountChanged != null)
+    {
+      TeleportCountChanged(GetTeleportUsesLeft());
     }
 
     var shouldChangeEquipmentLevel = false;
@@ -1227,12 +1232,12 @@ public class Game
 
   public void SetTeleportMode(bool value)
   {
-    if (!CanTeleport())
+    if (value && !CanTeleport())
     {
       return;
     }
-    // A change is only raised when the mode actually flips. The mode cannot be entered or left
-    // once no teleports remain.
+    // A change is only raised when the mode actually flips. The mode cannot be entered once no
+    // teleports remain.
     if (isTeleportMode == value)
     {
       return;

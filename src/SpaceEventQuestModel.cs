@@ -360,7 +360,7 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 			} else {
 				if (eventQuest4.activityType == RandomEventActivityType.Combat)
 				{
-					int pirateDefenceRate = game.playerData.playerParams.PirateDefenceRate;
+					int pirateDefenceRate = game.ExportParams().PirateDefenceRate;
 					float value = UnityEngine.Random.value;
 					// Pirate defence can veto a combat event. Example: defence 30 and attack rate
 					// 1 drop combat when the roll is below 0.3.

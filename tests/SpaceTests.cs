@@ -156,6 +156,7 @@ public class SpaceTests : IDisposable {
         var start = game.GetPlayerStarSystem();
         Dock(game, pirates, "Buy a teleport charge", "Buy a teleport charge");
         Assert.Equal(2, game.GetTeleportUsesLeft());
+        Assert.Equal(game.GetInventory().Teleport.GetCountString(), Find<TeleportPanelController>().countText.text);
         var target = Visible(game).Where(s => s != start).OrderBy(s => -Distance(s, start)).First();
         var fuel = game.Fuel;
 
@@ -167,6 +168,44 @@ public class SpaceTests : IDisposable {
         Assert.Equal(1, game.GetTeleportUsesLeft());
         Assert.Equal(fuel, game.Fuel);
         Assert.False(game.GetTeleportMode());
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheLastTeleportChargeLeavesTeleportModeAndANewOneEntersItAtOnce() {
+        var game = Space();
+        OnlyEvent(null);
+        var pirates = Base(game, BaseType.PiratesBase);
+        var start = game.GetPlayerStarSystem();
+        Dock(game, pirates, "Buy a teleport charge");
+        Click("TeleportUse");
+        Tap(Visible(game).First(s => s != start));
+        Click("Jump");
+        Assert.True(World.RunUntil(() => game.GetTeleportUsesLeft() == 0 && !Find<JumpAnimatorController>().IsPlaying()));
+        Assert.False(game.GetTeleportMode());
+        while (game.QuestState != null)
+            Play(game);
+
+        Place(game, start);
+        Dock(game, pirates, "Buy a teleport charge");
+        Click("TeleportUse");
+        Assert.True(game.GetTeleportMode());
+        Assert.Equal(SpaceMapSwitchController.State.Map, Find<SpaceMapSwitchController>().state);
+        NoErrors();
+    }
+
+    [Fact]
+    public void APiratePassStopsEveryFightUntilItExpires() {
+        // The third class attacks at rate 1: a 100% pass vetoes every roll.
+        var game = Space(2);
+        OnlyEvent("Fight");
+        Singleton<SpaceEventQuestModel>.Instance.deliveryQuestProbability = 0;
+        Dock(game, Base(game, BaseType.PiratesBase), "Buy a pirate pass");
+        for (var i = 0; i < 20; i++)
+            Assert.False(game.TryStartRandomSpaceEvent(1f));
+        game.AddDays(30);
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Assert.Equal("Fight", game.QuestState.questName);
         NoErrors();
     }
 
@@ -457,7 +496,11 @@ public class SpaceTests : IDisposable {
     /// the tutorial declined, the intro quest won: the player is in the Space scene.
     /// </summary>
     Game Space(params (string name, Qm quest)[] quests) {
-        var game = World.NewGame();
+        return Space(0, quests);
+    }
+
+    Game Space(int shipType, params (string name, Qm quest)[] quests) {
+        var game = World.NewGame(shipType);
         errors.Clear();
         var model = Singleton<SpaceEventQuestModel>.Instance;
         foreach (var (name, quest) in quests) {
