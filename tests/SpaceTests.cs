@@ -351,19 +351,59 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
-    public void LostBaseQuestLeadsThroughTheDebtPenaltyToPrison() {
-        var refused = new Qm().Location(1, LocationType.Start, "Pay up").Location(2, LocationType.Fail, "Thrown out").Path(1, 2, "Refuse");
-        var game = Space(("BasePirate", refused), ("DebtPenalty", refused));
-        var pirates = Base(game, BaseType.PiratesBase);
-        Click("Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(pirates));
+    public void AnOverdueLoanBringsCollectorsThenTheStationTakesItOrSendsThePlayerToPrison() {
+        var game = Space();
+        OnlyEvent(null);
+        Singleton<SpaceEventQuestModel>.Instance.deliveryQuestProbability = 0;
+        var business = Base(game, BaseType.BusinessCenter);
+        var docking = "Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(business);
+        var loan = game.GetInventory().LoanBonus;
+
+        // Collectors refused keep the debt; the next docking is held and the penalty quest takes it.
+        Dock(game, business, "Take a loan of 3000");
+        game.AddDays(loan.remainingDuration);
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Assert.Equal("Collectors", game.QuestState.questName);
         Answer("Refuse");
+        Play(game);
+        Assert.True(loan.IsActive());
+        var money = game.Money - loan.GetFullDebt();
+        Click(docking);
+        Answer("is overdue");
         Assert.Equal("DebtPenalty", game.QuestState.questName);
+        Answer("Pay");
+        Play(game);
+        Assert.False(loan.IsActive());
+        Assert.Equal(money, game.Money);
+
+        // Collectors paid clear it.
+        Dock(game, business, "Take a loan of 3000");
+        game.AddDays(loan.remainingDuration);
+        money = game.Money - loan.GetFullDebt();
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Answer("Pay");
+        Play(game);
+        Assert.False(loan.IsActive());
+        Assert.Equal(money, game.Money);
+
+        // Unpaid, stranded: prison, a break-out, compensation with the loan kept.
+        Dock(game, business, "Take a loan of 3000");
+        game.AddDays(loan.remainingDuration);
+        game.Money = 0;
+        game.playerData.Fuel = 0;
+        Click(docking);
+        Answer("is overdue");
+        Answer("You cannot pay");
         Play(game);
         Assert.Equal(Game.PrisonQuestName, game.QuestState.questName);
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Answer("Break out");
         Play(game);
         WaitForSpace(null);
-        Assert.Null(game.QuestState);
+        Assert.Equal(Game.PrisonJailbreakCompensationQuestName, game.QuestState.questName);
+        Play(game);
+        Assert.True(loan.IsActive());
+        Assert.Equal(game.MaxFuel, game.Fuel);
         NoErrors();
     }
 
@@ -414,21 +454,35 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
-    public void AFightWonPaysAndOneOnAWreckedHullEndsTheGameInTheFinalScene() {
+    public void AFightCostsLessHullWithAShieldAndAnEscortPaysMoreWithCannonsAndOnAWreckedHullEndsTheGame() {
         var game = Space();
         OnlyEvent("Fight");
+        Singleton<SpaceEventQuestModel>.Instance.deliveryQuestProbability = 0;
+        var bonus = Mathf.RoundToInt(Singleton<GameController>.Instance.GetCharacterClassData(game.GetPlayerShipType()).fightRewardModifier * 100);
+        Func<int> cannons = () => game.CannonLevel1 + game.CannonLevel2 + game.CannonLevel3 + game.CannonLevel4 + game.CannonLevel5;
         var money = game.Money;
         var hull = game.Structure;
-        var bonus = Singleton<GameController>.Instance.GetCharacterClassData(game.GetPlayerShipType()).fightRewardModifier;
-
         Assert.True(game.TryStartRandomSpaceEvent(1f));
         Answer("Fight back");
         Play(game);
-        Assert.Equal(hull - 30, game.Structure);
-        Assert.Equal(money + 10 * Mathf.RoundToInt(bonus * 100), game.Money);
+        Assert.Equal(hull - (30 - game.ShieldLevel), game.Structure);
+        Assert.Equal(money + bonus * (10 + cannons()), game.Money);
+
+        game.Money = 100000;
+        Dock(game, Base(game, BaseType.ScienceBase), "Upgrade the shield");
+        Dock(game, Base(game, BaseType.MilitaryBase), "Hire an escort", "Upgrade cannon 2");
+        Assert.Equal(1, game.CannonLevel2);
+        game.occurredSpaceEventNames.Clear();
+        money = game.Money;
+        hull = game.Structure;
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Answer("Fight back");
+        Play(game);
+        Assert.Equal(hull - (30 - game.ShieldLevel) * 50 / 100, game.Structure);
+        Assert.Equal(money + bonus * (10 + cannons()), game.Money);
 
         game.occurredSpaceEventNames.Clear();
-        game.Structure = 30;
+        game.Structure = 1;
         Assert.True(game.TryStartRandomSpaceEvent(1f));
         Answer("Fight back");
         Click(Answers()[0]);
