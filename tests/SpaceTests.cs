@@ -336,6 +336,7 @@ public class SpaceTests : IDisposable {
         Play(game);
         Assert.Equal(Game.PrisonQuestName, game.QuestState.questName);
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestPlayer));
+        Answer("Serve the sentence");
         Play(game);
         WaitForSpace(null);
         Assert.Equal(0, loan.value);
@@ -358,37 +359,37 @@ public class SpaceTests : IDisposable {
         var business = Base(game, BaseType.BusinessCenter);
         var docking = "Docking" + game.GetPlayerStarSystem().GetBases().IndexOf(business);
         var loan = game.GetInventory().LoanBonus;
+        void Overdue() {
+            Dock(game, business, "Take a loan of 3000");
+            game.AddDays(loan.remainingDuration);
+        }
+        void PayOff() {
+            var money = game.Money - loan.GetFullDebt();
+            Answer("Pay");
+            Play(game);
+            Assert.False(loan.IsActive());
+            Assert.Equal(money, game.Money);
+        }
 
         // Collectors refused keep the debt; the next docking is held and the penalty quest takes it.
-        Dock(game, business, "Take a loan of 3000");
-        game.AddDays(loan.remainingDuration);
+        Overdue();
         Assert.True(game.TryStartRandomSpaceEvent(1f));
         Assert.Equal("Collectors", game.QuestState.questName);
         Answer("Refuse");
         Play(game);
         Assert.True(loan.IsActive());
-        var money = game.Money - loan.GetFullDebt();
         Click(docking);
         Answer("is overdue");
         Assert.Equal("DebtPenalty", game.QuestState.questName);
-        Answer("Pay");
-        Play(game);
-        Assert.False(loan.IsActive());
-        Assert.Equal(money, game.Money);
+        PayOff();
 
         // Collectors paid clear it.
-        Dock(game, business, "Take a loan of 3000");
-        game.AddDays(loan.remainingDuration);
-        money = game.Money - loan.GetFullDebt();
+        Overdue();
         Assert.True(game.TryStartRandomSpaceEvent(1f));
-        Answer("Pay");
-        Play(game);
-        Assert.False(loan.IsActive());
-        Assert.Equal(money, game.Money);
+        PayOff();
 
         // Unpaid, stranded: prison, a break-out, compensation with the loan kept.
-        Dock(game, business, "Take a loan of 3000");
-        game.AddDays(loan.remainingDuration);
+        Overdue();
         game.Money = 0;
         game.playerData.Fuel = 0;
         Click(docking);
