@@ -207,7 +207,7 @@ public class CameraControl : MonoBehaviour, IZoomController
             }
             else if (touch.phase == TouchPhase.Moved && !isStartedOverUI)
             {
-                var touchDragDistance = Vector2.Distance(startTouchPos, Input.mousePosition);
+                var touchDragDistance = Vector2.Distance(startTouchPos, touchPos);
                 var touchDragDpi = 10f*Screen.dpi/160;
                 if (touchDragDistance > touchDragDpi)
                 {

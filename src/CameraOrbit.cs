@@ -49,7 +49,8 @@ public class CameraOrbit : MonoBehaviour
 
 		var angles = transform.eulerAngles;
 		x = angles.y;
-		y = angles.x;
+		// eulerAngles gives an upward pitch as 270-360; it is taken back to -90-0 for the clamp.
+		y = angles.x > 180 ? angles.x - 360 : angles.x;
 	}
 
 	private void Update()
@@ -59,7 +60,7 @@ public class CameraOrbit : MonoBehaviour
 		if (Input.mouseScrollDelta.y != 0)
 		{
 			// Scroll over UI is ignored; a scroll delta of 1 moves 1 unit closer.
-			shouldRespond = !CameraControl.PointIsOverUI(currentPosition);
+			shouldRespond = !CameraControl.PointIsOverUI(Input.mousePosition);
 			if (shouldRespond)
 			{
 				ZoomDistance -= Input.mouseScrollDelta.y;

@@ -32,6 +32,11 @@ public class DottedCircle : MonoBehaviour
       UpdateVertices();
    }
 
+   protected void OnDestroy()
+   {
+      zoomController.ZoomChanged -= OnZoomChanged;
+   }
+
    private void OnZoomChanged()
    {
       UpdateVertices();

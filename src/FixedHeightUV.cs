@@ -41,7 +41,7 @@ public class FixedHeightUV : MonoBehaviour
 		zoom = zoomController.GetZoom();
 		// Example: default height 2 at zoom 4 gives scale 0.5, and the UV width grows fourfold,
 		// showing more tiles. Zoom must be non-zero.
-		_transform.localScale = new Vector2(_transform.localScale.x, defaultHeight/zoom);
+		_transform.localScale = new Vector3(_transform.localScale.x, defaultHeight/zoom, _transform.localScale.z);
 		tileableMesh.UpdateUv(new Vector2(defaultUvWidth*zoom, 1.0f));
 	}
 

@@ -157,9 +157,11 @@ public class GalaxyRenderer : MonoBehaviour
         zoomController.OnTap += OnTap;
         zoomController.OnLongTap += OnLongTap;
 
-        // Every enable instantiates the whole map again without destroying the old objects, and
-        // handles.Add would throw for systems already shown.
-        ShowGalaxy();
+        // The map is drawn on the first enable only; a later enable keeps the objects drawn then.
+        if (sectors == null)
+        {
+            ShowGalaxy();
+        }
         ShowFuel();
         ShowCurrentPosition();
         UpdateJumpRadius();
@@ -201,12 +203,13 @@ public class GalaxyRenderer : MonoBehaviour
 
     private void OnTeleportCountChanged(int count)
     {
-        // Out of teleports drops back to Jump mode, which also clears any teleport target.
+        // Out of teleports drops back to Jump mode, which also clears any teleport target. The
+        // count is shown only in Teleport mode; Jump and ShowMap keep showing the fuel.
         if (count == 0)
         {
             SetState(State.Jump);
         }
-        else
+        else if (state == State.Teleport)
         {
             ShowTeleportUsesLeft();
         }
@@ -327,7 +330,9 @@ public class GalaxyRenderer : MonoBehaviour
 
     private void OnJumpRadiusChanged()
     {
-        if (targetSystem != null)
+        // Only Jump mode's button depends on the radius: ShowMap only browses and teleport ignores
+        // range.
+        if (targetSystem != null && state == State.Jump)
         {
             int distance;
             int fuelCosts;
@@ -728,9 +733,13 @@ public class GalaxyRenderer : MonoBehaviour
         var nearestSystem = GetNearestSystem(worldClickPosition);
 
         // This check runs before the hit-area test, so a tap far from every star is still filtered
-        // by whatever system happens to be nearest.
+        // by whatever system happens to be nearest; such a tap still drops the old target.
         if (!gameController.Game.CanSetJumpTarget(nearestSystem.Value.Key))
         {
+            if (Vector2.Distance(screenClickPosition, camera.WorldToScreenPoint(nearestSystem.Value.Value.position)) >= hitArea)
+            {
+                ClearTarget();
+            }
             return;
         }
 

@@ -26,6 +26,11 @@ public class SpaceBackgroundAnimator : MonoBehaviour
 		meshRenderer.sharedMaterial = derivativeMaterial;
 	}
  
+	void OnDestroy ()
+	{
+		Destroy(derivativeMaterial);
+	}
+
 	void Update ()
 	{
 		// The offset grows without bound; with speed 0.02 the texture scrolls one full width every

@@ -6,6 +6,8 @@ public class TriangleRenderer : MonoBehaviour
 
 	public MeshFilter meshFilter;
 
+	private Mesh mesh;
+
 	public void DrawTriangles(List<SimpleTriangle> triangles, System.Func<Vector2, Vector2> translationFunc)
 	{
 		int count = triangles.Count;
@@ -28,7 +30,12 @@ public class TriangleRenderer : MonoBehaviour
 			trs[i*3+1] = i*3+2;
 			trs[i*3+2] = i*3+1;
 		}
-		var mesh = new Mesh()
+		// The mesh made by the call before is destroyed; Unity does not free runtime meshes.
+		if (mesh != null)
+		{
+			Destroy(mesh);
+		}
+		mesh = new Mesh()
 		{
 			vertices = vertices,
 			triangles = trs

@@ -33,10 +33,20 @@ public class ZoomableAnimateUV : MonoBehaviour
 	}
 
 	public void SetZoomController(ZoomController zoomController) {
+		// A controller set before is let go, so each change is handled once.
+		if (this.zoomController != null) {
+			this.zoomController.ZoomChanged -= OnZoomChanged;
+		}
 		this.zoomController = zoomController;
 		zoomController.ZoomChanged += OnZoomChanged;
 		// Applies the current zoom at once rather than waiting for the first change.
 		OnZoomChanged();
+	}
+
+	void OnDestroy() {
+		if (zoomController != null) {
+			zoomController.ZoomChanged -= OnZoomChanged;
+		}
 	}
 
 	void OnZoomChanged() {

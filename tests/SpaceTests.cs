@@ -526,6 +526,41 @@ public class SpaceTests : IDisposable {
         NoErrors();
     }
 
+    [Fact]
+    public void TheMapDisabledAndEnabledAgainKeepsItsObjectsAndStillJumps() {
+        var game = Space();
+        var map = Find<GalaxyRenderer>();
+        var objects = map.parentTransform.childCount;
+        map.gameObject.SetActive(false);
+        map.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(objects, map.parentTransform.childCount);
+        var target = Visible(game).First(s => CanJump(game, s) == Game.JumpState.CanJump);
+        Jump(game, target);
+        Assert.Equal(target, game.GetPlayerStarSystem());
+        NoErrors();
+    }
+
+    [Fact]
+    public void AZoomableStripeDestroyedIsNoLongerZoomed() {
+        World.Start();
+        var panel = new GameObject("Panel").AddComponent<RectTransform>();
+        var zoom = panel.gameObject.AddComponent<ZoomController>();
+        zoom.scrollPanel = panel;
+        zoom.scrollRect = panel.gameObject.AddComponent<ScrollRect>();
+        var rect = new GameObject("Stripe").AddComponent<RawImage>().rectTransform;
+        rect.sizeDelta = new Vector2(10, 600);
+        var stripe = rect.gameObject.AddComponent<ZoomableAnimateUV>();
+        stripe.SetZoomController(zoom);
+        zoom.Zoom(Vector2.zero, 1, true);
+        Assert.Equal(300, rect.sizeDelta.y);
+
+        UnityEngine.Object.Destroy(stripe.gameObject);
+        EngineLoop.Step();
+        zoom.Zoom(Vector2.zero, 1, true);
+        Assert.Equal(300, rect.sizeDelta.y);
+    }
+
     static List<string> Errors() {
         return current?.errors ?? new List<string>();
     }
