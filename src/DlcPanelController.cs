@@ -65,11 +65,13 @@ public class DlcPanelController : MonoBehaviour, IEscapePressHandler
     }
 
     /// <summary>
-    /// Escape hides the panel even while downloads run, even though the close button is disabled
-    /// then.
+    /// Escape hides the panel only when no download runs, as the close button does.
     /// </summary>
     public void HandleEscapePress()
     {
-        Hide();
+        if (currentDownloads.Count == 0)
+        {
+            Hide();
+        }
     }
 }

@@ -138,6 +138,10 @@ public class DlcTests {
         Click(hdTextures.checkBoxButton);
         Assert.Equal("Ship0_MainTex", material.GetTexture("_MainTex").name);
         Assert.Equal("Ship0_SpecTex", material.GetTexture("_SpecTex").name);
+        // On again and a ship loaded in that frame, before the bundle has loaded: it waits for it.
+        Click(hdTextures.checkBoxButton);
+        Singleton<DlcController>.Instance.OnShipLoaded(0, material);
+        Assert.True(Wait(() => material.GetTexture("_SpecTex").name == "Ship00_add"));
 
         World.Start(World.DataPath);
         Assert.True(Wait(() => Tracks.Contains("Sunrise")));

@@ -163,6 +163,7 @@ namespace DlcSupport
 
         private void OnDownloadComplete(object sender, AsyncCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
             // Error is checked before Cancelled. Both paths delete the partial file and report
             // false.
             if (e.Error != null)

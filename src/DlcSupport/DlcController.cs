@@ -185,13 +185,19 @@ namespace DlcSupport
 
         public void OnShipLoaded(int shipId, Material material)
         {
-            HdTextureDlc.OnShipLoaded(shipId, material);
+            if (HdTextureDlc != null)
+            {
+                HdTextureDlc.OnShipLoaded(shipId, material);
+            }
         }
 
         public void OnApplicationQuit()
         {
             Debug.LogWarning("DlcController: OnApplicationQuit");
-            HdTextureDlc.SetActive(false);
+            if (HdTextureDlc != null)
+            {
+                HdTextureDlc.SetActive(false);
+            }
         }
     }
 }

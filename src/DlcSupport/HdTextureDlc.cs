@@ -24,6 +24,7 @@ namespace DlcSupport
         /// </summary>
         private int loadedShipId = -1;
         private AssetBundle assetBundle;
+        private AssetBundleCreateRequest loadFromFileAsync;
 
         public HdTextureDlc(MonoBehaviour monoBehaviour, string name, string url, string filePath, string md5Hash, int size) : base(name, url, filePath, md5Hash, size)
         {
@@ -85,12 +86,18 @@ namespace DlcSupport
         }
 
         /// <summary>
-        /// IsActive is rechecked after every await because SetActive(false) may have unloaded the
-        /// bundle and restored the defaults in the meantime.
+        /// IsActive and the material are rechecked after every await because SetActive(false) may
+        /// have unloaded the bundle and restored the defaults in the meantime, even if the DLC was
+        /// activated again since.
         /// </summary>
         private IEnumerator LoadTexturesSequentially()
         {
-            if (!IsActive())
+            // A ship loaded right after activation waits for the bundle LoadAsset is loading.
+            while (loadFromFileAsync != null)
+            {
+                yield return null;
+            }
+            if (!IsActive() || loadedShipMaterial == null)
             {
                 Clear();
                 yield break;
@@ -99,7 +106,7 @@ namespace DlcSupport
             // "Ship012_diff".
             AssetBundleRequest textureLoad = assetBundle.LoadAssetAsync<Texture2D>(string.Format("Ship0{0}_diff", loadedShipId));
             yield return textureLoad;
-            if (!IsActive())
+            if (!IsActive() || loadedShipMaterial == null)
             {
                 Clear();
                 yield break;
@@ -108,7 +115,7 @@ namespace DlcSupport
 
             textureLoad = assetBundle.LoadAssetAsync<Texture2D>(string.Format("Ship0{0}_normal", loadedShipId));
             yield return textureLoad;
-            if (!IsActive())
+            if (!IsActive() || loadedShipMaterial == null)
             {
                 Clear();
                 yield break;
@@ -117,7 +124,7 @@ namespace DlcSupport
 
             textureLoad = assetBundle.LoadAssetAsync<Texture2D>(string.Format("Ship0{0}_add", loadedShipId));
             yield return textureLoad;
-            if (!IsActive())
+            if (!IsActive() || loadedShipMaterial == null)
             {
                 Clear();
                 yield break;
@@ -128,9 +135,16 @@ namespace DlcSupport
         private IEnumerator LoadAsset()
         {
             // assetBundle stays null until this request completes.
-            AssetBundleCreateRequest loadFromFileAsync = AssetBundle.LoadFromFileAsync(filePath);
+            loadFromFileAsync = AssetBundle.LoadFromFileAsync(filePath);
             yield return loadFromFileAsync;
             assetBundle = loadFromFileAsync.assetBundle;
+            loadFromFileAsync = null;
+            // Deactivated meanwhile: SetActive(false) found no bundle to unload.
+            if (!IsActive() && assetBundle != null)
+            {
+                assetBundle.Unload(true);
+                assetBundle = null;
+            }
         }
     }
 }

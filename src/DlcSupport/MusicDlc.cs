@@ -8,14 +8,14 @@ namespace DlcSupport
 {
     /// <summary>
     /// On activation, adds the bundle's audio clips to MusicPlayer.tracks. On deactivation, removes
-    /// them again by track name.
+    /// the tracks it added again.
     /// </summary>
     public class MusicDlc : BaseDlc
     {
         private AssetBundleCreateRequest loadFromFileAsync;
         private AssetBundle assetBundle;
         private readonly MonoBehaviour monoBehaviour;
-        private readonly HashSet<string> trackNames = new HashSet<string>();
+        private readonly HashSet<MusicPlayer.Track> addedTracks = new HashSet<MusicPlayer.Track>();
         private readonly Dictionary<string, string> trackNameByFile = new Dictionary<string, string>();
 
         public MusicDlc(MonoBehaviour monoBehaviour, string name, string url, string filePath, string md5Hash, int size) : base(name, url, filePath, md5Hash, size)
@@ -33,9 +33,9 @@ namespace DlcSupport
             else
             {
                 MusicPlayer mp = Singleton<MusicPlayer>.Instance;
-                // Removal matches on display name, so any other track with the same name as a DLC
-                // track is removed too.
-                mp.tracks.RemoveAll(t => trackNames.Contains(t.name));
+                // Removal matches the added tracks (clip and name), so another track with the same
+                // name stays.
+                mp.tracks.RemoveAll(t => addedTracks.Contains(t));
                 if (assetBundle != null)
                 {
                     assetBundle.Unload(true);
@@ -46,15 +46,26 @@ namespace DlcSupport
         private IEnumerator LoadAsset()
         {
             Debug.LogWarning("Start loading bundle");
-            trackNames.Clear();
+            addedTracks.Clear();
             loadFromFileAsync = AssetBundle.LoadFromFileAsync(filePath);
             yield return loadFromFileAsync;
             assetBundle = loadFromFileAsync.assetBundle;
             loadFromFileAsync = null;
             Debug.LogWarning("Loading finished");
+            // Deactivated meanwhile: SetActive(false) found no bundle to unload.
+            if (!IsActive())
+            {
+                assetBundle.Unload(true);
+                yield break;
+            }
 
             AssetBundleRequest loadTracks = assetBundle.LoadAssetAsync<TextAsset>("tracks");
             yield return loadTracks;
+            // Deactivated meanwhile: SetActive(false) has unloaded the bundle.
+            if (!IsActive())
+            {
+                yield break;
+            }
             TextAsset tracksAsset = (TextAsset) loadTracks.asset;
             trackNameByFile.Clear();
             // Lines look like "file=name". Splitting on CR, LF and '=' and dropping empties gives
@@ -77,6 +88,10 @@ namespace DlcSupport
             
             AssetBundleRequest loadMusic = assetBundle.LoadAllAssetsAsync<AudioClip>();
             yield return loadMusic;
+            if (!IsActive())
+            {
+                yield break;
+            }
             MusicPlayer musicPlayer = Singleton<MusicPlayer>.Instance;
             foreach (UnityEngine.Object asset in loadMusic.allAssets)
             {
@@ -84,8 +99,9 @@ namespace DlcSupport
                 string assetName = asset.name;
                 // Clips not listed in the tracks file use their asset name as the track name.
                 string trackName = trackNameByFile.ContainsKey(assetName) ? trackNameByFile[assetName] : assetName; 
-                trackNames.Add(trackName);
-                musicPlayer.tracks.Add(new MusicPlayer.Track(audioClip, trackName));
+                MusicPlayer.Track track = new MusicPlayer.Track(audioClip, trackName);
+                addedTracks.Add(track);
+                musicPlayer.tracks.Add(track);
                 Debug.LogWarningFormat("Added track: " + assetName);
             }
         }
