@@ -83,6 +83,7 @@ public class AchievementController : Singleton<AchievementController> {
         // The service is taken from the inspector field at every load, so achievementService is
         // null until the first GameLoaded.
         achievementService = steamAchievementService;
+        jumpsWithoutRefuel = 0;
 
         GetAllStarSystemsWithQuests();
 

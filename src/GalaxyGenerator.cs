@@ -505,12 +505,13 @@ public class GalaxyGenerator
 				}
 
 				// A pair is refused when one of the last two bases is a pirate base and either the
-				// last is a business center or the second-to-last is a military base.
+				// last is a business center or the second-to-last is a military base or business center.
 				if (addTwoBasesToSystem)
 				{
 				    bool containsBaseforAconcate = bases[baseCount - 1] == BaseType.BusinessCenter ||
 				                                   (baseCount > 1 &&
-				                                    bases[baseCount - 2] == BaseType.MilitaryBase);
+				                                    (bases[baseCount - 2] == BaseType.MilitaryBase ||
+				                                     bases[baseCount - 2] == BaseType.BusinessCenter));
 				    bool containsPirateBase = bases[baseCount - 1] == BaseType.PiratesBase ||
 				                              (baseCount > 1 &&
 				                               bases[baseCount - 2] == BaseType.PiratesBase);
@@ -1276,7 +1277,8 @@ public class GalaxyGenerator
 		}
 
 		var p = Sample(sectorCandidates, generationBounds, CandidatesNum, true);
-		sectorCandidates.Add(p);
+		// The new site takes the resampled one's index, so the blame per index stays with its site.
+		sectorCandidates.Insert(breakingSectorIndex, p);
 		var voronoiRect = new Rect(generationBounds.left, generationBounds.bottom,
 			generationBounds.right - generationBounds.left,
 			generationBounds.top - generationBounds.bottom);

@@ -409,7 +409,8 @@ public class GameController : Singleton<GameController>, IConstProvider
     private void ParseQuestInitialRewardsTextAsset()
     {
         // The rewards are parsed only once; repeated calls to Awake keep the first dictionary.
-        if (questInitialRewards != null)
+        // Without a reward file there is nothing to parse (see GetInitialQuestReward).
+        if (questInitialRewards != null || questInitialRewardsTextAsset == null)
             return;
         questInitialRewards = new Dictionary<string, int>();
         var questNameRewardStrings = questInitialRewardsTextAsset.text.Split(new[] {'\r', '\n'}, StringSplitOptions.RemoveEmptyEntries);

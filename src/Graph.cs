@@ -45,7 +45,7 @@ public class Graph<T> where T:class
 		{
 			// Re-sorting every round keeps the cheapest unvisited vertex first; unreachable
 			// vertices keep float.MaxValue and sort last.
-			nodes.Sort((x, y) => (int)Mathf.Sign(distances[x] - distances[y]));
+			nodes.Sort((x, y) => distances[x].CompareTo(distances[y]));
 
 			var smallest = nodes[0];
 			nodes.Remove(smallest);

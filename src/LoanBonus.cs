@@ -82,7 +82,7 @@ public class LoanBonus : Bonus {
 
         if (playerParams.HasKey(paramNames.durationParamName)) {
             int newValue = playerParams.GetInt(paramNames.valueParamName, 0);
-            if (value != newValue) {
+            if (GetFullDebt() != newValue) {
                 // Rounding makes the round trip inexact. With a 3 percent penalty, a quest value
                 // of 1000 becomes round(970.87) = 971.
                 value = Mathf.RoundToInt(newValue / (1 + GetLoanPenaltyPercent() / 100.0f));

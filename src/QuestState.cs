@@ -51,11 +51,12 @@ public class QuestState
     }
 
     /// <summary>
-    /// Copies references only: the quest, answers list and space base are shared with the original.
+    /// Copies references only: the quest, answers list, hint and space base are shared with the
+    /// original.
     /// </summary>
     public QuestState Clone()
     {
         return new QuestState(questType, questName, quest, questDate, text, imageName, parameters, answers, eventActivityType,
-            attackerType, spaceBase);
+            attackerType, spaceBase) { hint = hint };
     }
 }

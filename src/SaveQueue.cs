@@ -207,8 +207,10 @@ public class SaveQueue {
                 res.Append(saveTask.id).Append(" ");
             }
             var queueRes = new StringBuilder();
-            foreach (var cancelledTaskId in cancelledTasks) {
-                queueRes.Append(cancelledTaskId).Append(" ");
+            lock (cancelledTasksLocker) {
+                foreach (var cancelledTaskId in cancelledTasks) {
+                    queueRes.Append(cancelledTaskId).Append(" ");
+                }
             }
             return "Is Running: " + isRunning + " Last id: " + itemId + " Queue Size: " + queue.Count + " Queued Ids: " + res + " Cancelled Ids: " + queueRes;
         }

@@ -187,8 +187,8 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 					}
 				}
 			}
-			// Fallback scans all systems for the farthest reachable one; if none exists starSystem
-			// stays null and distance 0 is passed on.
+			// Fallback scans all systems for the farthest reachable one; one exists, as
+			// GetRandomSpaceEvent offers a delivery only then.
 			if (starSystem == null)
 			{
 				foreach (KeyValuePair<StarSystem, int> keyValuePair2 in array)
@@ -274,9 +274,10 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 			SpecialSpaceQuest specialSpaceQuest = GetSpecialSpaceQuest(SpecialQuestType.CollectorsQuest);
 			candidatesProbabilities.Add(specialSpaceQuest, num);
 		}
-		// Delivery is offered only with no active job and more than one revealed sector, so a
-		// destination elsewhere can exist.
-		if (!game.GetInventory().Delivery.IsActive() && game.GetRevealedSectorCount() > 1)
+		// Delivery is offered only with no active job, more than one revealed sector, so a
+		// destination elsewhere can exist, and another system within engine range to deliver to.
+		if (!game.GetInventory().Delivery.IsActive() && game.GetRevealedSectorCount() > 1 &&
+			game.galaxy.OpenSectorsDijkstra(game.GetPlayerStarSystem(), game.GetEnginePowerWithBonuses()).Values.Any(d => d != 0 && d != int.MaxValue))
 		{
 			candidatesProbabilities.Add(GetSpecialSpaceQuest(SpecialQuestType.DeliveryQuest), (float)deliveryQuestProbability);
 		}
@@ -522,6 +523,7 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 		// Counts occurrences per name and reports the most recent event name, or null when there
 		// is no history.
 		timesOccured.Clear();
+		lastTimeWasSuccess.Clear();
 		List<SpaceEventResult> occuredSpaceEventNames = Singleton<GameController>.Instance.Game.GetOccuredSpaceEventNames();
 		for (int i = 0; i < occuredSpaceEventNames.Count; i++)
 		{

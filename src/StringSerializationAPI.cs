@@ -27,6 +27,7 @@ public static class StringSerializationAPI
 		// step 2: deserialize the data
 		object deserialized = null;
 		fsResult res = _serializer.TryDeserialize(data, type, ref deserialized);
-		return deserialized;
+		// Data that does not fit the type gives null, not a partly filled object.
+		return res.Failed ? null : deserialized;
 	}
 }

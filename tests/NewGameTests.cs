@@ -70,6 +70,21 @@ public class NewGameTests {
         Assert.Null(gameController.Game);
     }
 
+    [Fact]
+    public void WithoutARewardFileEveryQuestGetsTheDefaultRewardAndTheClassesStillLoad() {
+        World.Start();
+        var root = Inspector.Inactive("Rewards");
+        var controller = root.AddComponent<GameController>().Set("engineLevels", new GameController.EngineLevel[4]);
+        controller.stimulantsTextAsset = Inspector.Text("Data/Stimulants");
+        controller.classesTextAsset = Inspector.Text("Data/Classes");
+        root.SetActive(true);
+        Assert.Equal(controller.defaultQuestReward, controller.GetInitialQuestReward("AnyQuest"));
+        Assert.NotEmpty(controller.GetStimulantsData());
+        Assert.NotNull(controller.GetCharacterClassData(0));
+        Object.Destroy(root);
+        EngineLoop.Step();
+    }
+
     /// <summary>
     /// From the main menu on: types the name, picks the class, clicks Next, pages the intro up to
     /// the tutorial offer, with no exception or error logged on the way.

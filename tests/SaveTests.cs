@@ -114,9 +114,9 @@ public class SaveTests : IDisposable {
     }
 
     [Fact]
-    public void ASaveThatDoesNotDecryptOrParseLeadsBackToTheMainMenu() {
+    public void ASaveThatDoesNotDecryptOrReadLeadsBackToTheMainMenu() {
         World.Start();
-        foreach (var content in new[] { "not base64!", SaveQueue.Encrypt("{\"game\": [1,") }) {
+        foreach (var content in new[] { "not base64!", SaveQueue.Encrypt("{\"game\": [1,"), SaveQueue.Encrypt("{\"game\": {\"language\": 0}}") }) {
             File.WriteAllText(SaveController.GetAutosaveName(), content);
             World.Start(World.DataPath);
             errors.Clear();

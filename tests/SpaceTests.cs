@@ -322,6 +322,38 @@ public class SpaceTests : IDisposable {
     }
 
     [Fact]
+    public void NoDeliveryIsOfferedWithNoSystemInEngineRange() {
+        var game = Space();
+        OnlyEvent(null);
+        Dock(game, Base(game), "Buy the map");
+        game.engineDiff = -1f;
+        Assert.False(game.TryStartRandomSpaceEvent(1f));
+        NoErrors();
+    }
+
+    [Fact]
+    public void AnUntilSuccessEventWonInOneGameOccursAgainInANewGame() {
+        var game = Space();
+        var model = Singleton<SpaceEventQuestModel>.Instance;
+        OnlyEvent("Encounter");
+        model.deliveryQuestProbability = 0;
+        model.quests.Single(q => q.textAssetEng.name == "Encounter").type = RandomEventType.UntilSuccess;
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Play(game);
+        Assert.True(game.GetOccuredSpaceEventNames().Single().success);
+        Assert.False(game.TryStartRandomSpaceEvent(1f));
+
+        Escape();
+        Click("MainMenu");
+        Singleton<DialogBoxController>.Instance.OnOkButtonClicked();
+        Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneSelection));
+        game = Space();
+        Assert.True(game.TryStartRandomSpaceEvent(1f));
+        Assert.Equal("Encounter", game.QuestState.questName);
+        NoErrors();
+    }
+
+    [Fact]
     public void StrandedThePlayerGoesToPrisonOnceIsCompensatedAndFliesOn() {
         var game = Space();
         var loan = game.GetInventory().LoanBonus;

@@ -35,8 +35,9 @@ public static class World {
         if (DataPath == null || Scene != SceneLoader.SceneSelection)
             Start();
         var gameController = Singleton<GameController>.Instance;
+        var previous = gameController.Game;
         gameController.GenerateGame(language, rangerName, shipType);
-        Assert.True(RunUntilGenerated(() => gameController.Game != null));
+        Assert.True(RunUntilGenerated(() => gameController.Game != null && gameController.Game != previous));
         Assert.True(RunUntil(() => Scene == SceneLoader.SceneIntroAndFinal));
         return gameController.Game;
     }
