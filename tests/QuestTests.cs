@@ -54,7 +54,8 @@ public class QuestTests {
             { "7 div 2", "3" }, { "7 mod 3", "1" }, { "7/2", "4" }, { "200 pct 10", "220" },
             { "1+1=2", "1" }, { "3>2 and 2>3", "0" }, { "3>2 or 2>3", "1" }, { "2<>3", "1" }, { "[p1]*2", "12" },
             { "4 in 2 to 6", "1" }, { "7 in 2 to 6", "0" }, { "5 in [1..3;7..9]", "0" },
-            { "5 in ([1..3] or [7..9])", "0" }, { "8 in ([1..3] or [7..9])", "1" }, { "[4..4]", "4" }
+            { "5 in ([1..3] or [7..9])", "0" }, { "8 in ([1..3] or [7..9])", "1" }, { "[4..4]", "4" },
+            { "7 mod (1/4)", "2000000000" }, { "(1-3)^2", "4" }, { "(1-2)^3", "-1" }, { "1+{2*3}", "7" }
         };
         var quest = new Qm().Param("A", 0, 100, start: "6").Param("B", 0, 100, start: "2 to 2", views: (0, 100, "B {-<>+3}"))
             .Location(1, LocationType.Start, string.Join(" ", formulas.Keys.Select(f => "{" + f + "}")))
@@ -123,6 +124,52 @@ public class QuestTests {
 
             Qm.Answer(runner, "Take key");
             Assert.Equal(new[] { "Fly", "Open door" }, Sorted(runner));
+            Assert.Empty(Qm.Errors);
+        }
+    }
+
+    [Fact]
+    public void GatesOnUnknownParametersPassAndZeroProbabilityTwinsAreDropped() {
+        var quest = new Qm().Param("Key", 0, 10)
+            .Location(1, LocationType.Start, "Hall")
+            .Location(2, LocationType.Win, "Out")
+            .Path(1, 2, "Open").Gates(Qm.Between(9, 0, 5))
+            .Path(1, 2, "Ghost").Probability(0)
+            .Path(1, 2, "Ghost").Probability(0);
+        World.Start();
+        using (quest.Install("Odd gates")) {
+            var runner = Qm.Play("Odd gates");
+            Assert.Equal(new[] { "Open" }, Qm.Answers(runner));
+            Assert.Empty(Qm.Errors);
+        }
+    }
+
+    [Fact]
+    public void TextShownBeforeAContinueIsSaved() {
+        var quest = new Qm().Param("Debt", 0, 5, critical: EventType.Failure, criticalText: "Jailed")
+            .Location(1, LocationType.Start, "Hall")
+            .Location(2, LocationType.Ordinary, "Room")
+            .Location(3, LocationType.Win, "Out")
+            .Path(1, 2, "Go")
+            .Path(2, 3, "").End("Later")
+            .Path(1, 1, "Borrow", Qm.Add(1, 5)).End("You borrow");
+        World.Start();
+        using (quest.Install("Saved")) {
+            var runner = Qm.Play("Saved");
+            Qm.Answer(runner, "Go");
+            Assert.Equal("Room", Game.QuestState.text);
+            Qm.Answer(runner, "Continue");
+            Assert.Equal("Later", Game.QuestState.text);
+            Qm.Answer(runner, "Continue");
+            Qm.Answer(runner, "Success!");
+            Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneQuestList));
+
+            runner = Qm.Play("Saved");
+            Qm.Answer(runner, "Borrow");
+            Assert.Equal("You borrow", Game.QuestState.text);
+            Qm.Answer(runner, "Continue");
+            Assert.Equal("Jailed", Game.QuestState.text);
+            Assert.Equal(new[] { "Failure" }, Qm.Answers(runner));
             Assert.Empty(Qm.Errors);
         }
     }

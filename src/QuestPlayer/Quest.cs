@@ -488,6 +488,12 @@ namespace QuestPlayer
                             }
                         }
 
+                        // With every probability at zero nothing is left, and the text is not offered.
+                        if (answersWithEqualTexts.Count == 0)
+                        {
+                            continue;
+                        }
+
                         // Calculating a new sum
                         double probabilitySum = 0;
                         for (var i = 0; i < answersWithEqualTexts.Count; i++)
@@ -581,6 +587,7 @@ namespace QuestPlayer
             {
                 textWasChanged = false;
                 listener.AddAnswerContinueToAnswer(no);
+                listener.AllAnswersAdded();
                 return;
             }
 
@@ -633,6 +640,8 @@ namespace QuestPlayer
                 {
                     ProcessCriticalEvent();
                 }
+
+                listener.AllAnswersAdded();
             }
             else
             {

@@ -532,6 +532,7 @@ namespace QuestPlayer
                     break;
                 case AnswerType.ContinueCritical:
                     Quest.ProcessCriticalEvent();
+                    AllAnswersAdded();
 
                     break;
                 case AnswerType.Win:

@@ -315,7 +315,8 @@ namespace QuestPlayer
 
         /// <summary>
         /// Replaces each {expression} with its computed value, innermost first: a later '{' resets
-        /// openBrace, so in "{a+{b}}" the "{b}" is evaluated before its outer braces.
+        /// openBrace, so in "{a+{b}}" the "{b}" is evaluated before its outer braces. A nested
+        /// value is put in without the colour tag, so that the outer expression still compiles.
         /// </summary>
         private void ReplaceAllExpressionsWithValues(StringBuilder txt, int exVal)
         {
@@ -327,12 +328,14 @@ namespace QuestPlayer
 
                 // Find {expression}
                 int openBrace = -1; // Position of open brace.
-                // iChar is not reset between passes; after a replacement it restarts at the open
-                // brace, because the value now sits where the expression began.
+                bool nested = false; // An earlier open brace of this pass encloses openBrace.
+                // After a replacement the scan restarts at the start of the text, so an outer
+                // brace before the replaced expression is found again.
                 for (; iChar < txt.Length; ++iChar)
                 {
                     if (txt[iChar] == '{')
                     {
+                        nested = openBrace >= 0;
                         openBrace = iChar;
                     }
                     else if (txt[iChar] == '}' && openBrace >= 0)
@@ -348,8 +351,8 @@ namespace QuestPlayer
                         int val = expression.GetValue();
                         // Replace works on the whole builder, so every identical copy of the same
                         // expression is replaced at once.
-                        txt.Replace(expressionStr, val.ToString().WrapWithColorTag());
-                        iChar = openBrace;
+                        txt.Replace(expressionStr, nested ? val.ToString() : val.ToString().WrapWithColorTag());
+                        iChar = 0;
                         replaced = true;
                         break;
                     }

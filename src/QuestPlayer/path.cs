@@ -99,9 +99,8 @@ namespace QuestPlayer
 
             for (var i = 0; i < paramGates.Length; i++) {
                 var gate = paramGates[i];
-                // Gate.Param is used here without a null check, so a gate whose parameter failed
-                // to link throws on this line.
-                if (!gate.Param.Enabled)
+                // A gate whose parameter failed to link passes, as in ParamPassesTest.
+                if (gate.Param == null || !gate.Param.Enabled)
                     continue;
                 if (!gate.ParamPassesTest()) {
                     isAvailable = false;

@@ -22,7 +22,7 @@ namespace QuestPlayer.Expressions
                 ? rightOperand.range.GetRandomValue()
                 : rightOperand.value;
             //Проверка на деление на нуль
-            if (r.AlmostZero())
+            if (Math.Round(r, MidpointRounding.AwayFromZero).AlmostZero())
             {
                 //Подбираем знак бесконечности
                 if (l < 0)
