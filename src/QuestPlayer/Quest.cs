@@ -145,12 +145,12 @@ namespace QuestPlayer
                 {
                     checkedExpressionLocation = "par " + par.Name + " string " + i;
                     vars.TextProcess(par.viewStrings[i].text);
+                }
 
-                    if (par.CriticalEvent != null)
-                    {
-                        checkedExpressionLocation = "par " + par.Name + " critical message";
-                        vars.TextProcess(par.CriticalEvent.text);
-                    }
+                if (par.CriticalEvent != null)
+                {
+                    checkedExpressionLocation = "par " + par.Name + " critical message";
+                    vars.TextProcess(par.CriticalEvent.text);
                 }
             }
 

@@ -130,6 +130,7 @@ namespace QuestPlayer
             QuestName = questName;
             Quest = quest;
             QuestData = null;
+            questData = null;
             EventType = eventActivityType;
 
             Singleton<GameController>.Instance.Game.UpdateQuestState(Quest);
@@ -155,12 +156,12 @@ namespace QuestPlayer
         public void StartQuest(string questName, byte[] questData, RandomEventActivityType eventActivityType,
             QuestState questState = null, bool closeOnAddingWinOrLoseAnswer = false, int rewardMoney = 0)
         {
-            this.questData = questData;
-            
             var quest = new Quest(questName, questData);
 
             // The name passed in is replaced by the quest's own name.
             StartQuest(quest, quest.name, eventActivityType, questState, closeOnAddingWinOrLoseAnswer, rewardMoney);
+            // Kept after the start above, which clears the bytes of an earlier quest.
+            this.questData = questData;
         }
 
         private void StartQuest()
@@ -567,8 +568,15 @@ namespace QuestPlayer
             }
 
             // Builds the quest again from the stored bytes with no saved state. questData is only
-            // set by the overload that takes bytes.
-            StartQuest(new Quest(QuestName, questData), QuestName, EventType, null, shouldCloseOnAddingWinOrLoseAnswer, rewardMoney);
+            // set by the overload that takes bytes; a quest given as an object starts again as it is.
+            if (questData != null)
+            {
+                StartQuest(QuestName, questData, EventType, null, shouldCloseOnAddingWinOrLoseAnswer, rewardMoney);
+            }
+            else
+            {
+                StartQuest(Quest, QuestName, EventType, null, shouldCloseOnAddingWinOrLoseAnswer, rewardMoney);
+            }
         }
 
         public void WinQuest()

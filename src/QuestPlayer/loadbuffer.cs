@@ -70,8 +70,10 @@ namespace QuestPlayer
                 if (i > 0)
                     stringBuilder.AppendLine();
                 // The length counts chars, so it is doubled to get bytes: 3 chars take 6 bytes.
-                // This loop does not bounds-check the text bytes themselves.
-                var len = ReadInt() * 2;
+                var len = ReadInt();
+                if (len < 0 || len > (endPos - currentPos) / 2)
+                    throw new InvalidOperationException("Quest load buffer length exceeded");
+                len *= 2;
                 stringBuilder.Append(Encoding.Unicode.GetString(data, currentPos, len));
                 currentPos += len;
             }

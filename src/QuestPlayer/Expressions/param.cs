@@ -21,7 +21,7 @@ namespace QuestPlayer.Expressions
         [SerializeField]
         public Event CriticalEventOverride;
         public bool Money { get; private set; }
-        public ViewFormatString[] viewStrings;
+        public ViewFormatString[] viewStrings = new ViewFormatString[0];
         public bool IsExtParam { get; private set; }
 
         private IExpression startValuesExpr;
@@ -49,8 +49,8 @@ namespace QuestPlayer.Expressions
             // AssignValue.
             IsExtParam = Enabled && Name.StartsWith("ext_");
 
-            // When the count is zero or negative, viewStrings stays null and GetDescription will
-            // throw.
+            // When the count is zero or negative, viewStrings stays empty and GetDescription
+            // returns null.
             if (viewStringsNum > 0) {
                 viewStrings = new ViewFormatString[viewStringsNum];
                 for (var i = 0; i < viewStringsNum; i++) {
