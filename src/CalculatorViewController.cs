@@ -74,8 +74,9 @@ public class CalculatorViewController : MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.Delete)) {
 			calcStrategy.OnClearButtonClicked();
 		}
-		// Enter may also arrive through inputString above, so one press can evaluate twice.
-		if(Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.KeypadEquals) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Equals)) {
+		// Return and keypad Enter arrive through inputString above, so only the equals keys are
+		// checked here.
+		if(Input.GetKeyDown(KeyCode.KeypadEquals) || Input.GetKeyDown(KeyCode.Equals)) {
 			calcStrategy.OnEvaluateButtonClicked();
 		}
 		if(Input.GetKeyDown(KeyCode.F5)) {

@@ -105,11 +105,11 @@ public class CreditsSceneController : MonoBehaviour
 		}
 
 		int shipSpriteIndex;
-		// Loops until the ship differs from the previous one; with a single ship this never ends.
+		// Loops until the ship differs from the previous one; a single ship flies again.
 		do {
 			shipSpriteIndex = Random.Range(0, shipSprites.Count);
 		}
-		while(shipSpriteIndex == prevShipSpriteIndex);
+		while(shipSpriteIndex == prevShipSpriteIndex && shipSprites.Count > 1);
 
 		currentShipSprite = shipSprites[shipSpriteIndex];
 		// Keeps the ship 0.2 units inside the top and bottom of the camera view.

@@ -81,7 +81,7 @@ public class DialogBoxController : Singleton<DialogBoxController>
 		leftButton.gameObject.SetActive(false);
 		centralButton.gameObject.SetActive(false);
 		rightButton.gameObject.SetActive(false);
-		// The link button is never hidden again here, so it stays visible in later dialogs.
+		// ForceClose hides the link button again, so later dialogs do not show it.
 		urlButton.gameObject.SetActive(true);
 		urlButtonCallback = OnUrlClick;
 		dialogGameObject.SetActive(true);
@@ -179,10 +179,11 @@ public class DialogBoxController : Singleton<DialogBoxController>
 	}
 
 	/// <summary>
-	/// Clears the lock, then fires the callback like Close.
+	/// Clears the lock and hides the link button, then fires the callback like Close.
 	/// </summary>
 	public void ForceClose() {
 		lockClose = false;
+		urlButton.gameObject.SetActive(false);
 		dialogGameObject.SetActive(false);
 		if(isOkOnly) {
 			FireOkCallback();

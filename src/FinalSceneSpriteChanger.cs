@@ -6,6 +6,7 @@ public class FinalSceneSpriteChanger : MonoBehaviour {
 
     public Sprite goodStateSprite, badStateSprite;
     public Texture goodStateTexture, badStateTexture;
+    private Material material;
     
     /// <summary>
     /// Intro and victory share the good art; death uses the bad art.
@@ -34,10 +35,16 @@ public class FinalSceneSpriteChanger : MonoBehaviour {
             MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
             // Copies the shared material so changing its texture does not affect other renderers
             // using the original.
-            Material material = new Material(meshRenderer.sharedMaterial) {
+            material = new Material(meshRenderer.sharedMaterial) {
                 mainTexture = texture
             };
             meshRenderer.sharedMaterial = material;
+        }
+    }
+
+    private void OnDestroy() {
+        if (material != null) {
+            Destroy(material);
         }
     }
     

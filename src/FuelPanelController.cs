@@ -1,3 +1,4 @@
+using System.Globalization;
 using QuestPlayer;
 using TMPro;
 using UnityEngine;
@@ -36,13 +37,13 @@ public class FuelPanelController : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        // In the Russian layout the format "{0:0,#}" is used; elsewhere it is "{0:0.#}", so a
-        // price of 2.5 shows as "2.5".
-        var formatString = game.language == Language.Russian
-            ? "{0:0,#}"
-            : "{0:0.#}";
+        // The price keeps one decimal: in the Russian layout a comma separates it, so a price of
+        // 2.5 shows as "2,5"; elsewhere the current culture's separator is used.
+        var formatProvider = game.language == Language.Russian
+            ? new NumberFormatInfo { NumberDecimalSeparator = "," }
+            : NumberFormatInfo.CurrentInfo;
 
-        fuelStatusText.text = string.Format("fuelStatusTextTemplate".GetTranslation(), game.Fuel, game.MaxFuel, string.Format(formatString, fuelPrice),
+        fuelStatusText.text = string.Format("fuelStatusTextTemplate".GetTranslation(), game.Fuel, game.MaxFuel, string.Format(formatProvider, "{0:0.#}", fuelPrice),
             Mathf.CeilToInt(fuelMissing * fuelPrice));
         // SetLimits sets Value to the maximum, which raises ValueChanged and fills in the
         // confirmation text before any click.

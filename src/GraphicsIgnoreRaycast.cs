@@ -16,12 +16,13 @@ public class GraphicsIgnoreRaycast : MonoBehaviour, ICanvasRaycastFilter
 	public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
 	{
 
-		// Each exception Image decides through its own IsRaycastLocationValid. With an empty list,
-		// this graphic never receives raycasts.
+		// The point must lie in an exception Image's rect, which then decides through its own
+		// IsRaycastLocationValid. With an empty list, this graphic never receives raycasts.
 		for (int i = 0; i < exceptions.Count; i++)
 		{
 			var image = exceptions[i];
-			if (image.IsRaycastLocationValid(screenPoint, eventCamera))
+			if (RectTransformUtility.RectangleContainsScreenPoint(image.rectTransform, screenPoint, eventCamera)
+				&& image.IsRaycastLocationValid(screenPoint, eventCamera))
 			{
 				return true;
 			}

@@ -186,8 +186,7 @@ public class MusicPlayer : Singleton<MusicPlayer>
 
 	public void SetPosition(float position)
 	{
-		if(shouldPlayOnStart)
-			this.musicAudioSource.time = position;
+		this.musicAudioSource.time = position;
     }
 
 	/// <summary>

@@ -19,6 +19,7 @@ public class ParamsPanelSizer : MonoBehaviour
 
     float imagePanelDefaultYPos, paramsPanelDefaultYPos;
     bool isImagePanelVisible = true;
+    Sequence seq;
 
     private void Awake()
     {
@@ -79,6 +80,7 @@ public class ParamsPanelSizer : MonoBehaviour
     {
         isImagePanelVisible = visible;
         StopCoroutine("ChangeOffset");
+        seq?.Kill();
         if (force)
         {
             imagePanel.anchoredPosition = new Vector2(imagePanel.anchoredPosition.x, visible ? imagePanelDefaultYPos : imagePanelDefaultYPos + hiddenImagePanelFullVerticalOffset);
@@ -88,7 +90,7 @@ public class ParamsPanelSizer : MonoBehaviour
         else
         {
             var targetOffset = visible ? 0 : hiddenImagePanelFullVerticalOffset;
-            var seq = DOTween.Sequence();
+            seq = DOTween.Sequence();
             seq.Insert(0, imagePanel.DOAnchorPos(new Vector2(imagePanel.anchoredPosition.x, imagePanelDefaultYPos + targetOffset), 0.5f));
             seq.Insert(0, paramsTop.DOAnchorPos(new Vector2(paramsTop.anchoredPosition.x, paramsPanelDefaultYPos + targetOffset), 0.5f));
             // maxSize follows the image panel's live offset each frame, so the text limit grows

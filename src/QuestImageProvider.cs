@@ -61,6 +61,7 @@ public class QuestImageProvider : Singleton<QuestImageProvider>
             var texture = loadedTextAssets[loadedImageName];
             imageLoadedCallback(texture);
             this.imageLoadedCallback = null;
+            loadImageRequest = null;
         }
         else
         {

@@ -264,8 +264,11 @@ public class QuestTutorialController : MonoBehaviour, IHintDataProvider
             case TutorialModeSettings.AllowShowSystemInfo:
                 game.gameModeTutorial.allowShowSystemInfo = allow;
                 return;
+            case TutorialModeSettings.DontAllowAnswer:
+                // Answers stay blocked while this hint is current, even if it names them.
+                buttonStates[GameButton.Answers] = false;
+                return;
             default:
-                // DontAllowAnswer has no case here, so a hint using it throws on enter and exit.
                 throw new ArgumentOutOfRangeException();
         }
     }

@@ -18,6 +18,7 @@ public class SimpleFrameAnimator : MonoBehaviour
 	float timer;
 	float frameDuration;
 	bool isPlaying;
+	bool isCulled;
 	int currentFrame;
 
 	void Start()
@@ -96,18 +97,20 @@ public class SimpleFrameAnimator : MonoBehaviour
 	//if the sprite is not visible, there's no need to keep animating it.
 	void OnBecameInvisible()
 	{
-		if(cullAnimationWhenInvisible)
+		if(cullAnimationWhenInvisible && isPlaying)
 		{
 			spriteRenderer.sprite = null;
 			Pause();
+			isCulled = true;
 		}
 	}
 
 	void OnBecameVisible()
 	{
-		if(cullAnimationWhenInvisible)
+		if(isCulled)
 		{
-			// Resumes from the frame reached before Pause.
+			// Resumes from the frame reached before the culling paused it.
+			isCulled = false;
 			Play();
 		}
 	}

@@ -63,11 +63,10 @@ public class SliderController : MonoBehaviour
 
 	public void OnIncreaseButtonClicked()
 	{
-		// The check is made before adding step, so a step that does not divide the range can push
-		// Value past maxValue.
+		// A step that does not divide the range stops at maxValue.
 		if (Value < maxValue)
 		{
-			Value += step;
+			Value = Mathf.Min(Value + step, maxValue);
 		}
 	}
 
@@ -75,7 +74,7 @@ public class SliderController : MonoBehaviour
 	{
 		if (Value > minValue)
 		{
-			Value -= step;
+			Value = Mathf.Max(Value - step, minValue);
 		}
 	}
 

@@ -54,6 +54,7 @@ public class SpaceSceneContoller : MonoBehaviour
 	{
 		GameController gameController = GameController.Instance;
 		game = gameController.Game;
+		money = game.Money;
 
 		//загружаем корабль игрока
 		int shipType = Mathf.Clamp(game.GetPlayerShipType(), 0, shipPrefabNames.Length - 1);

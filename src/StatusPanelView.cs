@@ -71,6 +71,7 @@ public class StatusPanelView : PanelView
 		// The translation key is built from the stage number, for example luckStage2.
 		string luckStageString = ("luckStage" + luckStage).GetTranslation();
 		luckIndicator.SetText(luckStageString);
+		prevLuckStage = luckStage;
 	}
 
 	

@@ -68,6 +68,8 @@ public class ThemeableText : MonoBehaviour
 
    public void ApplyFontSize(float fontSize)
    {
+      if (text == null) return;
+
       if (canChangeFont)
       {
          text.fontSize = fontSize;

@@ -17,7 +17,10 @@ public class UpdateVerticalLayoutSpacing : MonoBehaviour
 	void Awake()
 	{
 		verticalLayoutGroup = GetComponent<VerticalLayoutGroup>();
-		UpdateSpacing();
+		if (canvasTransform != null)
+		{
+			UpdateSpacing();
+		}
 	}
 
 	void Update()

@@ -87,6 +87,10 @@ public class AroundTests : IDisposable {
         var credits = World.Find<CreditsSceneController>();
         var lines = credits.contentParent.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text);
         Assert.Equal(new[] { "Game", "The development team", "Thanks", "Everyone who played" }, lines);
+        // With only the ship in flight left, it flies again.
+        credits.shipSprites.RemoveAll(s => !s.GetComponentInChildren<SpriteRenderer>().enabled);
+        World.RunUntil(() => false, 3);
+        Assert.True(credits.shipSprites.Single().GetComponentInChildren<SpriteRenderer>().enabled);
         Click(credits, "Back");
         Assert.True(World.RunUntil(() => World.Scene == SceneLoader.SceneSelection));
     }
@@ -110,6 +114,51 @@ public class AroundTests : IDisposable {
         Application.QuitRequested = false;
         Escape();
         Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void ALinkDialogLeavesNoLinkButtonInTheNextDialog() {
+        World.Start();
+        var dialog = Singleton<DialogBoxController>.Instance;
+        dialog.ShowUrlButton("See the page", "https://example.org/");
+        dialog.ForceClose();
+        dialog.ShowOkState("Done");
+        Assert.False(dialog.urlButton.gameObject.activeSelf);
+        Assert.True(dialog.centralButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WidgetsKeepToTheirRects() {
+        World.Start();
+        // Content 3000 wide on a canvas 1920 wide drags from 0 to -1080.
+        var root = Inspector.Inactive("Drag");
+        var canvas = root.AddComponent<Canvas>();
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+        var content = Inspector.Child<RectTransform>(root.transform, "Content");
+        content.sizeDelta = new Vector2(3000, 1080);
+        content.anchoredPosition = Vector2.zero;
+        var drag = root.AddComponent<HorizontalDragController>();
+        drag.fullScreenCanvas = canvas;
+        drag.draggableTransform = content;
+        root.SetActive(true);
+        var pointer = new PointerEventData(EventSystem.current) { delta = new Vector2(-500 * Screen.height / 1080f, 0) };
+        drag.OnDrag(pointer);
+        Assert.Equal(-500, content.anchoredPosition.x, 1);
+        drag.OnDrag(pointer);
+        drag.OnDrag(pointer);
+        Assert.Equal(-1080, content.anchoredPosition.x, 1);
+
+        // A graphic that takes clicks only on its exception image, where that image is.
+        var exception = new GameObject("Exception").AddComponent<Image>();
+        var filter = root.AddComponent<GraphicsIgnoreRaycast>();
+        filter.exceptions = new List<Image> { exception };
+        var at = (Vector2)exception.transform.position;
+        Assert.True(filter.IsRaycastLocationValid(at, null));
+        Assert.False(filter.IsRaycastLocationValid(at + new Vector2(500, 0), null));
+
+        // A font size applied to a text before its Awake has run is no fault.
+        var text = Inspector.Child<ThemeableText>(Inspector.Inactive("Inactive").transform, "Text");
+        text.ApplyFontSize(40);
     }
 
     [Fact]
@@ -156,9 +205,12 @@ public class AroundTests : IDisposable {
         Qm.Play("AmberOrchard");
         Click("CalcToggle");
         var calc = World.Find<CalculatorViewController>();
+        // Return goes down and types a line feed in the same frame.
+        Input.PressKey(KeyCode.Return);
         Input.TypeText("12*(3+4)\n");
         EngineLoop.Step();
         Assert.Equal("12 * (3 + 4) = 84", Line(calc, 0));
+        Assert.Equal(2, calc.historyListTransform.childCount);
         Click("CalcSave");
         Click("Calc7"); Click("Calc/"); Click("Calc0"); Click("CalcEquals");
         Assert.Equal("7 / 0 = division by zero", calc.displayText.text);
@@ -294,8 +346,14 @@ public class AroundTests : IDisposable {
         Click("ExitQuest");
         Assert.Equal(QuestPlayer.StringExtensions.GetTranslation("tutorialExitNotAvailable"), Singleton<DialogBoxController>.Instance.messageText.text);
         Singleton<DialogBoxController>.Instance.OnOkButtonClicked();
+        // The calculator hint, as one that also keeps the answers locked.
+        var questTutorial = World.Find<QuestTutorialController>();
+        var hint = questTutorial.hints[2];
+        hint.allowedSettings = QuestTutorialController.TutorialModeSettings.DontAllowAnswer;
+        questTutorial.hints[2] = hint;
         Click("HintOk");
         Click(Answers()[0], null);
+        Assert.False(World.Find<QuestButtonStateController>().answers.interactable);
         Click("CalcToggle");
         Input.TypeText("6*7\n");
         EngineLoop.Step();

@@ -237,4 +237,28 @@ public class QuestTests {
             Assert.Empty(Qm.Errors);
         }
     }
+
+    [Fact]
+    public void TheImageShownIsTheLastOneAskedForEvenWhenItWasCached() {
+        World.Start();
+        Qm.Play("AmberOrchard");
+        var provider = Singleton<QuestImageProvider>.Instance;
+        UnityEngine.Texture2D shown = null;
+        UnityEngine.Resources.Add("QuestImages/first", new UnityEngine.TextAsset(Png(10), "first"));
+        UnityEngine.Resources.Add("QuestImages/second", new UnityEngine.TextAsset(Png(20), "second"));
+        provider.LoadImage("first", t => shown = t);
+        UnityEngine.EngineLoop.Step();
+        provider.LoadImage("second", t => shown = t);
+        provider.LoadImage("first", t => shown = t);
+        UnityEngine.EngineLoop.Step();
+        Assert.Equal(10, shown.width);
+        provider.LoadImage("first", t => shown = t);
+        Assert.Equal(10, shown.width);
+        Assert.Empty(Qm.Errors);
+    }
+
+    /// <summary>The signature and IHDR chunk of a PNG image that wide.</summary>
+    private static byte[] Png(byte width) {
+        return new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, width, 0, 0, 0, 1 };
+    }
 }

@@ -93,16 +93,21 @@ public class SpaceTests : IDisposable {
     public void RefuelIsClickableAgainWhenTheBaseQuestEnds() {
         var game = Space();
         OnlyEvent(null);
+        game.Money = 100000;
         var medical = Base(game, BaseType.MedicalCenter);
         var system = game.GetPlayerStarSystem();
         Place(game, Visible(game).First(s => s != system && CanJump(game, s) == Game.JumpState.CanJump));
         Jump(game, system);
         while (game.QuestState != null)
             Play(game);
-        Dock(game, medical, "Buy");
+        Dock(game, medical, "Buy", "Buy");
         Assert.Contains(game.GetInventory().bonuses, b => b is StimulantBonus);
         Assert.True(game.Fuel < game.MaxFuel && game.GetMaxFuelPlayerCanBuy() > 0);
         Assert.True(Find<SpaceSceneContoller>().refuelButton.interactable);
+        // Two stimulants make the fuel price fractional; a Russian game shows it with a decimal comma.
+        game.language = Language.Russian;
+        Click("Refuel");
+        Assert.Matches(@"Price \d+,\d cr", Find<FuelPanelController>().fuelStatusText.text);
         NoErrors();
     }
 

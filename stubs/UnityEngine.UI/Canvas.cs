@@ -21,5 +21,11 @@ namespace UnityEngine {
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
+
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) {
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var localPoint);
+            Rect r = rect.rect;
+            return localPoint.x >= r.xMin && localPoint.x < r.xMax && localPoint.y >= r.yMin && localPoint.y < r.yMax;
+        }
     }
 }
