@@ -206,6 +206,8 @@ public class SpaceTests : IDisposable {
         OnlyEvent("Fight");
         Singleton<SpaceEventQuestModel>.Instance.deliveryQuestProbability = 0;
         Dock(game, Base(game, BaseType.PiratesBase), "Buy a pirate pass");
+        // No system in engine range, so no delivery is offered either.
+        game.engineDiff = -1f;
         for (var i = 0; i < 20; i++)
             Assert.False(game.TryStartRandomSpaceEvent(1f));
         game.AddDays(30);
@@ -346,6 +348,7 @@ public class SpaceTests : IDisposable {
         Assert.True(game.TryStartRandomSpaceEvent(1f));
         Play(game);
         Assert.True(game.GetOccuredSpaceEventNames().Single().success);
+        game.engineDiff = -1f;
         Assert.False(game.TryStartRandomSpaceEvent(1f));
 
         Escape();
