@@ -732,20 +732,20 @@ public class GalaxyRenderer : MonoBehaviour
 
         var nearestSystem = GetNearestSystem(worldClickPosition);
 
+        var screenPosition = camera.WorldToScreenPoint(nearestSystem.Value.Value.position);
+
+        var distance = Vector2.Distance(screenClickPosition, screenPosition);
+
         // This check runs before the hit-area test, so a tap far from every star is still filtered
         // by whatever system happens to be nearest; such a tap still drops the old target.
         if (!gameController.Game.CanSetJumpTarget(nearestSystem.Value.Key))
         {
-            if (Vector2.Distance(screenClickPosition, camera.WorldToScreenPoint(nearestSystem.Value.Value.position)) >= hitArea)
+            if (distance >= hitArea)
             {
                 ClearTarget();
             }
             return;
         }
-
-        var screenPosition = camera.WorldToScreenPoint(nearestSystem.Value.Value.position);
-
-        var distance = Vector2.Distance(screenClickPosition, screenPosition);
 
         // The previous target is dropped before the hit test, so a missed tap leaves no stale
         // target even though ClearTarget also runs below.
