@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using Assets.Scripts.Game.Bonuses;
 using Assets.Scripts.Game.Bonuses.Stimulants;
 using FullSerializer;
@@ -1026,8 +1025,8 @@ public class Game
       var active = false;
       for (int i = 0; i < activeStimulantBonuses.Count; i++)
       {
-        var active1 = activeStimulantBonuses[i];
-        if (stimulant.name == active1.stimulantName)
+        var activeBonus = activeStimulantBonuses[i];
+        if (stimulant.name == activeBonus.stimulantName)
         {
           active = true;
           break;
@@ -1077,7 +1076,7 @@ public class Game
       }
 
       // 2 is default count limit, which we need to increase by bonuses
-      var canTakeMoreStimulantBonuses = activeStimulantBonuses.Count < 2 + playerStimulantCountLimit;
+      var canTakeMoreStimulantBonuses = activeStimulantBonuses.Count < DefaultMaxStimulantCount + playerStimulantCountLimit;
 
       // if we didn't have given stimulant already, we should set it available/unavailable based on stimulant count limit
       if (!haveStimulantOne)
@@ -1296,11 +1295,11 @@ public class Game
   public int GetQuestReward(StarSystem starSystem)
   {
     var stimulantData = inventory.GetAggregateStimulantData();
-    var unpaidQuestRewardMalus = starSystem.QuestCompletedTimes == 0 ? stimulantData.rewardForFirstQuestPassBonus : stimulantData.rewardForRepeatedQuestPassBonus;
-    var planetParaCommonMalus = Mathf.Min(starSystem.QuestCompletedTimes*0.2f, 0.8f); // at most 80 percent deduction
+    var questPassRewardBonus = starSystem.QuestCompletedTimes == 0 ? stimulantData.rewardForFirstQuestPassBonus : stimulantData.rewardForRepeatedQuestPassBonus;
+    var repeatedPassMalus = Mathf.Min(starSystem.QuestCompletedTimes*0.2f, 0.8f); // at most 80 percent deduction
     var baseReward = GetInitialQuestReward(starSystem.QuestName);
 
-    return (int) (baseReward*classData.questRewardModifier*(1+unpaidQuestRewardMalus)*(1 - planetParaCommonMalus));
+    return (int) (baseReward*classData.questRewardModifier*(1+questPassRewardBonus)*(1 - repeatedPassMalus));
   }
 
   private static int GetInitialQuestReward(string questName)
@@ -1346,8 +1345,8 @@ public class Game
     FireStateChangedEvent();
   }
 
-  public void StartSpaceQuest(string questName, [Optional] [DefaultParameterValue(null)] Hint hint,
-    [Optional] [DefaultParameterValue(AttackerType.None)] AttackerType attackerType, SpaceBase spaceBase = null)
+  public void StartSpaceQuest(string questName, Hint hint = null,
+    AttackerType attackerType = AttackerType.None, SpaceBase spaceBase = null)
   {
     moneyBeforeLastQuestStarted = Money;
 
@@ -1374,7 +1373,7 @@ public class Game
 
   public bool IsRunningQuest
   {
-    get { return !(QuestState == null); }
+    get { return QuestState != null; }
   }
 
   public bool IsJustDelayedDelivery
@@ -1594,12 +1593,12 @@ public class Game
       return false;
     }
 
-    var stepsUntilGameFailed = FindNearestVisibleStarDistance();
+    var nearestStarDistance = FindNearestVisibleStarDistance();
 
     var maxFuelPlayerCanBuy = GetMaxFuelPlayerCanBuy();
     // The player is stranded if fuel held plus fuel affordable cannot reach the nearest visible
     // star. Any teleport charge rules this out.
-    return Fuel + maxFuelPlayerCanBuy < stepsUntilGameFailed;
+    return Fuel + maxFuelPlayerCanBuy < nearestStarDistance;
   }
 
   public void StartPrisonSequence()
@@ -1617,11 +1616,11 @@ public class Game
   public int GetScanPrice(StarSystem starSystem)
   {
     var stimulantData = inventory.GetAggregateStimulantData();
-    var minPriceDifference = stimulantData.globalPriceBonus;
+    var globalPriceBonus = stimulantData.globalPriceBonus;
     var scannedSystemCount = GetScannedSystemCount();
     // Each scanned or scan-disabled system raises the price by 10%. For example, 100 credits with
     // 5 scanned systems and no bonus gives 150.
-    return Mathf.CeilToInt(starSystem.scanPriceCredits*(1f + scannedSystemCount/10f)*(1f + minPriceDifference));
+    return Mathf.CeilToInt(starSystem.scanPriceCredits*(1f + scannedSystemCount/10f)*(1f + globalPriceBonus));
   }
 
   private int GetScannedSystemCount()
@@ -1645,8 +1644,8 @@ public class Game
   public float GetFuelPrice()
   {
     var stimulantData = inventory.GetAggregateStimulantData();
-    var minPriceDifference = stimulantData.globalPriceBonus;
-    return Game.FuelPrice*(1f + minPriceDifference);
+    var globalPriceBonus = stimulantData.globalPriceBonus;
+    return Game.FuelPrice*(1f + globalPriceBonus);
   }
 
 

@@ -200,10 +200,10 @@ public class GameController : Singleton<GameController>, IConstProvider
     private static void ClearQuestMemory(List<string> questNames)
     {
         // Clear quests memory
-        var multipleTimesPerDayMemory = new List<CalculatorMemory.MemoryCell>();
+        var emptyCells = new List<CalculatorMemory.MemoryCell>();
         foreach (var questName in questNames)
         {
-            Prefs.SetCalculatorMemoryData(questName, 0, multipleTimesPerDayMemory, true);
+            Prefs.SetCalculatorMemoryData(questName, 0, emptyCells, true);
         }
         PlayerPrefs.Save();
     }
@@ -267,8 +267,7 @@ public class GameController : Singleton<GameController>, IConstProvider
         // The offset is computed so the start date keeps today's month, day and time but falls in
         // StartingYear.
         int yearAdvance = StartingYear - System.DateTime.Now.Year;
-        DateTime startingDateTime = System.DateTime.Now.AddYears(yearAdvance);
-        return startingDateTime;
+        return System.DateTime.Now.AddYears(yearAdvance);
     }
 
     public void GenerateBulkGame(Language language)
@@ -277,7 +276,7 @@ public class GameController : Singleton<GameController>, IConstProvider
         // This builds a bulk game with a fixed level-1 ship, no starting system and no galaxy;
         // GameGenerated is not fired here.
         var playerData = new PlayerData(null, Mathf.CeilToInt(GetEnginePower(1) * 1.5f), GetMaxHullStructure(1), 1, 1, 12, 8, 4, 0, 0,
-            1000, Random.Range(initialLuckMin, initialLuckMax + 1), 0);
+            1000, Random.Range(initialLuckMin, initialLuckMax + 1), Ship.TRADER);
         var startingDateTime = GetStartingDateTime();
         Game = new Game(language, "Default Ranger", playerData, null, startingDateTime, null, null);
     }

@@ -45,7 +45,7 @@ public class GameModeNormal : IGameMode {
         var wasQuestRunning = game.CheckDelivery() || game.CheckShouldGoToPrison() || game.CheckShouldSeePostMessengerDialog();
         // A random event is tried only when no quest started; the state-changed event fires only
         // if neither did.
-        if (!wasQuestRunning && !game.TryStartRandomSpaceEvent(0.5f)) {
+        if (!wasQuestRunning && !game.TryStartRandomSpaceEvent(Game.EventProbabilityAfterJump)) {
             game.FireStateChangedEvent();
         }
         // Jump-finished fires in every case, after any quest or event has been started.
