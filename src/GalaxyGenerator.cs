@@ -295,7 +295,7 @@ public class GalaxyGenerator
         allSystems.Shuffle();
 
 		// At most 30 quests are placed, and never more than there are names or free systems.
-		float questsCount = Mathf.Min(30, Mathf.Min(questNames.Count, allSystems.Count));
+		var questsCount = Mathf.Min(30, Mathf.Min(questNames.Count, allSystems.Count));
         questNames.Shuffle();
 
 	    // Each quest goes to the first system in shuffled order whose races include a race flag
@@ -508,14 +508,14 @@ public class GalaxyGenerator
 				// last is a business center or the second-to-last is a military base or business center.
 				if (addTwoBasesToSystem)
 				{
-				    bool containsBaseforAconcate = bases[baseCount - 1] == BaseType.BusinessCenter ||
+				    bool containsBaseUnpairableWithPirates = bases[baseCount - 1] == BaseType.BusinessCenter ||
 				                                   (baseCount > 1 &&
 				                                    (bases[baseCount - 2] == BaseType.MilitaryBase ||
 				                                     bases[baseCount - 2] == BaseType.BusinessCenter));
 				    bool containsPirateBase = bases[baseCount - 1] == BaseType.PiratesBase ||
 				                              (baseCount > 1 &&
 				                               bases[baseCount - 2] == BaseType.PiratesBase);
-                    if (containsPirateBase && containsBaseforAconcate)
+                    if (containsPirateBase && containsBaseUnpairableWithPirates)
                     {
                         addTwoBasesToSystem = false;
                         // When exactly two bases are left and they cannot share a system, the last
@@ -647,30 +647,30 @@ public class GalaxyGenerator
 	/// This maps a spectral class to a star visual index. Unlisted values, including Random, get a
 	/// random index in 0..7.
 	/// </summary>
-	private int SpectralClassToStarType(SpectralType stype)
+	private int SpectralClassToStarType(SpectralType spectralType)
 	{
-		int p = -1;
-		switch (stype)
+		int starType = -1;
+		switch (spectralType)
 		{
-			case SpectralType.O: { p = 1; }break;
-			case SpectralType.B: { p = 5; }break;
-			case SpectralType.A: { p = 0; }break;
-			case SpectralType.F: { p = 3; }break;
-			case SpectralType.G: { p = 7; }break;
-			case SpectralType.K: { p = 2; }break;
-			case SpectralType.M: { p = 6; }break;
-			case SpectralType.L: { p = 4; }break;
-			case SpectralType.T: { p = 4; }break;
+			case SpectralType.O: { starType = 1; }break;
+			case SpectralType.B: { starType = 5; }break;
+			case SpectralType.A: { starType = 0; }break;
+			case SpectralType.F: { starType = 3; }break;
+			case SpectralType.G: { starType = 7; }break;
+			case SpectralType.K: { starType = 2; }break;
+			case SpectralType.M: { starType = 6; }break;
+			case SpectralType.L: { starType = 4; }break;
+			case SpectralType.T: { starType = 4; }break;
 		}
 
-		// Unlisted classes, including SpectralType.Random, leave p at -1 and are replaced here by
+		// Unlisted classes, including SpectralType.Random, leave starType at -1 and are replaced here by
 		// a random index.
-		if(p < 0 || p >= StarSystemTypeCount)
+		if(starType < 0 || starType >= StarSystemTypeCount)
 		{
-			p = random.Range(0, StarSystemTypeCount);
+			starType = random.Range(0, StarSystemTypeCount);
 		}
 
-		return p;
+		return starType;
 	}
 	
 	private void GenerateStars(List<Sector> savedSectors, List<Vector2> sites, int[] sectorsStars, List<SystemSpecs> availableSystems)
@@ -746,8 +746,8 @@ public class GalaxyGenerator
 				}
 								
 				pointSet.Add(point);
-				var sytemSpecs = GetAvailableSystemSpecs(availableSystems, sector.name, j);
-				var stellarClass = GetStellarClass(sytemSpecs, stellarClassesNeedPair, spectralTypes, randomStellarClassesInSector);
+				var systemSpecs = GetAvailableSystemSpecs(availableSystems, sector.name, j);
+				var stellarClass = GetStellarClass(systemSpecs, stellarClassesNeedPair, spectralTypes, randomStellarClassesInSector);
 				var starSystemRaces = new List<Race>();
 				// Stars in additional sectors get one or two distinct races from the five, because
 				// taking the first k of a shuffled array never repeats.
@@ -764,7 +764,7 @@ public class GalaxyGenerator
 				{
 					// A non-capital system has the sector race, plus a different second race half
 					// of the time. A capital system has only the sector race.
-					if(!sytemSpecs.isCapital)
+					if(!systemSpecs.isCapital)
 					{
 						starSystemRaces.Add(sector.race);
 						var secondRace = random.Range(0.0f, 1.0f) <= 0.5f;
@@ -785,7 +785,7 @@ public class GalaxyGenerator
 					}
 				}
 
-				sector.AddStarSystem(new StarSystem(sector, sytemSpecs.name, point,
+				sector.AddStarSystem(new StarSystem(sector, systemSpecs.name, point,
 					SpectralClassToStarType(stellarClass.spectralType),
 					stellarClass, starSystemRaces, GetScanPriceCredits()));
 				j++;
@@ -1134,8 +1134,7 @@ public class GalaxyGenerator
 		distanceFromCenterSum /= edgesCount;
 
 		float h = distanceFromCenterSum;
-		var area = h*h*1;
-		return area;
+		return h*h;
 	}
 	
 	private List<Sector> CreateSectorObjects(Voronoi voronoiBest, List<Vector2> sites)
@@ -1282,8 +1281,7 @@ public class GalaxyGenerator
 		var voronoiRect = new Rect(generationBounds.left, generationBounds.bottom,
 			generationBounds.right - generationBounds.left,
 			generationBounds.top - generationBounds.bottom);
-		var voronoi = new Voronoi(sectorCandidates, null, voronoiRect);
-		return voronoi;
+		return new Voronoi(sectorCandidates, null, voronoiRect);
 	}
 	
 	/// <summary>

@@ -9,9 +9,9 @@ public class Graph<T> where T:class
 	{
 	}
 
-	public void AddVertex(T obj, Dictionary<T, float> edges)
+	public void AddVertex(T vertex, Dictionary<T, float> edges)
 	{
-		vertices[obj] = edges;
+		vertices[vertex] = edges;
 	}
 
 	/// <summary>
