@@ -114,8 +114,8 @@ public class HintGenerator
     /// </summary>
     private bool CheckSystem([NotNull] IEnumerable<Sector> sectors, [NotNull] StarSystem systemUnderCheck)
     {
-        int countDifferentStarSystems = 0;
-        int countDifferentRaces = 0;
+        int sameStellarClassCount = 0;
+        int sameRacesCount = 0;
         foreach (var sector in sectors)
         {
             var starSystems = sector.starSystems;
@@ -123,18 +123,18 @@ public class HintGenerator
             {
                 if (starSystem.stellarClass == systemUnderCheck.stellarClass)
                 {
-                    countDifferentStarSystems++;
+                    sameStellarClassCount++;
                 }
 
                 if (systemUnderCheck.SameRaces(starSystem))
                 {
-                    countDifferentRaces++;
+                    sameRacesCount++;
                 }
             }
         }
 
-        // Despite the names these count matches, not differences.
-        return countDifferentStarSystems >= 2 && countDifferentRaces >= 3;
+        // Both count matching systems, the checked one included.
+        return sameStellarClassCount >= 2 && sameRacesCount >= 3;
     }
 
     [NotNull]
@@ -157,8 +157,8 @@ public class HintGenerator
         {
             // One time in three both races are named; otherwise one race plus one race that is
             // absent.
-            bool isTowRaceForAHint = random.Range(0, 3) == 0;
-            if (isTowRaceForAHint)
+            bool namesBothRaces = random.Range(0, 3) == 0;
+            if (namesBothRaces)
             {
                 int index0;
                 int index1;
@@ -189,9 +189,9 @@ public class HintGenerator
                 Race race1 = system.races[1];
                 // Takes the first shuffled race not present in the system, so the clue names a
                 // race the player can rule out.
-                for (int sharking = 0; sharking < raceVariants.Count; ++sharking)
+                for (int variantIndex = 0; variantIndex < raceVariants.Count; ++variantIndex)
                 {
-                    Race race = raceVariants[sharking];
+                    Race race = raceVariants[variantIndex];
                     if ((race == race0) || (race == race1))
                     {
                         continue;
@@ -206,9 +206,9 @@ public class HintGenerator
 
         if (system.BaseCount > 0)
         {
-            int random00 = random.Range(0, system.BaseCount);
+            int baseIndex = random.Range(0, system.BaseCount);
             hints.Add(new Hint(string.Format("hintStarBaseType".GetTranslation(true),
-                                             system.bases[random00].baseType.GetTranslation())));
+                                             system.bases[baseIndex].baseType.GetTranslation())));
         }
 
         // For three or more bases baseCount stays null and the format gets a null argument.

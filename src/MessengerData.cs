@@ -73,16 +73,16 @@ public class MessengerData
     {
         var useSpecialHints = new List<Hint>(specialHints);
 
-        int posCurrent = Singleton<GameController>.Instance.GetDistanceGameUnits(currentSystem, system);
+        int distance = Singleton<GameController>.Instance.GetDistanceGameUnits(currentSystem, system);
 
         // Range upper bound is exclusive for ints, so each error is 5..20; the two sides differ so
         // the true distance is not the midpoint. E.g. 50 with errors 7 and 12 gives 43..62.
-        int errorDistance = UnityEngine.Random.Range(5, 21); // 5..20
-        int errorDistance1 = UnityEngine.Random.Range(5, 21); // 5..20
+        int lowerError = UnityEngine.Random.Range(5, 21); // 5..20
+        int upperError = UnityEngine.Random.Range(5, 21); // 5..20
 
         // Clamped so a nearby messenger never reports a negative lower bound.
-        int distanceMin = Mathf.Max(0, (int) posCurrent - errorDistance);
-        int distanceMax = (int) posCurrent + errorDistance1;
+        int distanceMin = Mathf.Max(0, distance - lowerError);
+        int distanceMax = distance + upperError;
         var distanceHint = new Hint(string.Format("hintDistance".GetTranslation(true),
                                                       new object[]
                                                       {
