@@ -119,21 +119,21 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 			eventQuest.quest = new QuestPlayer.Quest(eventQuest.GetTextAsset(lang).name, eventQuest.GetTextAsset(lang).bytes);
 			eventQuest.questName = eventQuest.GetTextAsset(lang).name;
 		}
-		for (int j = 0; j < messengerQuests.Count; j++)
+		for (int i = 0; i < messengerQuests.Count; i++)
 		{
-			SpaceQuest spaceQuest = messengerQuests[j];
+			SpaceQuest spaceQuest = messengerQuests[i];
 			spaceQuest.quest = new QuestPlayer.Quest(spaceQuest.GetTextAsset(lang).name, spaceQuest.GetTextAsset(lang).bytes);
 			spaceQuest.questName = spaceQuest.GetTextAsset(lang).name;
 		}
-		for (int k = 0; k < postMessengerQuests.Count; k++)
+		for (int i = 0; i < postMessengerQuests.Count; i++)
 		{
-			SpaceQuest spaceQuest2 = postMessengerQuests[k];
-			spaceQuest2.quest = new QuestPlayer.Quest(spaceQuest2.GetTextAsset(lang).name, spaceQuest2.GetTextAsset(lang).bytes);
-			spaceQuest2.questName = spaceQuest2.GetTextAsset(lang).name;
+			SpaceQuest spaceQuest = postMessengerQuests[i];
+			spaceQuest.quest = new QuestPlayer.Quest(spaceQuest.GetTextAsset(lang).name, spaceQuest.GetTextAsset(lang).bytes);
+			spaceQuest.questName = spaceQuest.GetTextAsset(lang).name;
 		}
-		for (int l = 0; l < otherQuests.Count; l++)
+		for (int i = 0; i < otherQuests.Count; i++)
 		{
-			SpecialSpaceQuest specialSpaceQuest = otherQuests[l];
+			SpecialSpaceQuest specialSpaceQuest = otherQuests[i];
 			specialSpaceQuest.quest = new QuestPlayer.Quest(specialSpaceQuest.GetTextAsset(lang).name, specialSpaceQuest.GetTextAsset(lang).bytes);
 			specialSpaceQuest.questName = specialSpaceQuest.GetTextAsset(lang).name;
 		}
@@ -168,58 +168,58 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 		{
 			// Distances come from the player's system within engine range; 0 is the player's own
 			// system and int.MaxValue unreachable, so both are skipped below.
-			Dictionary<StarSystem, int> source = game.galaxy.OpenSectorsDijkstra(game.GetPlayerStarSystem(), game.GetEnginePowerWithBonuses());
-			KeyValuePair<StarSystem, int>[] array = source.ToArray();
-			int num = 0;
-			StarSystem starSystem = null;
+			Dictionary<StarSystem, int> distances = game.galaxy.OpenSectorsDijkstra(game.GetPlayerStarSystem(), game.GetEnginePowerWithBonuses());
+			KeyValuePair<StarSystem, int>[] systemDistances = distances.ToArray();
+			int maxDistance = 0;
+			StarSystem destination = null;
 			// Samples a third of the systems at random and keeps the farthest; with fewer than
 			// three systems no sample is taken and the full scan below decides.
-			int num2 = array.Length / 3;
-			for (int i = 0; i < num2; i++)
+			int sampleCount = systemDistances.Length / 3;
+			for (int i = 0; i < sampleCount; i++)
 			{
-				KeyValuePair<StarSystem, int> keyValuePair = array.PickRandomItem();
+				KeyValuePair<StarSystem, int> keyValuePair = systemDistances.PickRandomItem();
 				if (keyValuePair.Value != 0 && keyValuePair.Value != int.MaxValue)
 				{
-					if (keyValuePair.Value > num)
+					if (keyValuePair.Value > maxDistance)
 					{
-						starSystem = keyValuePair.Key;
-						num = keyValuePair.Value;
+						destination = keyValuePair.Key;
+						maxDistance = keyValuePair.Value;
 					}
 				}
 			}
 			// Fallback scans all systems for the farthest reachable one; one exists, as
 			// GetRandomSpaceEvent offers a delivery only then.
-			if (starSystem == null)
+			if (destination == null)
 			{
-				foreach (KeyValuePair<StarSystem, int> keyValuePair2 in array)
+				foreach (KeyValuePair<StarSystem, int> keyValuePair in systemDistances)
 				{
-					if (keyValuePair2.Value != 0 && keyValuePair2.Value != int.MaxValue && keyValuePair2.Value > num)
+					if (keyValuePair.Value != 0 && keyValuePair.Value != int.MaxValue && keyValuePair.Value > maxDistance)
 					{
-						starSystem = keyValuePair2.Key;
-						num = keyValuePair2.Value;
+						destination = keyValuePair.Key;
+						maxDistance = keyValuePair.Value;
 					}
 				}
 			}
 			int duration;
 			int deliveryBaseReward;
-			GetDeliveryBaseValues(num, out duration, out deliveryBaseReward);
-			delivery.Update(starSystem, game.GetPlayerStarSystem(), duration, deliveryBaseReward);
+			GetDeliveryBaseValues(maxDistance, out duration, out deliveryBaseReward);
+			delivery.Update(destination, game.GetPlayerStarSystem(), duration, deliveryBaseReward);
 		}
-		string value = string.Format(StringExtensions.GetTranslation("deliveryDestinationFormat", true), StringExtensions.GetTranslation(delivery.destinationStarSystem.name, true), StringExtensions.GetTranslation(delivery.destinationStarSystem.sector.name.ToString(), true));
-		quest.vars.SetDeliveryToStar(value);
+		string destinationText = string.Format(StringExtensions.GetTranslation("deliveryDestinationFormat", true), StringExtensions.GetTranslation(delivery.destinationStarSystem.name, true), StringExtensions.GetTranslation(delivery.destinationStarSystem.sector.name.ToString(), true));
+		quest.vars.SetDeliveryToStar(destinationText);
 		quest.vars.SetDeliveryFromStar(StringExtensions.GetTranslation(delivery.originStarSystem.name, true));
 		quest.vars.SetDeliveryDays(delivery.remainingDuration);
 	}
 
 	/// <summary>
-	/// Example: distance 40 gives duration ceil(52) = 52, num 2, reward ceil(52*35*r) with r in
+	/// Example: distance 40 gives duration ceil(52) = 52, distanceSteps 2, reward ceil(52*35*r) with r in
 	/// [1.6, 1.8), i.e. about 2912 to 3276. Each 20 distance units raise the multiplier by 0.15.
 	/// </summary>
 	private static void GetDeliveryBaseValues(int distance, out int duration, out int deliveryBaseReward)
 	{
 		duration = Mathf.CeilToInt(distance * 1.3f);
-		int num = distance / 20;
-		deliveryBaseReward = Mathf.CeilToInt(duration * 35 * UnityEngine.Random.Range(1.3f + num * 0.15f, 1.5f + num * 0.15f));
+		int distanceSteps = distance / 20;
+		deliveryBaseReward = Mathf.CeilToInt(duration * 35 * UnityEngine.Random.Range(1.3f + distanceSteps * 0.15f, 1.5f + distanceSteps * 0.15f));
 	}
 
 	/// <summary>
@@ -261,25 +261,25 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 	{
 		questName = null;
 		attackerType = AttackerType.None;
-		string last;
-		UpdateTimesOccured(out last);
+		string lastEventName;
+		UpdateTimesOccured(out lastEventName);
 		Game game = Singleton<GameController>.Instance.Game;
-		bool flag = game.currentMessenger.HasUnseenCommonHints();
+		bool hasUnseenHints = game.currentMessenger.HasUnseenCommonHints();
 		candidatesProbabilities.Clear();
 		// Collector weight is three times the loan penalty scaled by enemy attack rate; zero
 		// penalty leaves collectors out entirely.
-		float num = game.GetInventory().LoanBonus.GetLoanPenaltyPercent()*3 * game.GetEnemyAttackRate();
-		if (num > 0f)
+		float collectorsProbability = game.GetInventory().LoanBonus.GetLoanPenaltyPercent()*3 * game.GetEnemyAttackRate();
+		if (collectorsProbability > 0f)
 		{
 			SpecialSpaceQuest specialSpaceQuest = GetSpecialSpaceQuest(SpecialQuestType.CollectorsQuest);
-			candidatesProbabilities.Add(specialSpaceQuest, num);
+			candidatesProbabilities.Add(specialSpaceQuest, collectorsProbability);
 		}
 		// Delivery is offered only with no active job, more than one revealed sector, so a
 		// destination elsewhere can exist, and another system within engine range to deliver to.
 		if (!game.GetInventory().Delivery.IsActive() && game.GetRevealedSectorCount() > 1 &&
 			game.galaxy.OpenSectorsDijkstra(game.GetPlayerStarSystem(), game.GetEnginePowerWithBonuses()).Values.Any(d => d != 0 && d != int.MaxValue))
 		{
-			candidatesProbabilities.Add(GetSpecialSpaceQuest(SpecialQuestType.DeliveryQuest), (float)deliveryQuestProbability);
+			candidatesProbabilities.Add(GetSpecialSpaceQuest(SpecialQuestType.DeliveryQuest), deliveryQuestProbability);
 		}
 		questForRandomSelect.Clear();
 		for (int i = 0; i < quests.Count; i++)
@@ -292,89 +292,89 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 		}
 		// Hints are only added while the messenger has unseen hints, and only the least-shown
 		// ones, so hints rotate evenly.
-		float probability2 = 0f;
-		if (flag)
+		float hintProbability = 0f;
+		if (hasUnseenHints)
 		{
-			int num2 = int.MaxValue;
-			int num3 = 0;
-			float num4 = 0f;
-			for (int j = 0; j < quests.Count; j++)
+			int minHintTimesOccured = int.MaxValue;
+			int minHintCount = 0;
+			float hintProbabilitySum = 0f;
+			for (int i = 0; i < quests.Count; i++)
 			{
-				EventQuest eventQuest2 = quests[j];
-				if (eventQuest2.activityType == RandomEventActivityType.Hint)
+				EventQuest eventQuest = quests[i];
+				if (eventQuest.activityType == RandomEventActivityType.Hint)
 				{
-					num4 += eventQuest2.probability;
-					int timesOccured = GetTimesOccured(eventQuest2);
-					if (timesOccured < num2)
+					hintProbabilitySum += eventQuest.probability;
+					int questTimesOccured = GetTimesOccured(eventQuest);
+					if (questTimesOccured < minHintTimesOccured)
 					{
-						num2 = timesOccured;
-						num3 = 1;
+						minHintTimesOccured = questTimesOccured;
+						minHintCount = 1;
 					}
-					else if (timesOccured == num2)
+					else if (questTimesOccured == minHintTimesOccured)
 					{
-						num3++;
+						minHintCount++;
 					}
 				}
 			}
-			for (int k = 0; k < quests.Count; k++)
+			for (int i = 0; i < quests.Count; i++)
 			{
-				EventQuest eventQuest3 = quests[k];
-				if (eventQuest3.activityType == RandomEventActivityType.Hint)
+				EventQuest eventQuest = quests[i];
+				if (eventQuest.activityType == RandomEventActivityType.Hint)
 				{
-					int timesOccured2 = GetTimesOccured(eventQuest3);
-					if (timesOccured2 == num2)
+					int questTimesOccured = GetTimesOccured(eventQuest);
+					if (questTimesOccured == minHintTimesOccured)
 					{
-						questForRandomSelect.Add(eventQuest3);
+						questForRandomSelect.Add(eventQuest);
 					}
 				}
 			}
 			// Every least-shown hint gets the total hint weight divided among them. Example: hints
 			// of weight 10 and 20, two tied at the minimum, each gets 15.
-			probability2 = num4 / num3;
+			hintProbability = hintProbabilitySum / minHintCount;
 		}
 		PlayerParams innerParams = game.GetInnerParams();
-		for (int l = 0; l < questForRandomSelect.Count; l++)
+		for (int i = 0; i < questForRandomSelect.Count; i++)
 		{
-			EventQuest eventQuest4 = questForRandomSelect[l];
-			if (!eventQuest4.quest.CheckStartingParams(innerParams))
+			EventQuest eventQuest = questForRandomSelect[i];
+			if (!eventQuest.quest.CheckStartingParams(innerParams))
 			{
 				continue;
 			}
-			int timesOccured3 = GetTimesOccured(eventQuest4);
+			int questTimesOccured = GetTimesOccured(eventQuest);
 			// Normal events stop after timesCanOccure occurrences; UntilSuccess events stop after
 			// their latest run succeeded.
-			if (eventQuest4.type == RandomEventType.Ordinary && timesOccured3 >= eventQuest4.timesCanOccure)
+			if (eventQuest.type == RandomEventType.Ordinary && questTimesOccured >= eventQuest.timesCanOccure)
 			{
 				continue;
 			}
-			bool flag2 = lastTimeWasSuccess.ContainsKey(eventQuest4.questName) && lastTimeWasSuccess[eventQuest4.questName];
-			if (eventQuest4.type == RandomEventType.UntilSuccess && flag2)
+			bool lastRunSucceeded = lastTimeWasSuccess.ContainsKey(eventQuest.questName) && lastTimeWasSuccess[eventQuest.questName];
+			if (eventQuest.type == RandomEventType.UntilSuccess && lastRunSucceeded)
 			{
 				continue;
 			}
 			// Never repeats the immediately previous event.
-			if (eventQuest4.questName == last) {
+			if (eventQuest.questName == lastEventName) {
 				continue;
 			}
-			if (eventQuest4.activityType == RandomEventActivityType.Hint) {
-				candidatesProbabilities.Add(eventQuest4, probability2);
+			if (eventQuest.activityType == RandomEventActivityType.Hint) {
+				candidatesProbabilities.Add(eventQuest, hintProbability);
 			} else {
-				if (eventQuest4.activityType == RandomEventActivityType.Combat)
+				if (eventQuest.activityType == RandomEventActivityType.Combat)
 				{
 					int pirateDefenceRate = game.ExportParams().PirateDefenceRate;
-					float value = UnityEngine.Random.value;
+					float roll = UnityEngine.Random.value;
 					// Pirate defence can veto a combat event. Example: defence 30 and attack rate
 					// 1 drop combat when the roll is below 0.3.
-					if (value * game.GetEnemyAttackRate() < pirateDefenceRate / 100f)
+					if (roll * game.GetEnemyAttackRate() < pirateDefenceRate / 100f)
 					{
 						continue;
 					}
 				}
-				if (eventQuest4.probability <= 0f)
+				if (eventQuest.probability <= 0f)
 				{
 					continue;
 				}
-				candidatesProbabilities.Add(eventQuest4, eventQuest4.probability);
+				candidatesProbabilities.Add(eventQuest, eventQuest.probability);
 			}
 		}
 		
@@ -392,19 +392,16 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 		questName = spaceQuest.questName;
 		// With loan debt a fight has an even chance of each attacker value 1 or 0; otherwise it is
 		// always Pirate.
-		if (questName == "Fight" && num > 0f)
+		if (questName == "Fight" && collectorsProbability > 0f)
 		{
-			int num6;
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
-				num6 = 1;
+				attackerType = AttackerType.Pirate;
 			}
 			else
 			{
-				num6 = 0;
+				attackerType = AttackerType.Collector;
 			}
-			int num5 = num6;
-			attackerType = (AttackerType)num5;
 		}
 		else
 		{
@@ -497,28 +494,28 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 	/// </summary>
 	private SpaceQuest ReturnRandomEvent()
 	{
-		float num = 0f;
+		float totalProbability = 0f;
 		foreach (KeyValuePair<SpaceQuest, float> keyValuePair in candidatesProbabilities)
 		{
-			num += keyValuePair.Value;
+			totalProbability += keyValuePair.Value;
 		}
-		float num2 = UnityEngine.Random.Range(0f, num);
-		float num3 = 0f;
+		float roll = UnityEngine.Random.Range(0f, totalProbability);
+		float cumulativeProbability = 0f;
 		SpaceQuest result = null;
-		foreach (KeyValuePair<SpaceQuest, float> keyValuePair2 in candidatesProbabilities)
+		foreach (KeyValuePair<SpaceQuest, float> keyValuePair in candidatesProbabilities)
 		{
-			result = keyValuePair2.Key;
-			num3 += keyValuePair2.Value;
-			if (num3 >= num2)
+			result = keyValuePair.Key;
+			cumulativeProbability += keyValuePair.Value;
+			if (cumulativeProbability >= roll)
 			{
-				return keyValuePair2.Key;
+				return keyValuePair.Key;
 			}
 		}
 		// Returns the last key if float rounding leaves the roll above the final cumulative sum.
 		return result;
 	}
 
-	private void UpdateTimesOccured(out string last)
+	private void UpdateTimesOccured(out string lastEventName)
 	{
 		// Counts occurrences per name and reports the most recent event name, or null when there
 		// is no history.
@@ -531,7 +528,7 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 			timesOccured[spaceEventResult.name] = (timesOccured.ContainsKey(spaceEventResult.name) ? (timesOccured[spaceEventResult.name] + 1) : 1);
 			lastTimeWasSuccess[spaceEventResult.name] = spaceEventResult.success;
 		}
-		last = ((occuredSpaceEventNames.Count <= 0) ? null : occuredSpaceEventNames[occuredSpaceEventNames.Count - 1].name);
+		lastEventName = ((occuredSpaceEventNames.Count <= 0) ? null : occuredSpaceEventNames[occuredSpaceEventNames.Count - 1].name);
 	}
 
 	public QuestPlayer.Quest GetTutorialBaseQuest(SpaceBase spaceBase)
