@@ -45,11 +45,11 @@ public class AchievementController : Singleton<AchievementController> {
         if (game.galaxy == null)
             return;
 
-        for (var sectors = 0; sectors < game.galaxy.sectors.Count; sectors++) {
-            var sector = game.galaxy.sectors[sectors];
+        for (var sectorIndex = 0; sectorIndex < game.galaxy.sectors.Count; sectorIndex++) {
+            var sector = game.galaxy.sectors[sectorIndex];
 
-            for (var systems = 0; systems < sector.starSystems.Count; systems++) {
-                var starSystem = sector.starSystems[systems];
+            for (var systemIndex = 0; systemIndex < sector.starSystems.Count; systemIndex++) {
+                var starSystem = sector.starSystems[systemIndex];
 
                 if (starSystem.HasQuest())
                     starSystemsWithQuests.Add(starSystem);
@@ -157,11 +157,11 @@ public class AchievementController : Singleton<AchievementController> {
         var visitedAllSystems = true;
         // The inner break only leaves the current sector, but visitedAllSystems is already false,
         // so later sectors cannot change the result.
-        for (var sectors = 0; sectors < game.galaxy.sectors.Count; sectors++) {
-            var sector = game.galaxy.sectors[sectors];
+        for (var sectorIndex = 0; sectorIndex < game.galaxy.sectors.Count; sectorIndex++) {
+            var sector = game.galaxy.sectors[sectorIndex];
 
-            for (var systems = 0; systems < sector.starSystems.Count; systems++) {
-                var starSystem = sector.starSystems[systems];
+            for (var systemIndex = 0; systemIndex < sector.starSystems.Count; systemIndex++) {
+                var starSystem = sector.starSystems[systemIndex];
 
                 if (starSystem.visited)
                     continue;
@@ -180,8 +180,8 @@ public class AchievementController : Singleton<AchievementController> {
             return;
 
         var allSectorsVisible = true;
-        for (var sectors = 0; sectors < game.galaxy.sectors.Count; sectors++) {
-            var sectorOfGalaxy = game.galaxy.sectors[sectors];
+        for (var sectorIndex = 0; sectorIndex < game.galaxy.sectors.Count; sectorIndex++) {
+            var sectorOfGalaxy = game.galaxy.sectors[sectorIndex];
 
             if (sectorOfGalaxy.IsVisible)
                 continue;
@@ -468,11 +468,11 @@ public class AchievementController : Singleton<AchievementController> {
         var wereAllStarSystemsScanned = true;
         if (game.galaxy != null) {
             
-            for (var sectors = 0; sectors < game.galaxy.sectors.Count; sectors++) {
-                var sector = game.galaxy.sectors[sectors];
+            for (var sectorIndex = 0; sectorIndex < game.galaxy.sectors.Count; sectorIndex++) {
+                var sector = game.galaxy.sectors[sectorIndex];
 
-                for (var systems = 0; systems < sector.starSystems.Count; systems++) {
-                    var starSystem = sector.starSystems[systems];
+                for (var systemIndex = 0; systemIndex < sector.starSystems.Count; systemIndex++) {
+                    var starSystem = sector.starSystems[systemIndex];
 
                     // The final system is left out, so the achievement can be earned without
                     // scanning it. The break only leaves the current sector, as in

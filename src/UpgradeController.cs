@@ -29,8 +29,8 @@ public class UpgradeController {
         if (starSystemSpaceBaseDatas.ContainsKey(spaceBase)) {
             scienceBaseData = starSystemSpaceBaseDatas[spaceBase];
             DateTime lastUpdateDateTime = scienceBaseData.lastUpdateDateTime;
-            int temporaryEngineLevel = game.EngineLevel;
-            int temporaryHullLevel = game.HullLevel;
+            int currentEngineLevel = game.EngineLevel;
+            int currentHullLevel = game.HullLevel;
             var difference = game.date - lastUpdateDateTime;
             // A timed refresh rerolls both; otherwise only an offer that no longer matches the
             // player's next level is rerolled.
@@ -40,10 +40,10 @@ public class UpgradeController {
             } else {
                 // After buying an upgrade the player's level rises, so the offer moves to the new
                 // next level at once.
-                if (temporaryHullLevel + 1 != scienceBaseData.hullUpgradeLevel){
+                if (currentHullLevel + 1 != scienceBaseData.hullUpgradeLevel){
                     isNeedUpdateHull = true;
                 }
-                if (temporaryEngineLevel + 1 != scienceBaseData.engineUpgradeLevel){
+                if (currentEngineLevel + 1 != scienceBaseData.engineUpgradeLevel){
                     isNeedUpdateEngine = true;
                 }
             }
