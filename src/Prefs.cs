@@ -168,8 +168,7 @@ public class Prefs
 
     public static float GetSoundVolume()
     {
-        var volume = PlayerPrefs.GetFloat(KeySoundVolume, 1f);
-        return volume;
+        return PlayerPrefs.GetFloat(KeySoundVolume, 1f);
     }
 
     public static void SetSoundVolume(float volume)

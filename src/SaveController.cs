@@ -23,15 +23,13 @@ public class SaveController : Singleton<SaveController> {
     public static string GetAutosaveName()
     {
         GetSavePath();
-        var path = savePath + "/autosave.sav";
-        return path;
+        return savePath + "/autosave.sav";
     }
 
     public static string GetAutosaveBackupName()
     {
         GetSavePath();
-        var path = savePath + "/autosave.bak";
-        return path;
+        return savePath + "/autosave.bak";
     }
 
     private static void GetSavePath()
@@ -128,8 +126,8 @@ public class SaveController : Singleton<SaveController> {
                         QuestDataProvider.GetQuestData(gameSave.game.language, questName, out questData);
                         if (questData != null)
                         {
-                            QuestBasicInfo qbi = new QuestBasicInfo(questName, questData);
-                            dataMajorIsOK = savedMajor == qbi.majorVersion;
+                            QuestBasicInfo questBasicInfo = new QuestBasicInfo(questName, questData);
+                            dataMajorIsOK = savedMajor == questBasicInfo.majorVersion;
                         }
                         else
                         {

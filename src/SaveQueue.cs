@@ -202,17 +202,17 @@ public class SaveQueue {
 
     public string DumpQueue() {
         lock (queueLocker) {
-            var res = new StringBuilder();
+            var queuedIds = new StringBuilder();
             foreach (var saveTask in queue) {
-                res.Append(saveTask.id).Append(" ");
+                queuedIds.Append(saveTask.id).Append(" ");
             }
-            var queueRes = new StringBuilder();
+            var cancelledIds = new StringBuilder();
             lock (cancelledTasksLocker) {
                 foreach (var cancelledTaskId in cancelledTasks) {
-                    queueRes.Append(cancelledTaskId).Append(" ");
+                    cancelledIds.Append(cancelledTaskId).Append(" ");
                 }
             }
-            return "Is Running: " + isRunning + " Last id: " + itemId + " Queue Size: " + queue.Count + " Queued Ids: " + res + " Cancelled Ids: " + queueRes;
+            return "Is Running: " + isRunning + " Last id: " + itemId + " Queue Size: " + queue.Count + " Queued Ids: " + queuedIds + " Cancelled Ids: " + cancelledIds;
         }
     }
 

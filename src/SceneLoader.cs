@@ -41,7 +41,7 @@ public class SceneLoader : Singleton<SceneLoader> {
         var tex = new Texture2D(1, 1);
         // The screen image is stored as a TextAsset of raw bytes; LoadImage resizes the 1x1
         // texture to fit.
-        var loadResult = tex.LoadImage(((TextAsset)textureLoad.asset).bytes);
+        tex.LoadImage(((TextAsset)textureLoad.asset).bytes);
         transitionPanelMaterial.mainTexture = tex;
         Resources.UnloadUnusedAssets();
     }
