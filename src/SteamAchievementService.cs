@@ -237,13 +237,13 @@ public class SteamAchievementService : MonoBehaviour, IAchievementService {
     /// </summary>
     public void AddFinishGameWithClassAchievement(int shipType) {
         switch (shipType) {
-            case 0:
+            case Ship.TRADER:
                 ReportProgressWithGlobalId("ACH_TRADER");
                 break;
-            case 1:
+            case Ship.PIRATE:
                 ReportProgressWithGlobalId("ACH_PIRATE");
                 break;
-            case 2:
+            case Ship.SOLDIER:
                 ReportProgressWithGlobalId("ACH_WARRIOR");
                 break;
         }
