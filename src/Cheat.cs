@@ -23,7 +23,7 @@ public class Cheat : MonoBehaviour
     /// Replaces the balance with money rather than adding it.
     /// </summary>
     [ContextMenu("Set Money")]
-    private void AddMoney()
+    private void SetMoney()
     {
         Singleton<GameController>.Instance.Game.Money = money;
     }

@@ -256,9 +256,9 @@ public class PlayerParams
     }
 
     /// <summary>
-    /// Reads and writes the duration key despite the Distance name.
+    /// Reads and writes the duration key.
     /// </summary>
-    public int PirateDefenceDistance {
+    public int PirateDefenceDuration {
         get { return GetInt(KeyPirateDefenceDuration); }
         set { SetInt(KeyPirateDefenceDuration, value); }
     }
@@ -276,7 +276,7 @@ public class PlayerParams
     /// <summary>
     /// Also backed by the duration key.
     /// </summary>
-    public int EscortDistance {
+    public int EscortDuration {
         get { return GetInt(KeyEscortDuration); }
         set { SetInt(KeyEscortDuration, value); }
     }
