@@ -29,8 +29,7 @@ namespace QuestPlayer
         /// </summary>
         public static ExpressionElement CompileExpression(string str, int startIndex, int len, int exVal)
         {
-            var bracketsBalanced = CheckBracketsBalanced(str, startIndex, len);
-            if (!bracketsBalanced)
+            if (!CheckBracketsBalanced(str, startIndex, len))
             {
                 throw new ExpressionCompilingException("Brackets are not balanced in " + str.Substring(startIndex, len));
             }
@@ -157,7 +156,7 @@ namespace QuestPlayer
                                 }
                             }
                         }
-                        var finalValue = whole + (double)part / (double)div;
+                        var finalValue = whole + (double)part / div;
                         if (negativeCurrent)
                         {
                             finalValue *= -1;
@@ -364,12 +363,11 @@ namespace QuestPlayer
         /// </summary>
         public static Range CompileRange(string str, int startIndex, int len, int exVal)
         {
-            Range current = null;
-            Range head = null;
+            Range first = null;
+            Range last = null;
             for (var i = startIndex; i < startIndex + len;)
             {
-                var next = i;
-                next = str.IndexOf(';', next);
+                var next = str.IndexOf(';', i);
                 // IndexOf searches to the end of the string, so a ';' past this part is clamped
                 // back to the end of the part.
                 if (next == -1 || next > startIndex + len)
@@ -385,7 +383,7 @@ namespace QuestPlayer
                 {
                     throw new ExpressionCompilingException("Empty range: " + str.Substring(startIndex, len));
                 }
-                var num = 0;
+                var start = 0;
                 var neg = false;
                 if (str[cur] == '-')
                 {
@@ -400,7 +398,7 @@ namespace QuestPlayer
                 if (str[cur] == '<' && cur + 1 < next && str[cur + 1] == '>')
                 {
                     cur += 2;
-                    num = exVal;
+                    start = exVal;
                 }
                 else
                 {
@@ -409,7 +407,7 @@ namespace QuestPlayer
                         var c = str[cur];
                         if (c >= '0' && c <= '9')
                         {
-                            num = num * 10 + c - '0';
+                            start = start * 10 + c - '0';
                             cur++;
                         }
                         else if (c == ' ' || c == '.')
@@ -424,7 +422,7 @@ namespace QuestPlayer
                 }
                 if (neg)
                 {
-                    num *= -1;
+                    start *= -1;
                 }
                 for (; cur < next && str[cur] == ' '; cur++)
                 {
@@ -432,17 +430,17 @@ namespace QuestPlayer
                 }
                 if (cur >= next)
                 {
-                    // head is the last range added so far, and current stays on the first.
-                    var rng = new Range(num);
-                    if (head != null)
+                    // last is the range added most recently, and first stays on the first one.
+                    var rng = new Range(start);
+                    if (last != null)
                     {
-                        head.nextRange = rng;
+                        last.nextRange = rng;
                     }
                     else
                     {
-                        current = rng;
+                        first = rng;
                     }
-                    head = rng;
+                    last = rng;
                 }
                 else
                 {
@@ -461,7 +459,7 @@ namespace QuestPlayer
                     {
                         throw new ExpressionCompilingException("Incomplete range: " + str.Substring(startIndex, len));
                     }
-                    var num2 = 0;
+                    var end = 0;
                     neg = false;
                     if (str[cur] == '-')
                     {
@@ -474,7 +472,7 @@ namespace QuestPlayer
                     }
                     if (str[cur] == '<' && cur + 1 < next && str[cur + 1] == '>')
                     {
-                        num2 = exVal;
+                        end = exVal;
                     }
                     else
                     {
@@ -483,7 +481,7 @@ namespace QuestPlayer
                             var c = str[cur];
                             if (c >= '0' && c <= '9')
                             {
-                                num2 = num2 * 10 + c - '0';
+                                end = end * 10 + c - '0';
                                 cur++;
                             }
                             else if (c == ' ')
@@ -498,26 +496,26 @@ namespace QuestPlayer
                     }
                     if (neg)
                     {
-                        num2 *= -1;
+                        end *= -1;
                     }
-                    var rng = new Range(num, num2);
-                    if (head != null)
+                    var rng = new Range(start, end);
+                    if (last != null)
                     {
-                        head.nextRange = rng;
+                        last.nextRange = rng;
                     }
                     else
                     {
-                        current = rng;
+                        first = rng;
                     }
-                    head = rng;
+                    last = rng;
                 }
                 i = next + 1;
             }
-            if (current == null)
+            if (first == null)
             {
                 throw new ExpressionCompilingException("Missing range: " + str.Substring(startIndex, len));
             }
-            return current;
+            return first;
         }
 
         /// <summary>
@@ -561,26 +559,26 @@ namespace QuestPlayer
         /// </summary>
         public static int FindClosingBracket(string str, int startIndex)
         {
-            int val = 0, r = 0;
+            int roundDepth = 0, squareDepth = 0;
             for (var i = startIndex; i < str.Length; i++)
             {
                 var ch = str[i];
                 switch (ch)
                 {
                     case '(':
-                        val++;
+                        roundDepth++;
                         break;
                     case ')':
-                        val--;
+                        roundDepth--;
                         break;
                     case '[':
-                        r++;
+                        squareDepth++;
                         break;
                     case ']':
-                        r--;
+                        squareDepth--;
                         break;
                 }
-                if (val == 0 && r == 0)
+                if (roundDepth == 0 && squareDepth == 0)
                 {
                     return i;
                 }

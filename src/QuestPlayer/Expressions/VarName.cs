@@ -19,10 +19,10 @@ namespace QuestPlayer.Expressions
             parName = name;
             if (!name.StartsWith("p"))
                 return;
-            var str = name.Substring(1);
-            int r;
-            if (int.TryParse(str, out r))
-                parNum = r;
+            var suffix = name.Substring(1);
+            int num;
+            if (int.TryParse(suffix, out num))
+                parNum = num;
         }
 
         /// <summary>
