@@ -298,8 +298,7 @@ namespace QuestPlayer
 
             loc.IncPassesMadeCount();
 
-            string eventString = vars.GetParametersText();
-            listener.SetParameters(eventString);
+            listener.SetParameters(vars.GetParametersText());
             // Criticals are checked after the deltas but acted on only after the description is
             // shown.
             var criticalEventExists = vars.CheckCriticals();
@@ -538,18 +537,18 @@ namespace QuestPlayer
                 // of equal order.
                 pathsAvailable.Shuffle();
                 SortAnswers(pathsAvailable); // This sort should be after shuffling
-                foreach (var txt in pathsAvailable)
+                foreach (var ans in pathsAvailable)
                 {
                     // Sometimes empty answers may be in proceed.
-                    if (!string.IsNullOrEmpty(txt.text))
+                    if (!string.IsNullOrEmpty(ans.text))
                     {
-                        if (txt.path.isAvailable)
+                        if (ans.path.isAvailable)
                         {
-                            listener.AddAnswer(txt.text, txt.index);
+                            listener.AddAnswer(ans.text, ans.index);
                         }
                         else
                         {
-                            listener.AddAnswerDisabled(txt.text);
+                            listener.AddAnswerDisabled(ans.text);
                         }
                     }
                 }
@@ -599,8 +598,7 @@ namespace QuestPlayer
 
             mov.IncPassesMadeCount();
 
-            string eventString = vars.GetParametersText();
-            listener.SetParameters(eventString);
+            listener.SetParameters(vars.GetParametersText());
             var criticalEventExists = vars.CheckCriticals();
 
             var findLoc = -1;

@@ -196,8 +196,8 @@ namespace QuestPlayer
 
             Quest.SetListener(this);
 
-            var paramNames = game.ExportParams();
-            Quest.Start(game, paramNames);
+            var playerParams = game.ExportParams();
+            Quest.Start(game, playerParams);
             
             if (QuestStarted != null)
             {
@@ -391,8 +391,7 @@ namespace QuestPlayer
                         break;
                     case "center":
                         var left = Math.Max(0, length - resultText.Length) / 2;
-                        var right = length;
-                        resultText = resultText.PadLeft(resultText.Length + left).PadRight(right);
+                        resultText = resultText.PadLeft(resultText.Length + left).PadRight(length);
                         break;
                 }
 

@@ -495,8 +495,8 @@ namespace QuestPlayer
 
                             // The replaced span is the full tag including any expression, not just
                             // the key used for lookup.
-                            string s = txt.ToString(openBrace, iChar - openBrace + 1);
-                            txt.Replace(s, p.GetDescription().WrapWithColorTag());
+                            string tag = txt.ToString(openBrace, iChar - openBrace + 1);
+                            txt.Replace(tag, p.GetDescription().WrapWithColorTag());
                             iChar = openBrace;
                             replaced = true;
 
@@ -583,23 +583,23 @@ namespace QuestPlayer
                 }
             }
 
-            int paramNum;
+            int paramIndex;
             // Priority is death, then failure, then success: if two parameters hit at once, death
             // wins.
             if (criticals[EventType.PlayerDeath] >= 0)
-                paramNum = criticals[EventType.PlayerDeath];
+                paramIndex = criticals[EventType.PlayerDeath];
             else if (criticals[EventType.Failure] >= 0)
-                paramNum = criticals[EventType.Failure];
+                paramIndex = criticals[EventType.Failure];
             else if (criticals[EventType.Success] >= 0)
-                paramNum = criticals[EventType.Success];
+                paramIndex = criticals[EventType.Success];
             else
                 return false;
 
             // A new Event is built each time so no fields carry over from an earlier critical.
             CriticalEvent = new Event();
 
-            var paramCriticalEventOverride = parameters[paramNum].CriticalEventOverride;
-            var paramCriticalEvent = parameters[paramNum].CriticalEvent;
+            var paramCriticalEventOverride = parameters[paramIndex].CriticalEventOverride;
+            var paramCriticalEvent = parameters[paramIndex].CriticalEvent;
             CriticalEvent.type = paramCriticalEvent.type;
 
             // Each field is taken from the override when it is non-empty, otherwise from the
