@@ -31,8 +31,8 @@ public class TextPanelTogglesController : MonoBehaviour
 			timer += Time.deltaTime;
 			// The selector moves vertically onto the chosen button while keeping the button's
 			// current x position.
-			var x = new Vector3(buttonRectTransforms[currentToggleIndex].position.x, startPosition.y, startPosition.z);
-			selectorTransform.position = Vector3.Lerp(x, buttonRectTransforms[currentToggleIndex].position, timer/animationDuration);
+			var lerpStart = new Vector3(buttonRectTransforms[currentToggleIndex].position.x, startPosition.y, startPosition.z);
+			selectorTransform.position = Vector3.Lerp(lerpStart, buttonRectTransforms[currentToggleIndex].position, timer/animationDuration);
 			if (timer >= animationDuration)
 			{
 				isAnimationFinished = true;
@@ -62,22 +62,21 @@ public class TextPanelTogglesController : MonoBehaviour
 		isAnimationFinished = false;
 		timer = 0;
 		startPosition = selectorTransform.position;
-		var color = colors[toIndex];
 
-		selector.AnimateChange(color, sprites[toIndex], animationDuration);
+		selector.AnimateChange(colors[toIndex], sprites[toIndex], animationDuration);
 	}
 
 	private void UpdateLabel()
 	{
 		switch (currentToggleIndex)
 		{
-			case 0:
+			case TextPanelController.StatusPanel:
 				labelText.text = "textPanelTitleBonuses".GetTranslation();
 				break;
-			case 1:
+			case TextPanelController.QuestPanel:
 				labelText.text = "textPanelTitleQuests".GetTranslation();
 				break;
-			case 2:
+			case TextPanelController.MiscPanel:
 				labelText.text = "textPanelTitleOther".GetTranslation();
 				break;
 		}
@@ -98,7 +97,6 @@ public class TextPanelTogglesController : MonoBehaviour
 		// Marking the animation as finished stops Update from pulling the selector back to a stale
 		// path.
 		isAnimationFinished = true;
-		var pos = buttonRectTransforms[currentToggleIndex].position;
-		selectorTransform.position = pos;
+		selectorTransform.position = buttonRectTransforms[currentToggleIndex].position;
 	}
 }
