@@ -83,11 +83,11 @@ public class AnswerList : MonoBehaviour {
         var button = EZ_PoolManager.Spawn(answerButtonPrefab, Vector3.zero, Quaternion.identity);
         var answerButton = button.GetComponent<AnswerButton>();
         answerButton.themeApplier = themeApplier;
-        var answerText = answerButton.answerText.GetComponent<LayoutElement>();
+        var answerTextLayout = answerButton.answerText.GetComponent<LayoutElement>();
         const float targetDpi = 44f;
         // Sets the minimum height so the 44-unit target keeps its physical size. Example: 320 dpi,
         // 1024 px wide gives 44*2*2 = 176.
-        answerText.minHeight = targetDpi * Screen.dpi / 160f * 2048f / Screen.width;
+        answerTextLayout.minHeight = targetDpi * Screen.dpi / 160f * 2048f / Screen.width;
         answerButton.Set(buttonText, answer.type, answer.id, listener);
         answerButton.ApplyTheme(themeApplier.CurrentTheme);
         answerButton.ApplyFontSize(themeApplier.FontSize);

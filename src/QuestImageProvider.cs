@@ -12,7 +12,7 @@ public class QuestImageProvider : Singleton<QuestImageProvider>
     public delegate void ImageLoadedCallback(Texture2D texture);
 
     readonly Dictionary<string, string> duplicateNameToOriginalName = new Dictionary<string, string>();
-    readonly Dictionary<string, Texture2D> loadedTextAssets = new Dictionary<string, Texture2D>();
+    readonly Dictionary<string, Texture2D> loadedTextures = new Dictionary<string, Texture2D>();
 
     /// <summary>
     /// The mapping file holds "duplicate=original" lines; both sides are lowercased so lookups
@@ -56,9 +56,9 @@ public class QuestImageProvider : Singleton<QuestImageProvider>
         loadedImageName = imageName.ToLowerInvariant();
         this.imageLoadedCallback = imageLoadedCallback;
 
-        if (loadedTextAssets.ContainsKey(loadedImageName))
+        if (loadedTextures.ContainsKey(loadedImageName))
         {
-            var texture = loadedTextAssets[loadedImageName];
+            var texture = loadedTextures[loadedImageName];
             imageLoadedCallback(texture);
             this.imageLoadedCallback = null;
             loadImageRequest = null;
@@ -75,7 +75,7 @@ public class QuestImageProvider : Singleton<QuestImageProvider>
     public void Clear()
     {
         // Drops cached textures so UnloadUnusedAssets can release them.
-        loadedTextAssets.Clear();
+        loadedTextures.Clear();
         Resources.UnloadUnusedAssets();
     }
 
@@ -96,7 +96,7 @@ public class QuestImageProvider : Singleton<QuestImageProvider>
             // When decoding fails the callback is not called and nothing is cached.
             if (loaded)
             {
-                loadedTextAssets[loadedImageName] = texture;
+                loadedTextures[loadedImageName] = texture;
                 imageLoadedCallback(texture);
             }
             loadImageRequest = null;

@@ -79,7 +79,7 @@ public class QuestStarter : MonoBehaviour
             // The base quest reads the space base from game.QuestState, so QuestState must already
             // be set when a Base quest starts.
             SpaceBase sb = game.QuestState.spaceBase;
-            questPanelTitle.text = string.Format(QuestPlayer.StringExtensions.GetTranslation("spaceBaseTitle", true),
+            questPanelTitle.text = string.Format("spaceBaseTitle".GetTranslation(),
                 sb.baseType.GetTranslation(), sb.GetTranslation());
             questPanelIcon.sprite = iconProvider.GetQuestIcon(sb.baseType);
             Quest quest;
