@@ -65,8 +65,7 @@ public class CameraControl : MonoBehaviour, IZoomController
             // release are ignored.
             if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
             {
-                var isStartedOverUi = PointIsOverUI(Input.mousePosition);
-                if (isStartedOverUi)
+                if (PointIsOverUI(Input.mousePosition))
                 {
                     isStartedOverUI = true;
                 }
@@ -85,8 +84,8 @@ public class CameraControl : MonoBehaviour, IZoomController
                 var mouseDragDistance = Vector2.Distance(startTouchPos, Input.mousePosition);
                 // Tap radius is 10 pixels at 160 dpi, scaled by density; 320 dpi gives 20 pixels.
                 // With Screen.dpi 0 the radius is 0 and any movement counts as a drag.
-                var mouseDragDpi = 10f*Screen.dpi/160;
-                if (mouseDragDistance > mouseDragDpi)
+                var tapRadius = 10f*Screen.dpi/160;
+                if (mouseDragDistance > tapRadius)
                 {
                     // Once outside the radius the press stays a drag until the next press, even if
                     // the pointer returns.
@@ -134,8 +133,8 @@ public class CameraControl : MonoBehaviour, IZoomController
                 // Right button released in place counts as a long tap at once, without waiting for
                 // longTapTime.
                 var mouseDragDistance = Vector2.Distance(startTouchPos, Input.mousePosition);
-                var mouseDragDpi = 10f * Screen.dpi / 160;
-                if (mouseDragDistance > mouseDragDpi)
+                var tapRadius = 10f * Screen.dpi / 160;
+                if (mouseDragDistance > tapRadius)
                 {
                     isInThreshold = false;
                 }
@@ -175,8 +174,7 @@ public class CameraControl : MonoBehaviour, IZoomController
 
             if (touch.phase == TouchPhase.Began)
             {
-                var isStartedOverUi = PointIsOverUI(touchPos);
-                if (isStartedOverUi)
+                if (PointIsOverUI(touchPos))
                 {
                     isStartedOverUI = true;
                 }
@@ -208,8 +206,8 @@ public class CameraControl : MonoBehaviour, IZoomController
             else if (touch.phase == TouchPhase.Moved && !isStartedOverUI)
             {
                 var touchDragDistance = Vector2.Distance(startTouchPos, touchPos);
-                var touchDragDpi = 10f*Screen.dpi/160;
-                if (touchDragDistance > touchDragDpi)
+                var tapRadius = 10f*Screen.dpi/160;
+                if (touchDragDistance > tapRadius)
                 {
                     isInThreshold = false;
                 }
