@@ -260,12 +260,12 @@ public class GalaxyRenderer : MonoBehaviour
 
     private void RemoveScannedMark(StarSystem system)
     {
-        GameObject go;
-        scanIndicators.TryGetValue(system, out go);
-        if (go!=null)
+        GameObject markObject;
+        scanIndicators.TryGetValue(system, out markObject);
+        if (markObject!=null)
         {
             scanIndicators.Remove(system);
-            Destroy(go);
+            Destroy(markObject);
         }
     }
 
@@ -338,8 +338,8 @@ public class GalaxyRenderer : MonoBehaviour
             int fuelCosts;
             // A change in jump radius can turn a reachable target unreachable or the reverse, so
             // the button text is refreshed before the circle.
-            var canJump = gameController.Game.CanJump(targetSystem, out distance, out fuelCosts);
-            UpdateJumpButton(canJump, targetSystem, distance, fuelCosts);
+            var jumpState = gameController.Game.CanJump(targetSystem, out distance, out fuelCosts);
+            UpdateJumpButton(jumpState, targetSystem, distance, fuelCosts);
         }
 
         UpdateJumpRadius();
@@ -401,18 +401,18 @@ public class GalaxyRenderer : MonoBehaviour
             sectorEdge.UpdateColor(sector.IsVisible ? openOpenEdgeColor : closeCloseEdgeColor);
 
             Vector2 direction = TransformPosition(edge.p1) - TransformPosition(edge.p0);
-            float c = direction.magnitude;
+            float length = direction.magnitude;
             // The prefab mesh spans 2 local units, so half the length makes it span the segment.
             // The thickness is fixed at 0.04.
-            transform.localScale = new Vector3(c / 2, 0.04f, 1);
+            transform.localScale = new Vector3(length / 2, 0.04f, 1);
             float angle = Mathf.Atan2(direction.y, direction.x);
             transform.localRotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg);
             // One texture tile per 0.64 units of length, so dashes keep the same spacing whatever
             // the segment length. A segment 1.28 long gets 2 tiles.
-            sectorEdge.UpdateUv(new Vector2(c / 0.64f, 1));
+            sectorEdge.UpdateUv(new Vector2(length / 0.64f, 1));
 
             FixedHeightUV fixedHeightUV = sectorEdge.GetComponent<FixedHeightUV>();
-            fixedHeightUV.SetDefaultUvWidth(c / 0.64f);
+            fixedHeightUV.SetDefaultUvWidth(length / 0.64f);
             fixedHeightUV.SetZoomController(zoomController);
             borderEdgeToTileableMap[edge] = sectorEdge;
         }
@@ -468,13 +468,13 @@ public class GalaxyRenderer : MonoBehaviour
             ChangeTileableMeshColor(edge, sectorEdge);
 
             Vector2 direction = TransformPosition(vectorLineSegment.p1) - TransformPosition(vectorLineSegment.p0);
-            float c = direction.magnitude;
-            transform.localScale = new Vector3(c / 2, 0.04f, 1);
+            float length = direction.magnitude;
+            transform.localScale = new Vector3(length / 2, 0.04f, 1);
             float angle = Mathf.Atan2(direction.y, direction.x);
             transform.localRotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg);
 
             FixedHeightUV fixedHeightUV = sectorEdge.GetComponent<FixedHeightUV>();
-            fixedHeightUV.SetDefaultUvWidth(c / 0.64f);
+            fixedHeightUV.SetDefaultUvWidth(length / 0.64f);
             fixedHeightUV.SetZoomController(zoomController);
             adjacentEdgeToTileableMap[edge] = sectorEdge;
         }
@@ -530,9 +530,9 @@ public class GalaxyRenderer : MonoBehaviour
             for (int j = 0; j < bases.Count; j++)
             {
                 var baseMark = Instantiate(markPrefab);
-                var reoteBase = bases[j];
+                var spaceBase = bases[j];
                 Sprite sprite = null;
-                switch (reoteBase.baseType)
+                switch (spaceBase.baseType)
                 {
                     case BaseType.MilitaryBase:
                         sprite = militaryMark;
@@ -599,14 +599,14 @@ public class GalaxyRenderer : MonoBehaviour
             transform.localPosition = TransformPosition(Vector2.Lerp(edge.p0, edge.p1, 0.5f));
 
             Vector2 direction = TransformPosition(edge.p1) - TransformPosition(edge.p0);
-            float c = direction.magnitude;
-            transform.localScale = new Vector3(c / 2, 0.04f, 1);
+            float length = direction.magnitude;
+            transform.localScale = new Vector3(length / 2, 0.04f, 1);
             float angle = Mathf.Atan2(direction.y, direction.x);
             transform.localRotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg);
-            sectorEdge.UpdateUv(new Vector2(c / 0.64f, 1));
+            sectorEdge.UpdateUv(new Vector2(length / 0.64f, 1));
 
             FixedHeightUV fixedHeightUV = sectorEdge.GetComponent<FixedHeightUV>();
-            fixedHeightUV.SetDefaultUvWidth(c / 0.64f);
+            fixedHeightUV.SetDefaultUvWidth(length / 0.64f);
             fixedHeightUV.SetZoomController(zoomController);
         }
     }
@@ -636,9 +636,9 @@ public class GalaxyRenderer : MonoBehaviour
     {
         // Throws KeyNotFoundException if the system's sector has not been drawn yet, because
         // handles are only filled by ShowSectorSystems for visible sectors.
-        Transform scannedMarkTransform = handles[starSystem];
+        Transform handle = handles[starSystem];
         var markObject = Instantiate(scannedSystemMarkPrefab);
-        markObject.SetParent(scannedMarkTransform, false);
+        markObject.SetParent(handle, false);
         scanIndicators[starSystem] = markObject.gameObject;
     }
 
@@ -699,10 +699,10 @@ public class GalaxyRenderer : MonoBehaviour
         foreach (var pair in starDictionary)
         {
             var worldPosition = pair.Value.position;
-            var distanceToRay = Vector2.Distance(worldClickPosition, worldPosition);
-            if (distanceToRay < minDistance)
+            var distance = Vector2.Distance(worldClickPosition, worldPosition);
+            if (distance < minDistance)
             {
-                minDistance = distanceToRay;
+                minDistance = distance;
                 nearest = pair;
             }
         }
@@ -757,11 +757,11 @@ public class GalaxyRenderer : MonoBehaviour
             if (state == State.Jump || state == State.ShowMap)
             {
                 int distanceVal, fuelCosts;
-                var canJump = gameController.Game.CanJump(targetSystem, out distanceVal, out fuelCosts);
+                var jumpState = gameController.Game.CanJump(targetSystem, out distanceVal, out fuelCosts);
 
                 if (state == State.Jump)
                 {
-                    UpdateJumpButton(canJump, targetSystem, distanceVal, fuelCosts);
+                    UpdateJumpButton(jumpState, targetSystem, distanceVal, fuelCosts);
                 }
                 else
                 {
@@ -772,12 +772,12 @@ public class GalaxyRenderer : MonoBehaviour
                 
                 if (JumpStateChanged != null)
                 {
-                    JumpStateChanged(canJump);
+                    JumpStateChanged(jumpState);
                 }
 
                 // The same-system case still reports through the button and the event above, but
                 // it gets no indicator or dotted line.
-                if (canJump != Game.JumpState.CanNotJumpSameSystem)
+                if (jumpState != Game.JumpState.CanNotJumpSameSystem)
                 {
                     targetSystemIndicator.position = nearestSystem.Value.Value.position;
                     targetSystemIndicator.gameObject.SetActive(true);
@@ -803,9 +803,9 @@ public class GalaxyRenderer : MonoBehaviour
         }
     }
 
-    private void UpdateJumpButton(Game.JumpState canJump, StarSystem starSystem, int distance, int fuelCosts)
+    private void UpdateJumpButton(Game.JumpState jumpState, StarSystem starSystem, int distance, int fuelCosts)
     {
-        switch (canJump)
+        switch (jumpState)
         {
             case Game.JumpState.CanJump:
                 jumpButton.message = string.Format("spaceMapCanJump".GetTranslation(),
