@@ -31,7 +31,7 @@ public class LoadNormalMapFromResources : MonoBehaviour
         // fit the decoded image.
         var shipTextAsset = Resources.Load<TextAsset>(filename);
         var shipTexture = new Texture2D(1, 1);
-        var loaded = shipTexture.LoadImage(shipTextAsset.bytes);
+        shipTexture.LoadImage(shipTextAsset.bytes);
         shipMaterial.SetTexture(shaderParameterName, shipTexture);
         // Lets the TextAsset holding the source bytes be released once the texture is built.
         Resources.UnloadUnusedAssets();

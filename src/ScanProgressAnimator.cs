@@ -44,12 +44,12 @@ public class ScanProgressAnimator : MonoBehaviour
             timer += Time.deltaTime;
             // The time is capped so the curve is never sampled past 1; with a duration of 2 and a
             // timer of 2.1, it samples at 1.0.
-            var percent = Mathf.Min(timer, animationDuration);
-            var value = animationCurve.Evaluate(percent / animationDuration);
+            var clampedTime = Mathf.Min(timer, animationDuration);
+            var value = animationCurve.Evaluate(clampedTime / animationDuration);
             // Curves that overshoot 0..1 are clamped to the mask width limits.
-            var value2 = Mathf.Clamp((maskWidthMax - maskWidthMin) * value + maskWidthMin, maskWidthMin, maskWidthMax);
+            var width = Mathf.Clamp((maskWidthMax - maskWidthMin) * value + maskWidthMin, maskWidthMin, maskWidthMax);
 
-            maskRectTransform.sizeDelta = new Vector2(value2, maskRectTransform.sizeDelta.y);
+            maskRectTransform.sizeDelta = new Vector2(width, maskRectTransform.sizeDelta.y);
 
             if (timer >= animationDuration)
             {

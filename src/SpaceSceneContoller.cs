@@ -52,8 +52,7 @@ public class SpaceSceneContoller : MonoBehaviour
 
 	void Start ()
 	{
-		GameController gameController = GameController.Instance;
-		game = gameController.Game;
+		game = GameController.Instance.Game;
 		money = game.Money;
 
 		//загружаем корабль игрока

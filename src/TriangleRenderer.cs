@@ -13,7 +13,7 @@ public class TriangleRenderer : MonoBehaviour
 		int count = triangles.Count;
 		// Each triangle gets its own three vertices; none are shared.
 		Vector3[] vertices = new Vector3[count*3];
-		int[] trs = new int[count*3];
+		int[] indices = new int[count*3];
 		for (int i = 0; i < count; i++)
 		{
 			var triangle = triangles[i];
@@ -25,10 +25,10 @@ public class TriangleRenderer : MonoBehaviour
 			vertices[i*3] = v1;
 			vertices[i*3+1] = v2;
 			vertices[i*3+2] = v3;
-			trs[i*3] = i*3;
+			indices[i*3] = i*3;
 			// The second and third indices are swapped, so the winding is first, third, second.
-			trs[i*3+1] = i*3+2;
-			trs[i*3+2] = i*3+1;
+			indices[i*3+1] = i*3+2;
+			indices[i*3+2] = i*3+1;
 		}
 		// The mesh made by the call before is destroyed; Unity does not free runtime meshes.
 		if (mesh != null)
@@ -38,7 +38,7 @@ public class TriangleRenderer : MonoBehaviour
 		mesh = new Mesh()
 		{
 			vertices = vertices,
-			triangles = trs
+			triangles = indices
 		};
 
 
