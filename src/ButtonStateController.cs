@@ -54,13 +54,12 @@ public class ButtonStateController : MonoBehaviour
 	{
 		// Only these five are disabled during a running quest or scan; the other buttons stay
 		// usable.
-		List<Button> list = new List<Button>();
-		list.Add(buttonMap);
-		list.Add(buttonScan);
-		list.Add(buttonStartQuest);
-		list.Add(buttonDocking0);
-		list.Add(buttonDocking1);
-		buttons = list;
+		buttons = new List<Button>();
+		buttons.Add(buttonMap);
+		buttons.Add(buttonScan);
+		buttons.Add(buttonStartQuest);
+		buttons.Add(buttonDocking0);
+		buttons.Add(buttonDocking1);
 		game = Singleton<GameController>.Instance.Game;
 		game.RunningQuestStateChanged += OnRunningQuestStateChanged;
 		tutorialController.StepChanged += OnStepChanged;

@@ -23,10 +23,10 @@ public class ButtonWithClickSound : MonoBehaviour
     /// <summary>
     /// The Button is fetched in Start. A missing or non-interactable Button gives no sound.
     /// </summary>
-    void OnClick(UnityEngine.EventSystems.BaseEventData arg0)
+    void OnClick(UnityEngine.EventSystems.BaseEventData eventData)
     {
         if (button != null)
             if (button.interactable)
-                ButtonEventsListener.Instance.OnButtonClick(arg0);
+                ButtonEventsListener.Instance.OnButtonClick(eventData);
     }
 }

@@ -134,11 +134,11 @@ public class InfoPanelController : LeanLocalizedBehaviour
             Vector3 topRight = utilityRectTransform.TransformPoint(offset + panelSize);
             CustomRect viewCornerRect = new CustomRect(bottomLeft, topRight);
 
-            var r = Mathf.Max(0, Mathf.Min(viewCornerRect.topRight.x, prefferedAreaRect.topRight.x) -
-                                 Mathf.Max(viewCornerRect.bottomLeft.x, prefferedAreaRect.bottomLeft.x));
-            var u = Mathf.Max(0, Mathf.Min(viewCornerRect.topRight.y, prefferedAreaRect.topRight.y) -
-                                 Mathf.Max(viewCornerRect.bottomLeft.y, prefferedAreaRect.bottomLeft.y));
-            float result = r * u;
+            var overlapWidth = Mathf.Max(0, Mathf.Min(viewCornerRect.topRight.x, prefferedAreaRect.topRight.x) -
+                                            Mathf.Max(viewCornerRect.bottomLeft.x, prefferedAreaRect.bottomLeft.x));
+            var overlapHeight = Mathf.Max(0, Mathf.Min(viewCornerRect.topRight.y, prefferedAreaRect.topRight.y) -
+                                             Mathf.Max(viewCornerRect.bottomLeft.y, prefferedAreaRect.bottomLeft.y));
+            float result = overlapWidth * overlapHeight;
             if (result > best)
             {
                 best = result;

@@ -54,9 +54,9 @@ public class PcCanvasOverrider : MonoBehaviour
 	{
 		var scaleFactor = scale / 100f;
 
-		var transform = 4096 * (1 - (scaleFactor - 0.5f));
+		var referenceWidth = 4096 * (1 - (scaleFactor - 0.5f));
 
 		var canvasScaler = GetComponent<CanvasScaler>();
-		canvasScaler.referenceResolution = new Vector2(transform, canvasScaler.referenceResolution.y);
+		canvasScaler.referenceResolution = new Vector2(referenceWidth, canvasScaler.referenceResolution.y);
 	}
 }

@@ -75,11 +75,11 @@ public class RaceLabel : LeanLocalizedBehaviour
 			}
 
 			// The last slice takes the remainder so no characters are lost to integer division.
-			var st = i == races.Count - 1
+			var slice = i == races.Count - 1
 				? text.Substring(i * groupLength)
 				: text.Substring(i * groupLength, groupLength);
 
-			StringBuilder.AppendFormat("<color=#{0}>{1}</color>", color.ToHexStringRGBA(), st);
+			StringBuilder.AppendFormat("<color=#{0}>{1}</color>", color.ToHexStringRGBA(), slice);
 		}
 
 		return StringBuilder.ToString();
