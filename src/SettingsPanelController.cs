@@ -143,8 +143,8 @@ public class SettingsPanelController : Singleton<SettingsPanelController>
 	}
 
 	private void MusicVolumeChanged() {
-		// Divides by maxValue rather than the range width; this inverts line 399 only when
-		// minValue is 0.
+		// Divides by maxValue rather than the range width; this inverts the mapping in
+		// UpdateListeners only when minValue is 0.
 		float multiplier = 1f * (musicVolumeController.Value - musicVolumeController.minValue) / musicVolumeController.maxValue;
 		musicPlayer.SetVolume(multiplier);
 	}
