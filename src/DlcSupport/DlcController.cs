@@ -90,16 +90,16 @@ namespace DlcSupport
 
         private void ActivateEnabledDlcs()
         {
-            foreach (KeyValuePair<string, IDlc> knvPair in dlcs)
+            foreach (KeyValuePair<string, IDlc> pair in dlcs)
             {
-                IDlc dlc = knvPair.Value;
+                IDlc dlc = pair.Value;
                 bool isEnabled = Prefs.GetDlcEnabled(dlc.Name);
                 Debug.LogWarning("Is DLC Active " + dlc.Name + ": " + isEnabled);
                 // This checks only that the file exists, not its hash. The callback arrives later
                 // on the main thread, so activation happens after Start returns.
-                dlc.IsDownloaded(fullCheck: false, result: delegate (IDlc dlc0, bool downloaded)
+                dlc.IsDownloaded(fullCheck: false, result: delegate (IDlc checkedDlc, bool downloaded)
                 {
-                    Debug.LogWarning("DLC is downloaded: " + dlc0.Name + " " + downloaded);
+                    Debug.LogWarning("DLC is downloaded: " + checkedDlc.Name + " " + downloaded);
                     if (downloaded && isEnabled)
                     {
                         dlc.SetActive(true);

@@ -32,10 +32,10 @@ namespace DlcSupport
             }
             else
             {
-                MusicPlayer mp = Singleton<MusicPlayer>.Instance;
+                MusicPlayer musicPlayer = Singleton<MusicPlayer>.Instance;
                 // Removal matches the added tracks (clip and name), so another track with the same
                 // name stays.
-                mp.tracks.RemoveAll(t => addedTracks.Contains(t));
+                musicPlayer.tracks.RemoveAll(t => addedTracks.Contains(t));
                 if (assetBundle != null)
                 {
                     assetBundle.Unload(true);
