@@ -14,17 +14,17 @@ namespace Lean
 		/// <summary>This hook allows you to override the way the UpdateTranslation method works.</summary>
 		public override void UpdateTranslation(LeanTranslation translation)
 		{
-			var graphic = GetComponent<AudioSource>();
+			var audioSource = GetComponent<AudioSource>();
 
 			// No translation leaves the clip unchanged unless AllowFallback is set. An Object that
 			// is not an AudioClip clears it.
 			if (translation != null)
 			{
-				graphic.clip = translation.Object as AudioClip;
+				audioSource.clip = translation.Object as AudioClip;
 			}
 			else if (AllowFallback)
 			{
-				graphic.clip = FallbackAudioClip;
+				audioSource.clip = FallbackAudioClip;
 			}
 		}
 	}

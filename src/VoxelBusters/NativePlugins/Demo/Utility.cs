@@ -23,9 +23,7 @@ namespace VoxelBusters.NativePlugins.Demo
 		/// </summary>
 		public static string GetScreenshotPath()
 		{
-			string	_filePath	= Path.Combine(Application.persistentDataPath, "Screenshot.png");
-
-			return _filePath;
+			return Path.Combine(Application.persistentDataPath, "Screenshot.png");
 		}
 	}
 }
