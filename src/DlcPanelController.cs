@@ -45,7 +45,7 @@ public class DlcPanelController : MonoBehaviour, IEscapePressHandler
         canvas.enabled = false;
         if (uiHierarchyController != null)
         {
-            uiHierarchyController.Poll(this);
+            uiHierarchyController.Pop(this);
         }
     }
 

@@ -19,7 +19,7 @@ public abstract class EscapePressHandler : MonoBehaviour, IEscapePressHandler {
 
     private void OnDisable() {
         if (uiHierarchyController != null) {
-            uiHierarchyController.Poll(this);
+            uiHierarchyController.Pop(this);
         }
     }
 

@@ -22,7 +22,7 @@ public class LanguageSelectionDialogController : MonoBehaviour, IEscapePressHand
         canvas.enabled = false;
         // Hide before any Show leaves the controller null, so nothing is removed.
         if (uiHierarchyController != null) {
-            uiHierarchyController.Poll(this);
+            uiHierarchyController.Pop(this);
         }
     }
 

@@ -18,7 +18,7 @@ public class SpaceCameraAnimator : MonoBehaviour
 		this.camera.rect = new Rect(0, 0, CompactWidth, 1);
 	}
 
-	public void ToggleFullscren(bool fullscreen, float duration)
+	public void ToggleFullscreen(bool fullscreen, float duration)
 	{
 		// Kills any running rect tween first, so quick toggles do not fight over the rect.
 		camera.DOKill();

@@ -390,8 +390,8 @@ public class SpaceEventQuestModel : Singleton<SpaceEventQuestModel>
 		}
 		SpaceQuest spaceQuest = ReturnRandomEvent();
 		questName = spaceQuest.questName;
-		// With loan debt a fight has an even chance of each attacker value 1 or 0; otherwise it is
-		// always Pirate.
+		// With loan debt a fight has an even chance of a Pirate or a Collector attacker; otherwise
+		// it is always Pirate.
 		if (questName == "Fight" && collectorsProbability > 0f)
 		{
 			if (UnityEngine.Random.Range(0, 2) == 0)

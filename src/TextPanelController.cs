@@ -196,7 +196,7 @@ public class TextPanelController : MonoBehaviour
 		arrowImage.localScale = new Vector3(-1, 1, 1);
 		float duration = 0.5f;
 		textPanelTransform.DOAnchorPos(new Vector2(hiddenPositionX, textPanelTransform.anchoredPosition.y), duration);
-		spaceCameraAnimator.ToggleFullscren(true, duration);
+		spaceCameraAnimator.ToggleFullscreen(true, duration);
 		popupArea.DOAnchorPos(popupAreaPositionClosed.anchoredPosition, duration);
 	}
 
@@ -205,7 +205,7 @@ public class TextPanelController : MonoBehaviour
 		arrowImage.localScale = new Vector3(1, 1, 1);
 		float duration = 0.5f;
 		textPanelTransform.DOAnchorPos(new Vector2(visiblePositionX, textPanelTransform.anchoredPosition.y), duration);
-		spaceCameraAnimator.ToggleFullscren(false, duration);
+		spaceCameraAnimator.ToggleFullscreen(false, duration);
 		popupArea.DOAnchorPos(popupAreaPositionOpen.anchoredPosition, duration);
 	}
 

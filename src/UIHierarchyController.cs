@@ -15,7 +15,7 @@ public class UIHierarchyController: MonoBehaviour {
     /// <summary>
     /// Removes by reference wherever the handler sits, so handlers can close out of order.
     /// </summary>
-    public void Poll(IEscapePressHandler escapePressHandler) {
+    public void Pop(IEscapePressHandler escapePressHandler) {
         stack.Remove(escapePressHandler);
     }
 
